@@ -1,0 +1,20 @@
+using System.Net;
+
+namespace GalsaLor.Modules.CodeUtils
+{
+    public class GetIPData
+    {
+        public class DataClass
+        {
+            public  string   ip;
+            public string country;
+            public string continentCode;
+        }
+        
+        public static string GetIP()
+        {
+            // Blocking request to a public IP echo service; the trailing newline is removed.
+            return new WebClient().DownloadString("http://icanhazip.com").Replace("\n", "");
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using MathUtilsUnity;
+
+using UnityEngine;
+
+namespace MusicRacer.Characters
+{
+    public class CarWheel : MonoBehaviour
+    {
+        [SerializeField] Vector3 rotationAxis;
+
+        public SplineCar Car { get; set; }
+        public float Radius { get; set; }
+        
+        private Vector3d lastPos;
+
+        private void Update()
+        {
+            if (Car != null)
+            {
+                // Speed is distance per frame divided by frame time, floored at 0.02 s to limit
+                // spikes. The first frame measures from the origin.
+                Vector3d _posDiff = (Car.CoordsGoComponent.PosInCoords - lastPos) / Mathf.Max(0.02f, Time.deltaTime);
+                float _magnitude = (float)_posDiff.Magnitude;
+                // Angle is speed over radius, passed to AngleAxis as degrees. A zero Radius gives
+                // infinity.
+                float _angle = _magnitude / Radius;
+                transform.localRotation *= Quaternion.AngleAxis(_angle, rotationAxis);
+
+                lastPos = Car.CoordsGoComponent.PosInCoords;
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using MusicRacer.LevelModules.LevelContents;
+using UnityEngine;
+
+namespace MusicRacer.LevelModules
+{
+    /// <summary>
+    /// Fireworks theme: crystals and pillars, plus one of two arc prefabs on strong beats.
+    /// </summary>
+    public class FireworksContentCreator : LevelContentGeneratorBase
+    {
+        public LevelContentObj arc0_prefab;
+        public LevelContentObj arc1_prefab;
+        public override void PreGenerateContent()
+        {
+            base.PreGenerateContent();
+            // Seeding from the track keeps crystal and pillar placement identical across runs of
+            // the same track.
+            System.Random rnd = new System.Random(PointsCreator.GetSeed());
+            float maxVal = Mathf.Max(BeatMap);
+            int currInd = 0;
+            float prevT_sec = 0f;
+            for (int i = 0; i < BeatMap.Length; ++i)
+            {
+                float t_local = (float)i / (float)(BeatMap.Length - 1);
+                float t_sec = t_local * TrackLengthInSec;
+                if (t_sec > deadZone && t_sec < TrackLengthInSec - deadZone)
+                {
+                    if (BeatMap[i] > 0)
+                    {
+                        int nextInd = currInd;
+                        // Beats closer than 0.2 s to the last placed one add no crystal but still
+                        // move prevT_sec forward.
+                        if (t_sec - prevT_sec > 0.2f)
+                        {// accidental change
+                            if (t_sec - prevT_sec > 0.2f)
+                            {
+                                for (int sh = 0; sh < 10; ++sh)
+                                {
+                                    nextInd = rnd.Next(0, lines.Length);
+                                }
+
+                                // emulating strafings
+                                while (Mathf.Abs(nextInd - currInd) > 1)
+                                {
+                                    for (int sh = 0; sh < 10; ++sh)
+                                    {
+                                        nextInd = rnd.Next(0, lines.Length);
+                                    }
+                                }
+                            }
+
+                            CreateCrystal(t_local, t_sec, lines[nextInd]);
+                            // A pillar goes on a different lane roughly one beat in five, only
+                            // where the normal's z component is below 0.3; with a single lane the
+                            // loop below never ends.
+                            if (PointsCreator.GetNormal(t_local).z < 0.3f && rnd.Next(0, 5) == 0)
+                            {
+                                int secondInd = rnd.Next(0, lines.Length);
+                                while (secondInd == nextInd)
+                                {
+                                    secondInd = rnd.Next(0, lines.Length);
+                                }
+                                CreatePillar(t_local, t_sec, lines[secondInd]);
+                            }
+                        }
+                        {
+                            currInd = nextInd;
+                            prevT_sec = t_sec;
+                        }
+                    }
+
+                    // Arcs need only a beat above half the maximum, including zero-threshold
+                    // silence when the map is all zeros or negative.
+                    if (BeatMap[i] > maxVal * 0.5f)
+                    {
+                        CreateArcs(t_local, t_sec);
+                    }
+                }
+            }
+            CreateEndWall();
+        }
+
+        /// <summary>
+        /// Arcs appear delta seconds early and are removed delta seconds after their beat, except
+        /// near the track end.
+        /// </summary>
+        void CreateArcs(float t, float t_sec)
+        {
+            float delta = 5.0f;
+            ActionTimelineObj.Add(() =>
+            {
+                // About 60% arc0, 40% arc1, drawn unseeded when the arc spawns.
+                LevelContentObj obj = GameObject.Instantiate(Random.value < 0.6f ? arc0_prefab : arc1_prefab);
+                ContentManager.AddObj(obj);
+                if (t_sec < (TrackLengthInSec - deadZone * 16f))
+                {
+                    ActionTimelineObj.Add(() => { GameObject.Destroy(obj.gameObject); }, t_sec + delta * 2f);
+                }
+                obj.CoordsGoComponent.Coords = Coords;
+                MathUtilsUnity.Vector3d tangent = PointsCreator.GetBitangent(t);
+                obj.CoordsGoComponent.PosInCoords = PointsCreator.GetPoint(t);
+                obj.CoordsGoComponent.RotationInCoords = Quaternion.LookRotation((Vector3)tangent, Vector3.up);
+                foreach (SoundUtils.ISpectrumObserver obs in obj.GetComponentsInChildren<SoundUtils.ISpectrumObserver>())
+                {
+                    obs.SpectrumFlowMonoBeh = _spectrumFlow;
+                }
+            }, t_sec - delta);
+        }
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+public class OpenURL : MonoBehaviour
+{
+    public void OnClick(string url)
+    {
+      Application.OpenURL(url);
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using UniRx;
+
+public static class UnirxAwaitExtensions
+{
+	public static TaskAwaiter<T> GetAwaiter<T>(this IObservable<T> stream)
+	{
+	  var tcs = new TaskCompletionSource<T>();
+
+	  IDisposable subscription = null;
+	  subscription = stream.Subscribe(
+		x => {					// OnNext
+		  if (subscription != null) subscription.Dispose();
+		  tcs.TrySetResult(x);
+		},
+		ex => {					// OnException
+		  if (subscription != null) subscription.Dispose();
+		  tcs.TrySetException(ex);
+		});
+
+	  return tcs.Task.GetAwaiter();
+	}
+}
