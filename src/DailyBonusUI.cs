@@ -1,5 +1,4 @@
 using MusicRacer.PlayerInfo;
-using MusicRacer.UI.Modules.MainScreenModules;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MusicRacer.Rest;
 using MusicRacer;
 
 using MathUtilsUnity;

@@ -1,4 +1,5 @@
 using MusicRacer;
+using PlayerInfo = MusicRacer.PlayerInfo;
 using MusicRacer.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Collections;
-using GalsaLor.Modules.CoroutineUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

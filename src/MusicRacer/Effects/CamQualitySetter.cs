@@ -20,7 +20,7 @@ namespace MusicRacer.Effects
 
         public void OnQualityChange()
         {
-            QualityPreset _quality = QualityManager.CurrQuality;
+            string _quality = QualityManager.CurrQuality;
 
             if (bloomEffect != null)
             {

@@ -85,7 +85,7 @@ namespace MusicRacer.LevelModules
                     }
                 }
             }
-            int currentQuality = QualityManager.CurrQuality;
+            string currentQuality = QualityManager.CurrQuality;
             _ = currentQuality;
             CreateGround();
             CreateEndWall();

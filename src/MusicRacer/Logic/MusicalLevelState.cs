@@ -77,7 +77,7 @@ namespace MusicRacer.Logic
 
         public void GoToMenu()
         {
-            IState new_state = Instantiate(startMenuState_prefab);
+            StartMenuState new_state = Instantiate(startMenuState_prefab);
             SceneManager.MoveGameObjectToScene(new_state.gameObject, MainManager.Instance.gameObject.scene);
             Owner.State = new_state;
         }

@@ -3,7 +3,7 @@ using MusicRacer.Effects;
 using UnityEngine;
 using UnityEngine.UI;
 using UIUtils;
-using MusicRacer.PlayerInfo.PlayerData;
+using static MusicRacer.PlayerInfo.PlayerData;
 using MusicRacer.PlayerInfo;
 
 namespace MusicRacer.UI

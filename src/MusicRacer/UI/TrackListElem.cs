@@ -1,5 +1,4 @@
 using System;
-using PlayerPrefsExtentions;
 using SoundUtils;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using MusicRacer;
-using MusicRacer.UI.YouTube;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using Cinemachine;
 using MusicRacer.Characters;
 using MusicRacer.Logic;
-using MusicRacer.Charts;
 using StateMachines;
-using DoodleTools;
 using UnityEngine.UI;
 
 namespace MusicRacer.UI.Modules.SplineCarModules

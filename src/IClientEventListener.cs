@@ -1,0 +1,4 @@
+public interface IClientEventListener
+{
+    void OnClientEventHandler(ClientEventType type, params object[] param);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MusicRacer.LevelModules
+{
+    /// <summary>
+    /// One piece of road.
+    /// </summary>
+    public class TrackSegment : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MusicRacer.Managers
+{
+    public interface IQualityObserver
+    {
+        void OnQualityChange();
+    }
+}

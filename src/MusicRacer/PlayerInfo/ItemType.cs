@@ -1,0 +1,9 @@
+namespace MusicRacer.PlayerInfo
+{
+    public enum ItemType
+    {
+        Character,
+        Level,
+        Music
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoundUtils
+{
+    public interface ISpectrumObserver
+    {
+        SpectrumFlow SpectrumFlowMonoBeh { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Updates
+{
+    public enum ButtonActionEnum
+    {
+        OpenUrl,
+        ClosePage
+    }
+}

@@ -1,0 +1,8 @@
+namespace Updates
+{
+    public enum ButtonPositionEnum
+    {
+        Top,
+        Bottom
+    }
+}
