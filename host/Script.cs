@@ -42,7 +42,7 @@ namespace MusicRacer.Host
                     if (parts[1].Contains('.'))
                         Call(parts[1], arg);
                     else
-                        Tap(Find(parts[1]));
+                        UnityEngine.EventSystems.UIInput.Tap(Find(parts[1]));
                     break;
                 case "set":
                     SetValue(Find(parts[1]), arg);
@@ -96,15 +96,6 @@ namespace MusicRacer.Host
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
             return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
-        }
-
-        static void Tap(GameObject go)
-        {
-            var toggle = go.GetComponent<Toggle>();
-            if (toggle != null)
-                toggle.isOn = !toggle.isOn;
-            else
-                go.GetComponent<Button>().onClick.Invoke();
         }
 
         static void SetValue(GameObject go, string value)

@@ -9,7 +9,7 @@ namespace MusicRacer.Host
     /// <summary>
     /// The scenes and Resources prefabs that the game loads by name, built as the editor would hold them.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string Main = "Main";
         public const string Menu = "Menu";
@@ -20,7 +20,14 @@ namespace MusicRacer.Host
         {
             Engine.RegisterScene(Main, BuildMain);
             Engine.RegisterScene(Menu, BuildMenu);
+            RegisterLevels();
         }
+
+        static partial void RegisterLevels();
+        static partial void BuildMenuScreens();
+        static partial void BuildSettings();
+        static partial void BuildMusicSources();
+        static partial void BuildServices();
 
         static void BuildMain(UnityEngine.SceneManagement.Scene scene)
         {
@@ -34,6 +41,7 @@ namespace MusicRacer.Host
             Wire.Set(mainManager, "entryState_prefab", entryState.GetComponent<StartMenuState>());
             Wire.Set(mainManager, "loadingScreen", LoadingScreen);
 
+            Wire.Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
             Wire.Add<ADmangaer>("ADmangaer");
             Wire.Add<MarReceive>("MarReceive");
             Wire.Add<UmengAdd>("UmengAdd");
@@ -45,6 +53,10 @@ namespace MusicRacer.Host
         {
             Wire.Add<SceneEntryPoint>("SceneEntryPoint");
             Wire.Add<StartMenuLogic>("StartMenuLogic");
+            BuildMenuScreens();
+            BuildSettings();
+            BuildMusicSources();
+            BuildServices();
         }
     }
 }
