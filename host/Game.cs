@@ -28,6 +28,7 @@ namespace MusicRacer.Host
             SceneManager.LoadScene(Scenes.Main);
             foreach (var (label, read, last) in watches)
                 last[0] = read();
+            Application.logMessageReceived += (condition, stackTrace, type) => Check();
             SceneManager.sceneLoaded += (scene, mode) => { Check(); Trace("scene loaded: " + scene.name); };
             SceneManager.sceneUnloaded += scene => { Check(); Trace("scene unloaded: " + scene.name); };
         }
@@ -47,7 +48,7 @@ namespace MusicRacer.Host
             Print(string.Format("[{0,7:0.00}] {1}", Time.realtimeSinceStartup, line));
         }
 
-        static void Watch(string label, Func<string> read)
+        internal static void Watch(string label, Func<string> read)
         {
             watches.Add((label, read, new string[1]));
         }

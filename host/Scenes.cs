@@ -28,6 +28,7 @@ namespace MusicRacer.Host
         static partial void BuildSettings();
         static partial void BuildMusicSources();
         static partial void BuildServices();
+        static partial void BuildMainSettings();
 
         static void BuildMain(UnityEngine.SceneManagement.Scene scene)
         {
@@ -47,6 +48,7 @@ namespace MusicRacer.Host
             Wire.Add<UmengAdd>("UmengAdd");
             Wire.Add<NewGame>("NewGame");
             Wire.Blanks(Wire.Add<FmodManager>("FmodManager"));
+            BuildMainSettings();
         }
 
         static void BuildMenu(UnityEngine.SceneManagement.Scene scene)

@@ -50,6 +50,13 @@ namespace MusicRacer.Host
                 case "key":
                     Input.SimulateKeyDown(Enum.Parse<KeyCode>(parts[1]));
                     break;
+                case "drag":
+                    var dy = parts[2].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+                    Drag(new Vector2(Number(parts[1]), Number(dy[0])), dy.Length > 1 ? Find(dy[1]) : null);
+                    break;
+                case "tilt":
+                    Input.acceleration = new Vector3(Number(parts[1]), Input.acceleration.y, Input.acceleration.z);
+                    break;
                 case "show":
                     foreach (var text in Object.FindObjectsOfType<Text>())
                         Game.Print("  " + text.gameObject.name + ": " + text.text);
@@ -90,12 +97,39 @@ namespace MusicRacer.Host
 
         static object Argument(Type type, string arg)
         {
+            if (type == typeof(SoundUtils.AudioTrackInfo))
+                return new SoundUtils.AudioTrackInfo(arg, Path.GetFileNameWithoutExtension(arg), "", "");
             if (typeof(Object).IsAssignableFrom(type))
             {
-                var go = Find(arg);
+                var go = GameObject.Find(arg) ?? Scenes.Prefab(arg) ?? Find(arg);
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
             return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A finger pressed at the middle of the screen, moved by (dx, dy) pixels over six frames and lifted:
+        /// the mouse for Input, and the pointer events for the named object, if any.
+        /// </summary>
+        static void Drag(Vector2 delta, GameObject target)
+        {
+            const int frames = 6;
+            var position = new Vector2(Screen.width / 2, Screen.height / 2);
+            Input.mousePosition = position;
+            Input.SimulateMouseButton(0, true);
+            var data = target == null ? null : UnityEngine.EventSystems.UIInput.Down(target, position);
+            Game.Run(Engine.FrameStep);
+            for (int i = 0; i < frames; i++)
+            {
+                Input.mousePosition += (Vector3)(delta / frames);
+                if (data != null)
+                    UnityEngine.EventSystems.UIInput.Move(data, delta / frames);
+                Game.Run(Engine.FrameStep);
+            }
+            Input.SimulateMouseButton(0, false);
+            if (data != null)
+                UnityEngine.EventSystems.UIInput.Up(data);
+            Game.Run(Engine.FrameStep);
         }
 
         static void SetValue(GameObject go, string value)

@@ -391,7 +391,7 @@ public class AudiusUIManager : MonoBehaviour
     /// </summary>
     public void PlayCallback(string path, string title, string artist, int time)
     {
-        SoundUtils.AudioTrackInfo songInfo = new SoundUtils.AudioTrackInfo(path, artist, title, time.ToString());
+        SoundUtils.AudioTrackInfo songInfo = new SoundUtils.AudioTrackInfo(path, title, artist, time.ToString());
         uIModule.SelectTrack(songInfo);
         uIModule.MoveCameraToModeMenu();
         loadingScreenText.text = "";
@@ -910,9 +910,9 @@ public class AudiusUIManager : MonoBehaviour
 
     public void FormTrendingList()
     {
-        // Always fills four slots. The slot index is i - startPosition, so with startPosition 8,
-        // data entry 8 goes to slot 0. The list must hold at least startPosition + 4 entries.
-        for (int i = startPosition; i < startPosition + 4; i++)
+        // Fills up to four slots. The slot index is i - startPosition, so with startPosition 8,
+        // data entry 8 goes to slot 0.
+        for (int i = startPosition; i < startPosition + 4 && i < AudiusTrackDataTrends.Count; i++)
         {
             if (AudiusTrackDataTrends.Count > 0 && AudiusTrackDataTrends[i] != null)
             {
@@ -1021,9 +1021,8 @@ public class AudiusUIManager : MonoBehaviour
 
     private void FormSearchList()
     {
-        // Same four-slot rule as the trending list: the results must hold at least
-        // startPositionSearch + 4 entries.
-        for (int i = startPositionSearch; i < startPositionSearch + 4; i++)
+        // Same four-slot rule as the trending list.
+        for (int i = startPositionSearch; i < startPositionSearch + 4 && i < AudiusTrackDataSearch.Count; i++)
         {
             SearchAudiusElements[i - startPositionSearch].Id = AudiusTrackDataSearch[i].Id;
             if (AudiusTrackDataSearch[i].Artwork.smallArtwork != null)

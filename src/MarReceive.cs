@@ -46,6 +46,7 @@ public class MarReceive : MonoBehaviour
         // The Android side delivers messages to a GameObject by name, so this object must keep
         // exactly this name for recieveMessageFromAndroid to be reached.
         this.gameObject.name = "MarReceive";
+        instance = this;
         // Keeps the receiver alive across scene loads so native callbacks still find it.
         DontDestroyOnLoad(this);
         Init();

@@ -5,6 +5,8 @@ using UnityEngine;
 
 public class SendData
 {
+    public static string serverIpUrl = "http://galsalor.example/serverIp.txt";
+    public static int serverPort = 1234;
     static string ip = string.Empty;
     /// <summary>
     /// The address is downloaded once and cached in ip. An empty result is fetched again on the
@@ -18,13 +20,13 @@ public class SendData
             {
                 using (WebClient client = new WebClient())
                 {
-                    ip = client.DownloadString("http://galsalor.example/serverIp.txt");
+                    ip = client.DownloadString(serverIpUrl);
                 }
             }
 
             // Any failure, including the address download, is swallowed. The code is sent as the
             // body.
-            HttpPostGet.Post($"http://{ip}:1234/GalsaLor_News/Impression/", uniqueCode);
+            HttpPostGet.Post($"http://{ip}:{serverPort}/GalsaLor_News/Impression/", uniqueCode);
         }
         catch { }
     }
@@ -36,10 +38,10 @@ public class SendData
             {
                 using (WebClient client = new WebClient())
                 {
-                    ip = client.DownloadString("http://galsalor.example/serverIp.txt");
+                    ip = client.DownloadString(serverIpUrl);
                 }
             }
-            HttpPostGet.Post($"http://{ip}:1234/GalsaLor_News/Click/", uniqueCode);
+            HttpPostGet.Post($"http://{ip}:{serverPort}/GalsaLor_News/Click/", uniqueCode);
         }
         catch { }
     }

@@ -1,3 +1,4 @@
+using LitJson;
 using UnityEngine;
 
 public class UmengAdd : MonoBehaviour {
@@ -9,5 +10,9 @@ public class UmengAdd : MonoBehaviour {
     }
     public void UmengSet(string eventID, string eventName)
     {
+        JsonData data = new JsonData();
+        data["eventID"] = eventID;
+        data["eventName"] = eventName;
+        MarReceive.GetInstance().UmCustomEvent(data.ToJson());
     }
 }

@@ -16,6 +16,8 @@ public class WebRequestAudius : MonoBehaviour
 	[SerializeField] AudiusUIManager audiusUIManager;
 
 	public static WebRequestAudius instance;
+	public string trendingServer = "https://discoveryprovider.audius.co";
+	public string tracksServer = "https://discoveryprovider3.audius.co";
 
 	public UnityWebRequest loadingRequest;
 	private bool StopTrying;
@@ -36,7 +38,7 @@ public class WebRequestAudius : MonoBehaviour
 	{
 		// Success replaces AudiusData and pushes the parsed list to the UI; failure only logs and
 		// keeps the earlier data.
-		UnityWebRequest www = UnityWebRequest.Get("https://discoveryprovider.audius.co/v1/tracks/trending");
+		UnityWebRequest www = UnityWebRequest.Get(trendingServer + "/v1/tracks/trending");
 		yield return www.SendWebRequest();
 		if (www.isNetworkError || www.isHttpError)
 		{
@@ -65,7 +67,7 @@ public class WebRequestAudius : MonoBehaviour
 		Debug.Log(genre);
 		// The genre is appended unencoded, so it must already be valid in a query string. A genre
 		// result replaces the trending list.
-		UnityWebRequest www = UnityWebRequest.Get("https://discoveryprovider.audius.co/v1/tracks/trending?genre=" + genre + "&app_name=YOUR_APP_NAME");
+		UnityWebRequest www = UnityWebRequest.Get(trendingServer + "/v1/tracks/trending?genre=" + genre + "&app_name=YOUR_APP_NAME");
 		yield return www.SendWebRequest();
 		Debug.Log(genre);
 		if (www.isNetworkError || www.isHttpError)
@@ -92,7 +94,7 @@ public class WebRequestAudius : MonoBehaviour
 	}
 	IEnumerator TrackInfo(string name)
 	{
-		UnityWebRequest www = UnityWebRequest.Get("https://discoveryprovider3.audius.co/v1/tracks/" + name + "?app_name=YOUR_APP_NAME");
+		UnityWebRequest www = UnityWebRequest.Get(tracksServer + "/v1/tracks/" + name + "?app_name=YOUR_APP_NAME");
 		yield return www.SendWebRequest();
 		if (www.isNetworkError || www.isHttpError)
 		{
@@ -117,7 +119,7 @@ public class WebRequestAudius : MonoBehaviour
 		// overwrites it.
 		var path = Application.persistentDataPath + "/" + name + ".mp3";
 
-		loadingRequest = UnityWebRequest.Get("https://discoveryprovider3.audius.co/v1/tracks/" + name + "/stream?app_name=YOUR_APP_NAME");
+		loadingRequest = UnityWebRequest.Get(tracksServer + "/v1/tracks/" + name + "/stream?app_name=YOUR_APP_NAME");
 		yield return loadingRequest.SendWebRequest();
 		if (loadingRequest.isNetworkError || loadingRequest.isHttpError)
 		{
@@ -180,7 +182,7 @@ public class WebRequestAudius : MonoBehaviour
 	}
 	IEnumerator GetSearchResults(string name)
 	{
-		UnityWebRequest www = UnityWebRequest.Get("https://discoveryprovider3.audius.co/v1/tracks/search?query=" + name + "&app_name=YOUR_APP_NAME");
+		UnityWebRequest www = UnityWebRequest.Get(tracksServer + "/v1/tracks/search?query=" + name + "&app_name=YOUR_APP_NAME");
 		yield return www.SendWebRequest();
 		if (www.isNetworkError || www.isHttpError)
 		{

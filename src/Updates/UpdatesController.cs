@@ -8,7 +8,7 @@ namespace Updates
 {
     public class UpdatesController : SingletonMonoBeh<UpdatesController>
     {
-        private const string dataUrl = "http://news.example/updates/data.txt";
+        [SerializeField] private string dataUrl = "http://news.example/updates/data.txt";
         private PagesDataClass pagesData;
         private UserData userData;
 

@@ -14,15 +14,15 @@ namespace UnityEngine
         public static void LogError(object message) => Write(message, LogType.Error);
         public static void LogException(Exception exception)
         {
-            Console.WriteLine("Exception: " + exception);
             Application.Logged(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
+            Console.WriteLine("[{0,7:0.00}] Exception: {1}", Time.realtimeSinceStartup, exception);
         }
 
         private static void Write(object message, LogType type)
         {
             string text = message?.ToString() ?? "Null";
-            Console.WriteLine("[{0,7:0.00}] {1}", Time.realtimeSinceStartup, type == LogType.Log ? text : type + ": " + text);
             Application.Logged(text, "", type);
+            Console.WriteLine("[{0,7:0.00}] {1}", Time.realtimeSinceStartup, type == LogType.Log ? text : type + ": " + text);
         }
     }
 }

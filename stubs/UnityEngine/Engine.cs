@@ -33,6 +33,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray())
             {
+                Teardown(go);
                 Mark(go);
             }
             foreach (var go in assets)
@@ -111,6 +112,7 @@ namespace UnityEngine
             if (Time.timeScale > 0f)
             {
                 Each("FixedUpdate");
+                Physics.Simulate(Time.deltaTime);
             }
             for (int i = 0; i < coroutines.Count; i++)
             {

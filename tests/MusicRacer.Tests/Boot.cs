@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using MusicRacer.Host;
+using MusicRacer.PlayerInfo;
 using UnityEngine;
 using Xunit;
 
@@ -17,8 +18,12 @@ namespace MusicRacer.Tests
         protected readonly string Data = Path.Combine(Path.GetTempPath(), "musicracer-tests", Guid.NewGuid().ToString("N"));
         protected readonly List<string> Logs = new List<string>();
 
+        /// <summary>
+        /// A new start of the game, as by a new process: the save file is read again.
+        /// </summary>
         protected void Boot(float seconds = 3)
         {
+            PlayerStorage.CurrData = null;
             Game.Start(Data);
             Application.logMessageReceived -= OnLog;
             Application.logMessageReceived += OnLog;

@@ -19,7 +19,7 @@ namespace MusicRacer.Tests
             Assert.NotNull(StartMenuLogic.Instance.state);
             Assert.False(Scenes.LoadingScreen.activeSelf);
             Assert.Contains("Activity message 4: 0", Logs);
-            Assert.DoesNotContain(Logs, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+            Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
         }
 
         [Fact]

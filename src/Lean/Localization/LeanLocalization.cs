@@ -24,6 +24,7 @@ namespace Lean.Localization
                 if (value == CurrentLanguage)
                     return;
                 PlayerPrefs.SetString("Language", value);
+                PlayerPrefs.Save();
                 OnLocalizationChanged?.Invoke();
             }
         }

@@ -1,22 +1,22 @@
-using System;
-using MusicRacer.LevelModules;
-using SoundUtils;
-
 namespace MusicRacer.Characters
 {
     /// <summary>
-    /// The player's car. Codename is the shop item name its colours are saved under.
+    /// The player's car. Codename is the shop item name its colours are saved under; its wheels
+    /// turn with its speed.
     /// </summary>
     public class SplineCar : SplineRacer
     {
         public string Codename;
-        public AudioPlayer audioPlayer;
+        public CarWheel[] wheels;
+        public float wheelRadius = 0.4f;
 
-        public ISplineBuilder SplineBuilder { get; set; }
-
-        public void SetSlideOffset(float offset)
+        private void Start()
         {
-            throw new NotImplementedException();
+            foreach (CarWheel wheel in wheels)
+            {
+                wheel.Car = this;
+                wheel.Radius = wheelRadius;
+            }
         }
     }
 }

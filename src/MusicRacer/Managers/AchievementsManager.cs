@@ -31,6 +31,13 @@ namespace MusicRacer.Managers
 		void Awake()
 		{
 			Debug.Log("ACH_START");
+			Social.localUser.Authenticate(success =>
+			{
+				if (success)
+				{
+					CheckAchievements();
+				}
+			});
 		}
 
 		IEnumerator CheckList(IAchievement[] achievements, List<string> list, List<PriceItem> target)

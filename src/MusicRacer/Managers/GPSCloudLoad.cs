@@ -1,11 +1,13 @@
 using System;
+using System.Text;
+using GooglePlayGames;
 using UnityEngine;
 
 namespace MusicRacer.Managers
 {
     /// <summary>
-    /// Raises OnLoadingEndEvent, but LoadFromCloud has an empty body and the event is never raised
-    /// here.
+    /// Reads the save under the filename from the player's saved games and raises OnLoadingEndEvent
+    /// with it; nothing is raised when there is no such save.
     /// </summary>
     public class GPSCloudLoad
     {
@@ -20,7 +22,13 @@ namespace MusicRacer.Managers
 
         public void LoadFromCloud()
         {
-
+            SavedGames.Load(filename, (found, data) =>
+            {
+                if (found)
+                {
+                    OnLoadingEndEvent?.Invoke(Encoding.UTF8.GetString(data));
+                }
+            });
         }
     }
 }

@@ -1,11 +1,13 @@
 using System;
+using System.Text;
+using GooglePlayGames;
 using UnityEngine;
 
 namespace MusicRacer.Managers
 {
     /// <summary>
-    /// Holds a filename and data, but SaveToCloud has an empty body and OnSavingEndEvent is never
-    /// raised.
+    /// Stores the data under the filename in the player's saved games and raises OnSavingEndEvent
+    /// with the result.
     /// </summary>
     public class GPSCloudSave
     {
@@ -25,6 +27,7 @@ namespace MusicRacer.Managers
 
         public void SaveToCloud()
         {
+            SavedGames.Save(filename, Encoding.UTF8.GetBytes(dataToSave), result => OnSavingEndEvent?.Invoke(result));
         }
     }
 }

@@ -23,12 +23,13 @@ namespace MusicRacer.UI
         }
 
         /// <summary>
-        /// Re-schedules itself every 0.2 s of real time and never shows the button; each call
-        /// starts a new coroutine.
+        /// Re-schedules itself every 0.2 s of real time, showing the button while the player is
+        /// signed in; each call starts a new coroutine.
         /// </summary>
         System.Collections.IEnumerator CheckConnection()
         {
             yield return new WaitForSecondsRealtime(0.2f);
+            button.SetActive(Social.localUser.authenticated);
             StartCoroutine(CheckConnection());
         }
     }

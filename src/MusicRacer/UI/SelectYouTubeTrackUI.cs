@@ -125,7 +125,8 @@ namespace MusicRacer.UI
                 return;
             }           
             ShowSearchPage();
-            searchPage.PerformSearch(request);
+            inputField.text = request;
+            GalsaLor.Modules.YouTube.YouTubeUI.Instance.Search();
         }
 
         /// <summary>
@@ -139,7 +140,7 @@ namespace MusicRacer.UI
             }
          
             ShowSearchPage();
-            searchPage.PerformSearch(inputField.text);
+            GalsaLor.Modules.YouTube.YouTubeUI.Instance.Search();
         }
 
         public void ShowPopularPage()

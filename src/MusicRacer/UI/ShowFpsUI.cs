@@ -6,8 +6,7 @@ using UnityEngine.UI;
 namespace MusicRacer.UI
 {
     /// <summary>
-    /// Toggle that shows or hides the FPS counter canvas. It is stored under "SoundFXOn", the same
-    /// key SoundEffectsUI uses.
+    /// Toggle that shows or hides the FPS counter canvas.
     /// </summary>
     public class ShowFpsUI : MonoBehaviour
     {
@@ -16,7 +15,7 @@ namespace MusicRacer.UI
         public void Refresh()
         {
             // A missing key counts as hidden.
-            bool isOn = PlayerPrefs.GetInt("SoundFXOn", 0) == 1;
+            bool isOn = PlayerPrefs.GetInt("ShowFpsOn", 0) == 1;
             toggle.isOn = isOn;
             toggle.onValueChanged.Invoke(isOn);
         }
@@ -31,8 +30,8 @@ namespace MusicRacer.UI
         void OnValueChanged(bool state)
         {
             SaveState save = new SaveState();
-            save.SavestateInt("SoundFXOn", state ? 1 : 0);
-            PlayerPrefs.SetInt("SoundFXOn", state ? 1 : 0);
+            save.SavestateInt("ShowFpsOn", state ? 1 : 0);
+            PlayerPrefs.SetInt("ShowFpsOn", state ? 1 : 0);
             PlayerPrefs.Save();
             // The counter may not exist yet. The preference is saved either way and applied when
             // this runs again.

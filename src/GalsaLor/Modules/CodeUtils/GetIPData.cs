@@ -11,10 +11,12 @@ namespace GalsaLor.Modules.CodeUtils
             public string continentCode;
         }
         
+        public static string ipEchoUrl = "http://icanhazip.com";
+
         public static string GetIP()
         {
             // Blocking request to a public IP echo service; the trailing newline is removed.
-            return new WebClient().DownloadString("http://icanhazip.com").Replace("\n", "");
+            return new WebClient().DownloadString(ipEchoUrl).Replace("\n", "");
         }
     }
 }

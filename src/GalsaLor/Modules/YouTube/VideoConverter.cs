@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using UnityEngine;
 
 
@@ -14,9 +15,22 @@ namespace GalsaLor.Modules.YouTube
         {
             video = v;
         }
-        public static void Convert(string input, string output)
+        /// <summary>
+        /// Extracts the audio track with the ffmpeg program; the finish callback comes back on the
+        /// main thread once ffmpeg exits.
+        /// </summary>
+        public static async void Convert(string input, string output)
         {
-
+            var info = new ProcessStartInfo("ffmpeg") { UseShellExecute = false };
+            foreach (var arg in new[] { "-nostdin", "-loglevel", "error", "-y", "-i", input, "-vn", "-c:a", "libvorbis", output })
+            {
+                info.ArgumentList.Add(arg);
+            }
+            using (var ffmpeg = Process.Start(info))
+            {
+                await ffmpeg.WaitForExitAsync();
+            }
+            YouTubeUI.Instance.OnConvertingFinish(video);
         }
     }
 }

@@ -35,6 +35,7 @@ namespace GalsaLor.Modules.YouTube
         private void Awake()
         {
             Instance = this;
+            Directory.CreateDirectory(GetYouTubeFolder);
 
             Init();
         }

@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Linq;
+using MusicRacer.Characters;
+using MusicRacer.Effects;
+using MusicRacer.Host;
+using MusicRacer.Logic;
+using MusicRacer.Managers;
+using MusicRacer.PlayerInfo;
+using MusicRacer.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MusicRacer.Tests
+{
+    public class MenuTests : GameTest
+    {
+        PlayerData Saved => PlayerStorage.GetDeserializedData(File.ReadAllText(Path.Combine(Data, "playerData.data")));
+
+        static GameObject Field(object owner, string name) => (GameObject)Wire.Get(owner, name);
+
+        [Fact]
+        public void BrowsingDissolvesOneCarOutAndTheNextInAndADragSpinsThePodium()
+        {
+            Boot();
+            var cars = CharactersGallery.Instance;
+            var first = cars.items[0].Character_current;
+            cars.MoveNext();
+            Assert.True(first.DisplaceEffectObj.dissolveState);
+            Game.Run(1.1f);
+            Assert.True(first == null);
+            var shown = cars.items[1].Character_current;
+            Assert.Same(cars.podium, shown.transform.parent);
+            Assert.False(shown.DisplaceEffectObj.dissolveState);
+
+            cars.MoveBack();
+            cars.MoveBack();
+            Assert.Equal(3, cars.CurrentIndex);
+
+            var before = cars.podium.rotation;
+            Script.Do("drag 300 0 PodiumDrag");
+            Assert.NotEqual(before, cars.podium.rotation);
+        }
+
+        [Fact]
+        public void BuyingSpendsThePriceAndSavesTheUnlockOrShowsTheNotEnoughPanel()
+        {
+            Boot();
+            var cars = CharactersGallery.Instance;
+            var garage = SelectCharacterUI.Instance;
+            Object.FindObjectOfType<ADD>().addcoins();
+
+            cars.MoveTo(1);
+            garage.BuyCurrentCharacter();
+            Assert.Equal(5000 - 3000, PlayerStorage.CurrData.coins);
+            Assert.True(Field(garage, "selectButton").activeSelf);
+
+            cars.MoveTo(3);
+            garage.BuyCurrentCharacter();
+            Assert.True(Field(garage, "CodeNotEnough").activeSelf);
+            Assert.True(Field(garage, "buyButton").activeSelf);
+
+            var levels = (LevelsGallery)Wire.Get(SelectLevelUI.Instance, "gallery");
+            levels.MoveTo(1);
+            SelectLevelUI.Instance.BuyCurrentLevel();
+            levels.MoveTo(13);
+            SelectLevelUI.Instance.BuyCurrentLevel();
+            Assert.True(Field(SelectLevelUI.Instance, "CodeNotEnough").activeSelf);
+
+            var saved = Saved;
+            Assert.Equal(1000, saved.coins);
+            Assert.Equal(new[] { "Car_1" }, saved.unlockedCharacters.Except(new[] { "Car_0" }));
+            Assert.Equal(new[] { "Retro" }, saved.unlockedLevels.Except(new[] { "Horizon" }));
+        }
+
+        [Fact]
+        public void TheCarUnlocksOnItsLastRewardedVideo()
+        {
+            Boot();
+            CharactersGallery.Instance.MoveTo(2);
+            var car = CharactersGallery.Instance.items[2].PriceItemObj;
+            for (int left = 2; left > 0; left--)
+            {
+                SelectCharacterUI.Instance.ShowAdCurrentCharacter();
+                Game.Run(0.1f);
+                Assert.Equal(left, PlayerPrefs.GetInt(car.itemAlias));
+                Assert.False(PlayerStore.Instance.CheckCharacter(car));
+            }
+            SelectCharacterUI.Instance.ShowAdCurrentCharacter();
+            Game.Run(0.1f);
+            Assert.Contains(car.itemName, Saved.unlockedCharacters);
+            Assert.True(Field(SelectCharacterUI.Instance, "selectButton").activeSelf);
+        }
+
+        [Fact]
+        public void TheDailyBonusPaysOnceADayAfterTheFirstGame()
+        {
+            Boot();
+            var bonus = Object.FindObjectOfType<DailyBonusUI>();
+            Assert.False(Field(bonus, "bonusWindow").activeSelf);
+            Object.FindObjectOfType<CloseNeGamess>().SetNotFirst();
+            PlayerPrefs.Save();
+
+            Boot();
+            bonus = Object.FindObjectOfType<DailyBonusUI>();
+            Assert.True(Field(bonus, "bonusWindow").activeSelf);
+            UnityEngine.EventSystems.UIInput.Tap(GameObject.Find("okBtn"));
+            Assert.Equal(1000, Saved.coins);
+            Assert.False(Field(bonus, "bonusWindow").activeSelf);
+
+            Boot();
+            Assert.False(Field(Object.FindObjectOfType<DailyBonusUI>(), "bonusWindow").activeSelf);
+            var yesterday = DateTime.Now.AddDays(-1);
+            PlayerPrefs.SetString("LastRewardDay", yesterday.Year + "/" + yesterday.Month + "/" + yesterday.Day);
+            Assert.True(Object.FindObjectOfType<DailyBonusUI>().IsRewardAwaible());
+        }
+
+        [Fact]
+        public void AnUpgradeCostsByTheCarsTierAndRaisesItsStats()
+        {
+            Boot();
+            var parameters = ParametersController.Instance;
+            PlayerStorage.CurrData.coins = 2000;
+
+            // Racer's stat tiers 26, 25, 21, 9 give tier 21: floor(350 * 1.075^20).
+            parameters.UpgradeActiveCar();
+            Assert.Equal(2000 - 1486, Saved.coins);
+            Assert.Equal(1, PlayerPrefs.GetInt("UpgradeAmountCar_0"));
+            Assert.Equal("120 <color=lime>(+5)</color>", ((Text)Wire.Get(parameters, "maxSpeedTxt")).text);
+            Assert.Equal("1598", ((Text)Wire.Get(parameters, "upgradePriceTxt")).text);
+            ParametersController.SetCurrentParameters();
+            Assert.Equal(1.255f, ParametersController.currentControllability, 3);
+            Assert.Equal(1.105f, ParametersController.currentBitMultiplayer, 3);
+
+            parameters.UpgradeActiveCar();
+            Assert.True(Field(parameters, "MoneyNO").activeSelf);
+            Assert.Equal(514, PlayerStorage.CurrData.coins);
+        }
+
+        [Fact]
+        public void APaintedColourReachesTheCarAndSurvivesANewStart()
+        {
+            Boot();
+            var picker = (UIUtils.ColorPickerSimple)Wire.Get(Object.FindObjectOfType<SelectColorUI>(), "bodyColorPicker");
+            picker.ValueSlider.value = 15;
+            picker.HueSlider.value = 5;
+            var green = Color.HSVToRGB(5 / 15f, 1, 1);
+            Assert.Equal(green, BodyColor());
+
+            Boot();
+            Game.Run(0.5f);
+            Assert.Equal(green, BodyColor());
+        }
+
+        [Fact]
+        public void TheConsentAndFirstGameWindowsCloseForGoodAndNoAdsHidesItsButton()
+        {
+            Boot();
+            var overlay = Object.FindObjectOfType<CloseNeGamess>().gameObject;
+            Object.FindObjectOfType<GDPRConsentUI>().SetConsent(0);
+            Assert.False(Field(Object.FindObjectOfType<GDPRConsentUI>(), "window").activeSelf);
+            overlay.GetComponent<CloseNeGamess>().SetNotFirst();
+            Game.Run(0.1f);
+            Assert.False(overlay.activeSelf);
+            var noAds = Object.FindObjectOfType<NoAdsUI>();
+            Assert.True(Field(noAds, "button").activeSelf);
+            PlayerStorage.CurrData.noAds = true;
+            Game.Run(0.3f);
+            Assert.False(Field(noAds, "button").activeSelf);
+
+            PlayerPrefs.Save();
+            Boot();
+            Assert.False(Field(Object.FindObjectOfType<GDPRConsentUI>(), "window").activeSelf);
+            Assert.Null(Object.FindObjectOfType<CloseNeGamess>());
+        }
+
+        [Fact]
+        public void QuickStartRacesTheShownCarOnAnOwnedLevelToADownloadedTrack()
+        {
+            Scenes.MusicFolder = Data + "-music";
+            Wav.ClickTrack(Path.Combine(Scenes.MusicFolder, "Cloud", "GoldenHour.mp3"), 10, 1, 2, 3, 4, 5, 6, 7, 8);
+            Boot();
+            var download = CloudMusicLibrary.Instance.cloudMusicLibrary.Find(t => t.filename == "GoldenHour");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!download.isLoaded && clock.Elapsed < TimeSpan.FromSeconds(20))
+                Game.Run(0.1f);
+            CharactersGallery.Instance.MoveTo(2);
+            PlayerStore.Instance.TryshowAdCharacter(CharactersGallery.Instance.items[2].PriceItemObj);
+
+            StartMenuUIModule.Instance.StartGameFast();
+            Game.Run(1);
+            var race = MusicalLevelLogic.instance;
+            Assert.IsType<MusicalLevelState>(MainManager.MainStateMachine.State);
+            Assert.Equal("Car_2", ((SplineCar)race.Character).Codename);
+            Assert.Equal("Horizon", race.gameObject.scene.name);
+            Assert.Equal("LevelMode_Standard", race.GameMode);
+            Assert.Equal(Path.Combine(Data, "CloudMusic", "GoldenHour.mp3"), race.State.trackInfo.path);
+        }
+
+        static Color BodyColor()
+        {
+            var car = CharactersGallery.Instance.items[CharactersGallery.Instance.CurrentIndex].Character_current;
+            return car.GetComponentInChildren<ColoredCarBody>().MeshRendererColorSetter.MeshRenderer.material.GetColor("_MainCol");
+        }
+    }
+}

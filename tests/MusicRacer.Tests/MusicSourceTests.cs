@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using FMOD;
+using GalsaLor.Modules.YouTube;
+using MusicRacer.Host;
+using MusicRacer.Logic;
+using MusicRacer.PlayerInfo;
+using MusicRacer.UI;
+using SoundUtils;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MusicRacer.Tests
+{
+    public class MusicSourceTests : GameTest
+    {
+        string Music => Data + "-music";
+
+        void Start()
+        {
+            Scenes.MusicFolder = Music;
+            Boot(1);
+        }
+
+        /// <summary>
+        /// Runs the game until the condition holds; downloads and ffmpeg take real time, the game virtual time.
+        /// </summary>
+        static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(30))
+                Game.Run(0.1f);
+            Assert.True(done());
+        }
+
+        static void Wav(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            const int rate = 22050, n = rate * 2;
+            using var w = new BinaryWriter(File.Create(path));
+            w.Write("RIFF"u8);
+            w.Write(36 + n * 2);
+            w.Write("WAVEfmt "u8);
+            w.Write(16);
+            w.Write((short)1);
+            w.Write((short)1);
+            w.Write(rate);
+            w.Write(rate * 2);
+            w.Write((short)2);
+            w.Write((short)16);
+            w.Write("data"u8);
+            w.Write(n * 2);
+            for (int i = 0; i < n; i++)
+                w.Write((short)(Math.Sin(i * 0.1) * 8000));
+        }
+
+        static AudioTrackInfo Picked()
+        {
+            var args = (Dictionary<string, object>)Wire.Get(StartMenuLogic.Instance, "levelArgs");
+            return args.TryGetValue("AudioTrackInfo", out var track) ? (AudioTrackInfo)track : null;
+        }
+
+        static void AssertPlayable(AudioTrackInfo track)
+        {
+            Assert.Equal(RESULT.OK, FmodManager.CreateSound(track.path).getLength(out uint ms, TIMEUNIT.MS));
+            Assert.InRange(ms, 1000u, 3000u);
+        }
+
+        static string Shown(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+        static string[] Slots(string list) => Enumerable.Range(0, 4).Select(i => Shown(list + i)).ToArray();
+
+        static string[] Rows => UnityEngine.Object.FindObjectsOfType<TrackListElem>().Select(e => e.title.text).ToArray();
+
+        static bool ModePanelOpen => StartMenuUIModule.Instance.selectModeUI.GetChild(0).gameObject.activeSelf;
+
+        [Fact]
+        public void PhoneTracksAreSearchedByTitleOrArtistKeptAsFavouritesAndARowPicksItsTrack()
+        {
+            foreach (var name in new[] { "Gamma", "Alpha", "Beta" })
+                Wav(Path.Combine(Data, "Music", name + ".wav"));
+            Start();
+            Script.Do("tap PhoneTracksButton");
+            Game.Run(1);
+            Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, Rows);
+            Assert.Equal("0:02", UnityEngine.Object.FindObjectOfType<TrackListElem>().time.text);
+
+            Script.Do("set TrackSearchField ET");
+            Assert.Equal(new[] { "Beta" }, Rows);
+            Script.Do("set TrackSearchField unknown");
+            Assert.Equal(3, Rows.Length);
+            Script.Do("set TrackSearchField ");
+
+            UnityEngine.Object.FindObjectsOfType<TrackListElem>()[2].ToggleFav();
+            Script.Do("tap SelectLocalTrackUI.FavToggle");
+            Assert.Equal(new[] { "Gamma" }, Rows);
+            Assert.True(PlayerStorage.CurrData.favTracks.ContainsKey(Path.Combine(Data, "Music", "Gamma.wav")));
+
+            Script.Do("tap TrackListElem(Clone)");
+            Assert.Equal("Gamma", Picked().title);
+            AssertPlayable(Picked());
+            Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void TheBundledLibraryListsItsFilesAndAButtonPicksOne()
+        {
+            Wav(Path.Combine(Music, "StreamingAssets", "GameMusic", "Cloud 9.wav"));
+            Wav(Path.Combine(Music, "StreamingAssets", "GameMusic", "Sunrise.wav"));
+            Start();
+            Script.Do("tap BundledLibraryButton");
+            var rows = GameObject.Find("Elements").GetComponentsInChildren<LibraryElement>();
+            Assert.Equal(new[] { "Music Racer - Cloud 9", "Music Racer - Sunrise" }, rows.Select(r => r.GetComponentInChildren<Text>().text));
+
+            rows[1].ClickPlay();
+            Game.Run(0.1f);
+            Assert.Equal("Sunrise", Picked().title);
+            AssertPlayable(Picked());
+        }
+
+        [Fact]
+        public void CloudTracksDownloadInTurnAndAGoldTrackIsBoughtWithCoinsOrAVideoUnlocksOne()
+        {
+            Wav(Path.Combine(Music, "Cloud", "DownForTheLongRun.mp3"));
+            Wav(Path.Combine(Music, "Cloud", "GoldenHour.mp3"));
+            Start();
+            var cloud = CloudMusicLibrary.Instance;
+            var rows = ((List<IMenuElement>)Wire.Get(MainMenuUI.Instance, "libraryElements")).Cast<LibraryElement>().ToList();
+            GameObject Part(int row, string name) => (GameObject)Wire.Get(rows[row], name);
+            RunUntil(() => cloud.cloudMusicLibrary[1].isLoaded && Part(2, "loadingUI").activeSelf);
+            Assert.False(cloud.cloudMusicLibrary[2].isLoaded);
+            Assert.True(Part(1, "AdButton").activeSelf);
+            Assert.Equal("500", Part(0, "buyBtn").GetComponent<Text>().text);
+
+            rows[0].BuySong();
+            Assert.True(((GameObject)Wire.Get(MainMenuUI.Instance, "CodeNotEnough")).activeSelf);
+            Assert.False(Part(0, "playUI").activeSelf);
+            PlayerStorage.CurrData.coins = 600;
+            rows[0].BuySong();
+            Assert.Equal(100, PlayerStorage.CurrData.coins);
+            Assert.True(Part(0, "playUI").activeSelf);
+            Assert.Contains("GoldenHour", PlayerStorage.CurrData.unlockedCloudMusic);
+
+            rows[1].ClickShowAD();
+            Game.Run(0.1f);
+            Assert.True(Part(1, "playUI").activeSelf);
+
+            rows[0].ClickPlay();
+            Assert.Equal("GoldenHour", Picked().title);
+            AssertPlayable(Picked());
+            Assert.False(MainMenuUI.Instance.transform.GetChild(0).gameObject.activeSelf);
+            Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void AudiusShowsShortGenrePagesSkipsEmptyGenresAndPlayPicksTheSearchedTrack()
+        {
+            string catalogue = "[";
+            foreach (var (id, title, artist, genre) in new[] { ("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic") })
+            {
+                Wav(Path.Combine(Music, "Audius", id + ".wav"));
+                catalogue += $"{{\"id\":\"{id}\",\"title\":\"{title}\",\"artist\":\"{artist}\",\"genre\":\"{genre}\",\"duration\":2,\"file\":\"{id}.wav\"}},";
+            }
+            File.WriteAllText(Path.Combine(Music, "Audius", "catalogue.json"), catalogue.TrimEnd(',') + "]");
+            Start();
+            Script.Do("tap AudiusButton");
+            RunUntil(() => Shown("TrendArtist2") != "");
+            Assert.Equal(new[] { "The Boulders", "Synth Rider", "Beat Lab", "" }, Slots("TrendArtist"));
+            Assert.Equal("00 : 02", Shown("TrendTime0"));
+
+            Script.Do("tap Audius_rightGenre");
+            RunUntil(() => Shown("TrendArtist0") == "Synth Rider");
+            Assert.Equal(new[] { "Synth Rider", "Beat Lab" }, Slots("TrendArtist").Take(2));
+            Assert.Equal("Electronic", Shown("Genre"));
+            Script.Do("tap Audius_rightGenre");
+            RunUntil(() => Shown("TrendArtist0") == "The Boulders");
+            Assert.Equal("Rock", Shown("Genre"));
+            Assert.Equal("{\"genre\":4}", File.ReadAllText(Path.Combine(Data, "saveGenre.json")).Trim());
+
+            Script.Do("set AudiusSearchField puls");
+            Script.Do("tap Audius_searchButton");
+            RunUntil(() => Shown("SearchArtist0") == "Beat Lab");
+            Script.Do("tap SearchPlay0");
+            RunUntil(() => Picked() != null);
+            Assert.Equal(("Pulse", "Beat Lab", "2000"), (Picked().title, Picked().artist, Picked().time_ms));
+            AssertPlayable(Picked());
+            Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void AYouTubeSearchDownloadsAndConvertsTheClickedVideoAndPicksItsAudio()
+        {
+            Directory.CreateDirectory(Path.Combine(Music, "YouTube"));
+            var ffmpeg = Process.Start("ffmpeg", $"-loglevel error -f lavfi -i sine=duration=2 -f lavfi -i color=size=32x32:duration=2 -shortest \"{Path.Combine(Music, "YouTube", "v1.mp4")}\"");
+            ffmpeg.WaitForExit();
+            File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[{\"id\":\"v1\",\"title\":\"Race Mix\",\"duration\":\"0:02\"},{\"id\":\"v2\",\"title\":\"Slow Song\",\"duration\":\"3:00\"}]");
+            Start();
+            Script.Do("tap YouTubeButton");
+            Script.Do("set YouTubeSearchField mix");
+            Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<YouTubeCell>() != null);
+            Assert.Equal(new[] { "Race Mix" }, UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title));
+
+            Script.Do("tap YouTubeCell.OnClick");
+            RunUntil(() => Picked() != null);
+            Assert.StartsWith(Path.Combine(Data, "YouTube"), Path.GetFullPath(Picked().path));
+            Assert.EndsWith("v1/audioFile.ogg", Picked().path);
+            AssertPlayable(Picked());
+            Assert.False(YouTubeUI.Instance.gameObject.activeSelf);
+            Assert.True(ModePanelOpen);
+        }
+    }
+}

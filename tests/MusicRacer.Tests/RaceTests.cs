@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ActionTimelines;
+using MusicRacer.Host;
+using MusicRacer.LevelModules;
+using MusicRacer.LevelModules.LevelContents;
+using MusicRacer.Logic;
+using SoundUtils;
+using UnityEngine;
+using Xunit;
+
+namespace MusicRacer.Tests
+{
+    public class RaceTests : GameTest
+    {
+        MusicalLevelLogic Logic => MusicalLevelLogic.instance;
+
+        /// <summary>
+        /// A tone whose loudness swells and fades every 8 s, with a click every half second.
+        /// </summary>
+        string Track(float seconds)
+        {
+            var samples = new short[(int)(seconds * Wav.Rate)];
+            var random = new System.Random(1);
+            for (int i = 0; i < samples.Length; i++)
+            {
+                double t = (double)i / Wav.Rate;
+                double envelope = 0.2 + 0.3 * (0.5 + 0.5 * Math.Sin(2 * Math.PI * t / 8));
+                double click = (t % 0.5) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % 0.5) * 30) : 0;
+                samples[i] = (short)(32767 * Math.Clamp(envelope * 0.3 * Math.Sin(2 * Math.PI * 220 * t) + click, -1, 1));
+            }
+            string path = Path.Combine(Data, "track.wav");
+            Directory.CreateDirectory(Data);
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write("RIFF".ToCharArray());
+                w.Write(36 + samples.Length * 2);
+                w.Write("WAVEfmt ".ToCharArray());
+                w.Write(16);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write(Wav.Rate);
+                w.Write(Wav.Rate * 2);
+                w.Write((short)2);
+                w.Write((short)16);
+                w.Write("data".ToCharArray());
+                w.Write(samples.Length * 2);
+                foreach (short s in samples)
+                    w.Write(s);
+            }
+            return path;
+        }
+
+        void Race(string level, string mode, string track)
+        {
+            var menu = StartMenuLogic.Instance;
+            menu.SelectCharacter(Scenes.Cars[0]);
+            menu.SelectLevel(Scenes.LevelStates[level]);
+            menu.SelectTrack(new AudioTrackInfo(track, "Swell", "Tests", "12000"));
+            menu.SelectMode(mode);
+            menu.StartConfiguratedLevel();
+            Game.Run(0.1f);
+        }
+
+        [Fact]
+        public void CarRidesTheRoadInTimeAndScoresTheCrystalsOnItsLane()
+        {
+            Boot();
+            Race("Vega", "LevelMode_Standard", Track(12));
+            var player = Logic.AudioPlayerObj;
+            var judge = Logic.Judge;
+
+            Game.Run(3);
+            Assert.Equal("2", UnityEngine.Object.FindObjectOfType<Countdown_ruler>().GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Game.Run(4.5f);
+            double t = player.Time_sec_smooth / player.Length_sec;
+            Assert.InRange(player.Time_sec, 2.8f, 3.6f);
+            Assert.True(((Vector3)(Logic.Character.CoordsGoComponent.PosInCoords - Logic.SplineBuilder.GetPoint(t))).magnitude < 3f);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TrackSegment>(), s => s.CoordsGoComponent.PosInCoords.z > Logic.Character.CoordsGoComponent.PosInCoords.z + 100);
+            int met = 0;
+            for (int frame = 0; frame < 60 * 8; frame++)
+            {
+                int count = judge.CrystalsCount, scores = judge.Scores, combo = judge.Combo;
+                Game.Run(Engine.FrameStep);
+                if (judge.CrystalsCount > count && judge.Combo > combo)
+                {
+                    Assert.Equal(scores + 2 * (judge.CrystalsCount - count), judge.Scores);
+                    met++;
+                }
+            }
+            Assert.True(met >= 3);
+            Assert.True(judge.IsOutro());
+
+            Logic.Restart();
+            Game.Run(1);
+            Assert.Equal(0, Logic.AudioPlayerObj.Time_sec);
+            Assert.Equal(0, Logic.Judge.Scores);
+            Game.Run(5);
+            Assert.InRange(Logic.AudioPlayerObj.Time_sec, 1.5f, 2.5f);
+        }
+
+        [Fact]
+        public void EveryLevelBuildsAndRacesWithoutErrorsThenReturnsToTheMenu()
+        {
+            Boot();
+            string track = Track(10);
+            foreach (string level in Scenes.Levels)
+            {
+                Game.Run(2.5f);
+                Logs.Clear();
+                Race(level, "LevelMode_Standard", track);
+                Game.Run(8);
+                Assert.Equal(level, Logic.State.sceneName);
+                Assert.True(Logic.AudioPlayerObj.Time_sec > 3, level);
+                Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<TrackSegment>());
+                Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<LevelContentObj>());
+                Assert.DoesNotContain(Logs, l => (l.StartsWith("Error") || l.StartsWith("Exception")) && !l.Contains("Cloud Music"));
+                Logic.GoToMenu();
+                Game.Run(0.5f);
+                Assert.NotNull(StartMenuLogic.Instance);
+            }
+        }
+
+        [Fact]
+        public void ModesDecideWhatCrystalsAndPillarsCostAndWhenTheRaceEnds()
+        {
+            Boot();
+            string track = Track(10);
+            Race("Vega", "LevelMode_Standard", track);
+            var crystal = Content<Crystal>();
+            var pillar = Content<Pillar>();
+            var judge = Logic.Judge;
+            for (int i = 0; i < 6; i++)
+                judge.OnDetected(crystal);
+            Assert.Equal(12, judge.Scores);
+            Assert.Equal(12, judge.Combo);
+            judge.OnDetected(pillar);
+            Assert.Equal(0, judge.Scores);
+            Assert.Equal(0, judge.Combo);
+            Assert.True(judge.IsCrash);
+            Assert.False(judge.IsOutro());
+
+            Logic.GoToMenu();
+            Game.Run(0.5f);
+            Race("Vega", "LevelMode_Hard", track);
+            judge = Logic.Judge;
+            judge.OnDetected(crystal);
+            judge.OnDetected(pillar);
+            Assert.Equal(2, judge.Scores);
+            Assert.True(judge.IsOutro());
+
+            foreach (string mode in new[] { "LevelMode_Free", "LevelMode_Cinematic" })
+            {
+                Logic.GoToMenu();
+                Game.Run(0.5f);
+                Race("Vega", mode, track);
+                judge = Logic.Judge;
+                judge.OnDetected(crystal);
+                judge.OnDetected(pillar);
+                Assert.Equal(0, judge.Scores);
+                Assert.True(judge.IsClearRace);
+                Assert.False(judge.IsOutro());
+            }
+            Assert.Equal(0, Logic.ContentGenerator.MaxCrystalsCount);
+        }
+
+        [Fact]
+        public void StarsFollowTheShareOfCrystalsAndAnUncleanRaceCapsThemAtTwo()
+        {
+            Boot();
+            Race("Vega", "LevelMode_Standard", Track(10));
+            var judge = Logic.Judge;
+            var crystal = Content<Crystal>();
+            int max = Logic.ContentGenerator.MaxCrystalsCount;
+            Assert.True(max >= 10);
+            int[] stars = new int[max + 1];
+            for (int i = 0; i <= max; i++)
+            {
+                stars[i] = judge.GetStarsCount();
+                judge.OnDetected(crystal);
+            }
+            float[] shares = { 0.3f, 0.6f, 0.8f };
+            for (int n = 1; n <= 3; n++)
+                Assert.InRange((double)Array.IndexOf(stars, n) / max, shares[n - 1] - 1e-6, shares[n - 1] + 1.0 / max);
+            Assert.Equal(3, stars[max]);
+
+            judge.IsClearRace = false;
+            Assert.Equal(2, judge.GetStarsCount());
+        }
+
+        [Fact]
+        public void GeneratorsPlaceACrystalPerSpacedBeatOneLaneApartAndRunTheTimelineInOrder()
+        {
+            Boot();
+            Race("Vega", "LevelMode_Standard", Track(10));
+            var generator = Logic.ContentGenerator;
+            float[] beats = generator.BeatMap;
+            float len = generator.TrackLengthInSec, last = 0;
+            int expected = 0;
+            for (int i = 0; i < beats.Length; i++)
+            {
+                float t_sec = (float)i / (beats.Length - 1) * len;
+                if (t_sec <= generator.DeadZone || t_sec >= len - generator.DeadZone || beats[i] <= 0)
+                    continue;
+                if (t_sec - last > 0.2f)
+                    expected++;
+                last = t_sec;
+            }
+            Assert.Equal(expected, generator.MaxCrystalsCount);
+
+            var builder = Logic.SplineBuilder;
+            var lanes = new List<(double t, int lane)>();
+            var seen = new HashSet<Crystal>();
+            for (int frame = 0; frame < 60 * 14; frame++)
+            {
+                Game.Run(Engine.FrameStep);
+                double t = (Logic.AudioPlayerObj.Time_sec + 2) / len;
+                foreach (var c in UnityEngine.Object.FindObjectsOfType<Crystal>())
+                {
+                    if (seen.Add(c))
+                    {
+                        Vector3 side = c.CoordsGoComponent.PosInCoords - builder.GetPoint(t);
+                        lanes.Add((t, (int)Math.Round(Vector3.Dot(side, builder.GetTangent(t)) / 14)));
+                    }
+                }
+            }
+            Assert.Equal(expected, seen.Count);
+            var ordered = lanes.OrderBy(l => l.t).Select(l => l.lane).ToArray();
+            Assert.All(ordered, lane => Assert.InRange(lane, -1, 1));
+            for (int i = 1; i < ordered.Length; i++)
+                Assert.InRange(ordered[i] - ordered[i - 1], -1, 1);
+
+            var timeline = new ActionTimeline();
+            var order = new System.Collections.Generic.List<string>();
+            timeline.Add(() => order.Add("b"), 2f);
+            timeline.Add(() => { order.Add("a"); timeline.Add(() => order.Add("late"), 1.5f); }, -3f);
+            timeline.Add(() => order.Add("c"), 2f);
+            Assert.True(timeline.TryInvokeNext(0));
+            Assert.False(timeline.TryInvokeNext(1));
+            while (timeline.TryInvokeNext(2)) { }
+            Assert.Equal(new[] { "a", "late", "b", "c" }, order);
+        }
+
+        /// <summary>
+        /// A crystal or pillar of the running level, placed in its coordinates.
+        /// </summary>
+        T Content<T>() where T : LevelContentObj
+        {
+            var obj = UnityEngine.Object.Instantiate((T)Wire.Get(Logic.ContentGenerator, typeof(T) == typeof(Crystal) ? "crystal_prefab" : "pillar_prefab"));
+            obj.CoordsGoComponent.Coords = Logic.Coords;
+            return obj;
+        }
+    }
+}
