@@ -175,7 +175,7 @@ namespace MusicRacer.Host
                 else if (f.FieldType == typeof(TetraGrid))
                 {
                     var grid = Wire.Add<TetraGrid>("TetraGrid");
-                    Wire.Set(grid, "cell_prefab", ContentPrefab<Transform>("TetraCell").gameObject);
+                    Wire.Set(grid, "cell_prefab", Engine.CreatePrefab("TetraCell", cell => Model(cell, new Vector3(4, 4, 4))));
                     f.SetValue(logic, grid);
                 }
                 else if (f.FieldType == typeof(Waveflow))
@@ -276,8 +276,6 @@ namespace MusicRacer.Host
             contentPrefabs[key] = prefab;
             return prefab;
         }
-
-        static T ContentPrefab<T>(string name) where T : UnityEngine.Object => (T)ContentPrefab(typeof(T), name);
 
         /// <summary>
         /// A car: the SplineCar with its coordinates, a model with body and four wheels, the

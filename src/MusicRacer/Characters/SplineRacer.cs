@@ -54,7 +54,7 @@ namespace MusicRacer.Characters
             slideTarget = Mathf.Clamp(offset, slideMin, slideMax);
         }
 
-        protected virtual void Update()
+        private void Update()
         {
             if (SplineBuilder == null)
                 return;
