@@ -24,20 +24,20 @@ namespace MusicRacer.Host
         static partial void BuildServices()
         {
             string newsRoot = Path.Combine(Application.persistentDataPath, "NewsServer");
-            if (news == null || news.Root != newsRoot)
+            if (news == null || news.Folder != newsRoot)
             {
                 news?.Dispose();
                 news = new NewsServer(newsRoot);
             }
-            SendData.serverIpUrl = news.Url + "serverIp.txt";
+            SendData.serverIpUrl = news.Url + "/serverIp.txt";
             SendData.serverPort = news.Port;
-            GetIPData.ipEchoUrl = news.Url + "ip";
+            GetIPData.ipEchoUrl = news.Url + "/ip";
 
             BuildCloudSave();
             BuildAchievements();
 
             var updates = Wire.Add<UpdatesController>("UpdatesController");
-            Wire.Set(updates, "dataUrl", news.Url + "updates/data.txt");
+            Wire.Set(updates, "dataUrl", news.Url + "/updates/data.txt");
             Wire.Set(updates, "pagePrefab", Engine.CreatePrefab("Page", BuildPage).GetComponent<Page>());
 
             Wire.Add<reyvInit>("reyvInit");

@@ -1,17 +1,16 @@
-// Stand-in for the Audius API (trending by genre, search, track info, stream): an HttpListener on 127.0.0.1 over a catalogue folder (catalogue.json, the audio files, <id>.png artwork).
+// Stand-in for the Audius API (trending by genre, search, track info, stream), on 127.0.0.1, over a catalogue folder: catalogue.json ([{id, title, artist, genre, duration (s), file}]), the audio files, <id>.png artwork.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using CloudFiles;
 using Newtonsoft.Json;
 
 namespace AudiusApi
 {
-    public class AudiusServer
+    public class AudiusServer : FileServer
     {
         private class Entry
         {
@@ -23,84 +22,44 @@ namespace AudiusApi
             public string file;
         }
 
-        private readonly HttpListener listener = new HttpListener();
-
-        /// <summary>The folder of catalogue.json ([{id, title, artist, genre, duration (s), file}]) and the files.</summary>
-        public string Folder { get; set; }
-
-        public string Url { get; }
-
-        public AudiusServer(int port = 0)
+        protected override void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            Task.Run(Serve);
-        }
-
-        private async Task Serve()
-        {
-            while (listener.IsListening)
-            {
-                var context = await listener.GetContextAsync();
-                try
-                {
-                    Answer(context);
-                }
-                catch (Exception)
-                {
-                    context.Response.StatusCode = 500;
-                }
-                context.Response.Close();
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            var request = context.Request;
             string[] parts = request.Url.AbsolutePath.Trim('/').Split('/');
             var catalogue = Catalogue();
             if (parts.Length == 2 && parts[0] == "artwork")
             {
-                SendFile(context.Response, Path.Combine(Folder, parts[1]));
+                SendFile(response, Path.Combine(Folder, parts[1]));
                 return;
             }
             if (parts.Length < 3 || parts[0] != "v1" || parts[1] != "tracks")
             {
-                context.Response.StatusCode = 404;
+                response.StatusCode = 404;
                 return;
             }
             if (parts[2] == "trending")
             {
                 string genre = request.QueryString["genre"];
-                SendJson(context.Response, catalogue.Where(e => genre == null || string.Equals(e.genre, genre, StringComparison.OrdinalIgnoreCase)).Select(Track).ToList());
+                SendJson(response, catalogue.Where(e => genre == null || string.Equals(e.genre, genre, StringComparison.OrdinalIgnoreCase)).Select(Track).ToList());
                 return;
             }
             if (parts[2] == "search")
             {
                 string query = request.QueryString["query"] ?? "";
-                SendJson(context.Response, catalogue.Where(e => Has(e.title, query) || Has(e.artist, query)).Select(Track).ToList());
+                SendJson(response, catalogue.Where(e => Has(e.title, query) || Has(e.artist, query)).Select(Track).ToList());
                 return;
             }
             var entry = catalogue.FirstOrDefault(e => e.id == parts[2]);
             if (entry == null)
             {
-                context.Response.StatusCode = 404;
+                response.StatusCode = 404;
             }
             else if (parts.Length == 4 && parts[3] == "stream")
             {
-                SendFile(context.Response, Path.Combine(Folder, entry.file));
+                SendFile(response, Path.Combine(Folder, entry.file));
             }
             else
             {
-                SendJson(context.Response, Track(entry));
+                SendJson(response, Track(entry));
             }
         }
 
@@ -133,20 +92,7 @@ namespace AudiusApi
         {
             byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new Dictionary<string, object> { ["data"] = data }));
             response.ContentType = "application/json";
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
-        }
-
-        private static void SendFile(HttpListenerResponse response, string path)
-        {
-            if (!File.Exists(path))
-            {
-                response.StatusCode = 404;
-                return;
-            }
-            byte[] body = File.ReadAllBytes(path);
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
+            Send(response, body);
         }
     }
 }

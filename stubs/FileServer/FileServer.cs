@@ -1,4 +1,4 @@
-// Stand-in for the server the cloud tracks are downloaded from: an HttpListener on 127.0.0.1 that serves the files of a folder by name.
+// Stand-in for the server the cloud tracks are downloaded from: an HttpListener on a free port of 127.0.0.1 that serves the files of a folder; the other stand-in servers answer through it.
 using System;
 using System.IO;
 using System.Net;
@@ -7,24 +7,22 @@ using System.Threading.Tasks;
 
 namespace CloudFiles
 {
-    public class FileServer
+    public class FileServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
 
         public string Folder { get; set; }
 
-        public string Url { get; }
+        public int Port { get; }
 
-        public FileServer(int port = 0)
+        public string Url => "http://127.0.0.1:" + Port;
+
+        public FileServer()
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             listener.Prefixes.Add(Url + "/");
             listener.Start();
             Task.Run(Serve);
@@ -34,20 +32,18 @@ namespace CloudFiles
         {
             while (listener.IsListening)
             {
-                var context = await listener.GetContextAsync();
+                HttpListenerContext context;
                 try
                 {
-                    string path = Path.Combine(Folder, Path.GetFileName(Uri.UnescapeDataString(context.Request.Url.AbsolutePath)));
-                    if (File.Exists(path))
-                    {
-                        byte[] body = File.ReadAllBytes(path);
-                        context.Response.ContentLength64 = body.Length;
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                    }
-                    else
-                    {
-                        context.Response.StatusCode = 404;
-                    }
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context.Request, context.Response);
                 }
                 catch (Exception)
                 {
@@ -56,5 +52,30 @@ namespace CloudFiles
                 context.Response.Close();
             }
         }
+
+        protected virtual void Answer(HttpListenerRequest request, HttpListenerResponse response)
+        {
+            SendFile(response, Path.Combine(Folder, Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/')));
+        }
+
+        protected static void SendFile(HttpListenerResponse response, string path)
+        {
+            if (File.Exists(path))
+            {
+                Send(response, File.ReadAllBytes(path));
+            }
+            else
+            {
+                response.StatusCode = 404;
+            }
+        }
+
+        protected static void Send(HttpListenerResponse response, byte[] body)
+        {
+            response.ContentLength64 = body.Length;
+            response.OutputStream.Write(body, 0, body.Length);
+        }
+
+        public void Dispose() => listener.Close();
     }
 }

@@ -37,27 +37,6 @@ namespace MusicRacer.Tests
             Assert.True(done());
         }
 
-        static void Wav(string path)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            const int rate = 22050, n = rate * 2;
-            using var w = new BinaryWriter(File.Create(path));
-            w.Write("RIFF"u8);
-            w.Write(36 + n * 2);
-            w.Write("WAVEfmt "u8);
-            w.Write(16);
-            w.Write((short)1);
-            w.Write((short)1);
-            w.Write(rate);
-            w.Write(rate * 2);
-            w.Write((short)2);
-            w.Write((short)16);
-            w.Write("data"u8);
-            w.Write(n * 2);
-            for (int i = 0; i < n; i++)
-                w.Write((short)(Math.Sin(i * 0.1) * 8000));
-        }
-
         static AudioTrackInfo Picked()
         {
             var args = (Dictionary<string, object>)Wire.Get(StartMenuLogic.Instance, "levelArgs");
@@ -82,7 +61,7 @@ namespace MusicRacer.Tests
         public void PhoneTracksAreSearchedByTitleOrArtistKeptAsFavouritesAndARowPicksItsTrack()
         {
             foreach (var name in new[] { "Gamma", "Alpha", "Beta" })
-                Wav(Path.Combine(Data, "Music", name + ".wav"));
+                Wav.ClickTrack(Path.Combine(Data, "Music", name + ".wav"), 2, 1);
             Start();
             Script.Do("tap PhoneTracksButton");
             Game.Run(1);
@@ -109,8 +88,8 @@ namespace MusicRacer.Tests
         [Fact]
         public void TheBundledLibraryListsItsFilesAndAButtonPicksOne()
         {
-            Wav(Path.Combine(Music, "StreamingAssets", "GameMusic", "Cloud 9.wav"));
-            Wav(Path.Combine(Music, "StreamingAssets", "GameMusic", "Sunrise.wav"));
+            Wav.ClickTrack(Path.Combine(Music, "StreamingAssets", "GameMusic", "Cloud 9.wav"), 2, 1);
+            Wav.ClickTrack(Path.Combine(Music, "StreamingAssets", "GameMusic", "Sunrise.wav"), 2, 1);
             Start();
             Script.Do("tap BundledLibraryButton");
             var rows = GameObject.Find("Elements").GetComponentsInChildren<LibraryElement>();
@@ -125,8 +104,8 @@ namespace MusicRacer.Tests
         [Fact]
         public void CloudTracksDownloadInTurnAndAGoldTrackIsBoughtWithCoinsOrAVideoUnlocksOne()
         {
-            Wav(Path.Combine(Music, "Cloud", "DownForTheLongRun.mp3"));
-            Wav(Path.Combine(Music, "Cloud", "GoldenHour.mp3"));
+            Wav.ClickTrack(Path.Combine(Music, "Cloud", "DownForTheLongRun.mp3"), 2, 1);
+            Wav.ClickTrack(Path.Combine(Music, "Cloud", "GoldenHour.mp3"), 2, 1);
             Start();
             var cloud = CloudMusicLibrary.Instance;
             var rows = ((List<IMenuElement>)Wire.Get(MainMenuUI.Instance, "libraryElements")).Cast<LibraryElement>().ToList();
@@ -162,7 +141,7 @@ namespace MusicRacer.Tests
             string catalogue = "[";
             foreach (var (id, title, artist, genre) in new[] { ("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic") })
             {
-                Wav(Path.Combine(Music, "Audius", id + ".wav"));
+                Wav.ClickTrack(Path.Combine(Music, "Audius", id + ".wav"), 2, 1);
                 catalogue += $"{{\"id\":\"{id}\",\"title\":\"{title}\",\"artist\":\"{artist}\",\"genre\":\"{genre}\",\"duration\":2,\"file\":\"{id}.wav\"}},";
             }
             File.WriteAllText(Path.Combine(Music, "Audius", "catalogue.json"), catalogue.TrimEnd(',') + "]");

@@ -31,26 +31,7 @@ namespace MusicRacer.Tests
                 double click = (t % 0.5) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % 0.5) * 30) : 0;
                 samples[i] = (short)(32767 * Math.Clamp(envelope * 0.3 * Math.Sin(2 * Math.PI * 220 * t) + click, -1, 1));
             }
-            string path = Path.Combine(Data, "track.wav");
-            Directory.CreateDirectory(Data);
-            using (var w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write("RIFF".ToCharArray());
-                w.Write(36 + samples.Length * 2);
-                w.Write("WAVEfmt ".ToCharArray());
-                w.Write(16);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write(Wav.Rate);
-                w.Write(Wav.Rate * 2);
-                w.Write((short)2);
-                w.Write((short)16);
-                w.Write("data".ToCharArray());
-                w.Write(samples.Length * 2);
-                foreach (short s in samples)
-                    w.Write(s);
-            }
-            return path;
+            return Wav.Write(Path.Combine(Data, "track.wav"), samples);
         }
 
         void Race(string level, string mode, string track)

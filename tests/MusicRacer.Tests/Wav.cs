@@ -4,7 +4,7 @@ using System.IO;
 namespace MusicRacer.Tests
 {
     /// <summary>
-    /// Writes 16-bit mono WAV files for the tests: a short click at each given second over silence.
+    /// Writes 16-bit mono WAV files for the tests, such as a short click at each given second over silence.
     /// </summary>
     public static class Wav
     {
@@ -20,6 +20,11 @@ namespace MusicRacer.Tests
                 for (int i = 0; i < Rate / 30 && start + i < samples.Length; i++)
                     samples[start + i] = (short)(random.Next(-20000, 20000) * (1 - i / (Rate / 30f)));
             }
+            return Write(path, samples);
+        }
+
+        public static string Write(string path, short[] samples)
+        {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (var w = new BinaryWriter(File.Create(path)))
             {
