@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ActionTimelines;
 using MusicRacer.Host;
 using MusicRacer.LevelModules;
 using MusicRacer.LevelModules.LevelContents;
@@ -172,7 +171,7 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
-        public void GeneratorsPlaceACrystalPerSpacedBeatOneLaneApartAndRunTheTimelineInOrder()
+        public void GeneratorsPlaceACrystalPerSpacedBeatOneLaneApart()
         {
             Boot();
             Race("Vega", "LevelMode_Standard", Track(10));
@@ -212,16 +211,6 @@ namespace MusicRacer.Tests
             Assert.All(ordered, lane => Assert.InRange(lane, -1, 1));
             for (int i = 1; i < ordered.Length; i++)
                 Assert.InRange(ordered[i] - ordered[i - 1], -1, 1);
-
-            var timeline = new ActionTimeline();
-            var order = new System.Collections.Generic.List<string>();
-            timeline.Add(() => order.Add("b"), 2f);
-            timeline.Add(() => { order.Add("a"); timeline.Add(() => order.Add("late"), 1.5f); }, -3f);
-            timeline.Add(() => order.Add("c"), 2f);
-            Assert.True(timeline.TryInvokeNext(0));
-            Assert.False(timeline.TryInvokeNext(1));
-            while (timeline.TryInvokeNext(2)) { }
-            Assert.Equal(new[] { "a", "late", "b", "c" }, order);
         }
 
         /// <summary>

@@ -17,13 +17,12 @@ namespace MusicRacer.Tests
             timeline.Add(() => ran.Add("c"), 3f);
             timeline.Add(() => { ran.Add("a"); timeline.Add(() => ran.Add("added"), 0.5f); }, 1f);
             timeline.Add(() => ran.Add("b"), 2f);
+            timeline.Add(() => ran.Add("b2"), 2f);
 
             Assert.True(timeline.TryInvokeNext(2.5f));
             Assert.Equal(new[] { "a" }, ran);
-            Assert.True(timeline.TryInvokeNext(2.5f));
-            Assert.True(timeline.TryInvokeNext(2.5f));
-            Assert.False(timeline.TryInvokeNext(2.5f));
-            Assert.Equal(new[] { "a", "added", "b" }, ran);
+            while (timeline.TryInvokeNext(2.5f)) { }
+            Assert.Equal(new[] { "a", "added", "b", "b2" }, ran);
         }
 
         [Fact]
