@@ -16,6 +16,7 @@ namespace FMOD
         public RESULT createSound(string name, MODE mode, out Sound sound)
         {
             sound = default;
+            name = UnityEngine.Networking.WebFetch.LocalPath(name) ?? name;
             if (!File.Exists(name))
             {
                 return RESULT.ERR_FILE_NOTFOUND;

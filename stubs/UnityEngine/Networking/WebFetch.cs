@@ -47,7 +47,7 @@ namespace UnityEngine.Networking
             });
         }
 
-        static string LocalPath(string url)
+        internal static string LocalPath(string url)
         {
             if (url.StartsWith("jar:file://"))
             {
