@@ -88,7 +88,7 @@ namespace UnityEngine.SceneManagement
                 building = null;
                 Engine.EndBuild();
             }
-            sceneLoaded?.Invoke(new Scene(scene), mode);
+            Raise(() => sceneLoaded?.Invoke(new Scene(scene), mode));
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
@@ -132,7 +132,22 @@ namespace UnityEngine.SceneManagement
             {
                 Engine.DestroyNow(root);
             }
-            sceneUnloaded?.Invoke(new Scene(scene));
+            Raise(() => sceneUnloaded?.Invoke(new Scene(scene)));
+        }
+
+        /// <summary>
+        /// The engine raises the scene events itself: a handler's exception is logged, as Unity does.
+        /// </summary>
+        private static void Raise(Action raise)
+        {
+            try
+            {
+                raise();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         public static Scene GetSceneByName(string name) => new Scene(scenes.FindLast(s => s.loaded && s.name == name));
