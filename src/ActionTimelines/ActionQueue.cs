@@ -9,24 +9,11 @@ namespace ActionTimelines
     public class ActionQueue
     {
         private readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
-        private readonly int capacity;
         private readonly int perUpdate;
 
         public ActionQueue(int capacity, int perUpdate)
         {
-            this.capacity = capacity;
             this.perUpdate = perUpdate;
-        }
-
-        /// <summary>
-        /// Returns false, dropping the action, when the queue already holds capacity actions.
-        /// </summary>
-        public bool Add(Action action)
-        {
-            if (actions.Count >= capacity)
-                return false;
-            actions.Enqueue(action);
-            return true;
         }
 
         /// <summary>

@@ -61,11 +61,6 @@ namespace SoundUtils
 
         public float Volume
         {
-            get
-            {
-                _channel.getVolume(out float volume);
-                return volume;
-            }
             set => _channel.setVolume(value);
         }
 

@@ -88,12 +88,6 @@ namespace FMOD
             return Result;
         }
 
-        public RESULT getVolume(out float volume)
-        {
-            volume = Valid ? data.Volume : 0f;
-            return Result;
-        }
-
         public RESULT stop()
         {
             if (Valid)

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => bools[StringToHash(name)] = true;
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
-        public bool GetBool(string name) => bools.TryGetValue(StringToHash(name), out bool v) && v;
         public void Play(int stateNameHash, int layer, float normalizedTime) { }
     }
 }

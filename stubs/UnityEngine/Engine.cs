@@ -27,7 +27,6 @@ namespace UnityEngine
         private static int prefabDepth;
 
         public static string StreamingAssetsPath { get => Application.streamingAssetsPath; set => Application.streamingAssetsPath = value; }
-        public static string DataPath { get => Application.dataPath; set => Application.dataPath = value; }
 
         public static void Reset(string persistentDataPath)
         {
@@ -160,8 +159,6 @@ namespace UnityEngine
         }
 
         public static void SendApplicationPause(bool paused) => SendAll("OnApplicationPause", paused);
-
-        public static void SendApplicationFocus(bool focused) => SendAll("OnApplicationFocus", focused);
 
         private static void SendAll(string method, bool value)
         {

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal SceneData sceneData;
         internal bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Return, Escape, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow, Menu }
+    public enum KeyCode { Return, Escape, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow, Menu }
 
     public static class Input
     {

@@ -27,9 +27,6 @@ namespace UnityEngine
         public static object FromJson(string json, Type type) =>
             string.IsNullOrEmpty(json) ? null : Read(JObject.Parse(json), type, null);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
-            Read(JObject.Parse(json), objectToOverwrite.GetType(), objectToOverwrite);
-
         static JToken Write(object value, Type type)
         {
             if (type.IsEnum)

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public class Object
     {

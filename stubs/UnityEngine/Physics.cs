@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Collide }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, VelocityChange }
 
     public abstract class Collider : Component
     {
-        public abstract Bounds bounds { get; }
-
         internal abstract bool OverlapsBox(Vector3 center, Vector3 half, Quaternion rotation);
 
         internal abstract bool OverlapsCapsule(Vector3 a, Vector3 b, float radius);
@@ -22,7 +20,6 @@ namespace UnityEngine
         [SerializeField] Vector3 m_Center;
         [SerializeField] Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Size; set => m_Size = value; }
 
         Vector3 WorldCenter => transform.TransformPoint(m_Center);
@@ -36,7 +33,7 @@ namespace UnityEngine
             }
         }
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {

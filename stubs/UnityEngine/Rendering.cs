@@ -6,7 +6,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Camera : Behaviour
     {
@@ -54,7 +54,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => properties[Shader.PropertyToID(name)] = value;
         public void SetFloat(int nameID, float value) => properties[nameID] = value;
-        public float GetFloat(string name) => properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (float)v : 0f;
         public void SetColor(string name, Color value) => properties[Shader.PropertyToID(name)] = value;
         public void SetColor(int nameID, Color value) => properties[nameID] = value;
         public Color GetColor(string name) => properties.TryGetValue(Shader.PropertyToID(name), out object v) ? (Color)v : default;
@@ -198,17 +197,6 @@ namespace UnityEngine
             }
         }
 
-        public void Clear()
-        {
-            verts = new Vector3[0];
-            norms = new Vector3[0];
-            uvs = new Vector2[0];
-            cols = new Color[0];
-            tans = new Vector4[0];
-            tris = new int[0];
-            bounds = default;
-        }
-
         public void RecalculateBounds()
         {
             if (verts.Length == 0)
@@ -222,19 +210,6 @@ namespace UnityEngine
                 box.Encapsulate(v);
             }
             bounds = box;
-        }
-
-        public void RecalculateNormals()
-        {
-            var sum = new Vector3[verts.Length];
-            for (int i = 0; i + 2 < tris.Length; i += 3)
-            {
-                Vector3 face = Vector3.Cross(verts[tris[i + 1]] - verts[tris[i]], verts[tris[i + 2]] - verts[tris[i]]);
-                sum[tris[i]] += face;
-                sum[tris[i + 1]] += face;
-                sum[tris[i + 2]] += face;
-            }
-            norms = Array.ConvertAll(sum, n => n.normalized);
         }
     }
 
@@ -256,7 +231,6 @@ namespace UnityEngine
         }
 
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
-        public Color[] GetPixels() => (Color[])Pixels().Clone();
         public void Apply() { }
         public byte[] EncodeToPNG() => Png.Encode(width, height, Pixels());
 

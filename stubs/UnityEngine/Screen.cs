@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Screen: a 1080x1920 phone screen that keeps the values set on it.
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 
     public static class SleepTimeout
     {

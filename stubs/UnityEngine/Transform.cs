@@ -30,7 +30,6 @@ namespace UnityEngine
             set => m_LocalRotation = parentNode == null ? value : Quaternion.Inverse(parentNode.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentNode == null ? m_LocalScale : Vector3.Scale(parentNode.lossyScale, m_LocalScale);
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;

@@ -3,7 +3,6 @@ namespace MusicRacer.PlayerInfo
     public enum ItemType
     {
         Character,
-        Level,
-        Music
+        Level
     }
 }
