@@ -15,6 +15,7 @@ namespace MusicRacer.Host
         static SplineCarUIModule BuildCarUIModule()
         {
             Game.Watch("race camera", () => RaceModule == null ? null : ((StateMachines.StateMachine)Wire.Get(RaceModule, "stateMachine"))?.State?.GetType().Name);
+            Game.Watch("race car", () => RaceModule == null || RaceModule.SplineCarObj == null ? null : RaceModule.SplineCarObj.Codename);
             Game.Watch("car lane offset", () => RaceModule == null || RaceModule.SplineCarObj == null ? null : Wire.Get(RaceModule.SplineCarObj, "slideTarget").ToString());
             return Engine.CreatePrefab("SplineCarUIModule", root =>
             {

@@ -199,6 +199,24 @@ namespace MusicRacer.Tests
             Assert.Equal(Path.Combine(Data, "CloudMusic", "GoldenHour.mp3"), race.State.trackInfo.path);
         }
 
+        [Fact]
+        public void ANewPlayerRacesFromTheLevelsPathWithTheDefaultCarWithoutVisitingTheGarage()
+        {
+            Scenes.MusicFolder = Data + "-music";
+            Wav.ClickTrack(Path.Combine(Scenes.MusicFolder, "Cloud", "GoldenHour.mp3"), 10, 1, 2, 3, 4);
+            Boot();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!CloudMusicLibrary.Instance.cloudMusicLibrary[0].isLoaded && clock.Elapsed < TimeSpan.FromSeconds(20))
+                Game.Run(0.1f);
+
+            SelectLevelUI.Instance.SelectCurrentLevel();
+            CloudMusicLibrary.Instance.ClickMusicElement(0);
+            SelectModeUI.Instance.SelectMode("LevelMode_Standard");
+            StartMenuUIModule.Instance.RunRace();
+            Game.Run(1);
+            Assert.Equal("Car_0", ((SplineCar)MusicalLevelLogic.instance.Character).Codename);
+        }
+
         static Color BodyColor()
         {
             var car = CharactersGallery.Instance.items[CharactersGallery.Instance.CurrentIndex].Character_current;

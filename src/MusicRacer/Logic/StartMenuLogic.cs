@@ -147,6 +147,7 @@ namespace MusicRacer.Logic
             {
                 levelArgs[key] = value;
             }
+            QuickNavigation.Instance.UpdateInfo();
         }
     }
 }

@@ -149,6 +149,12 @@ namespace MusicRacer.UI
             characterGallery.MoveTo(index);
         }
 
+        public void SelectPreviousCharacter()
+        {
+            int index = PlayerPrefs.GetInt("LastSelectedCharacter", 0);
+            uiModule.SelectCharacter(characterGallery.items[index].Character_prefab);
+        }
+
         private void Awake()
         {
             // Subscribed before MoveToLastSelectedCharacter so the first MoveTo refreshes the

@@ -42,7 +42,7 @@ namespace MusicRacer.UI
 
         void Start()
         {
-            // The previous level, track and mode are restored before the camera moves home.
+            // The previous car, level, track and mode are restored before the camera moves home.
             SelectPrevious();
             MoveCameraToHome();
             AppodealAdManager.CountFreq();
@@ -167,6 +167,7 @@ namespace MusicRacer.UI
 
         public void SelectPrevious()
         {
+            SingletonMonoBeh<SelectCharacterUI>.Instance.SelectPreviousCharacter();
             SingletonMonoBeh<SelectLevelUI>.Instance.SelectPreviousLevel();
             logic.SelectLastTrack();
             logic.SelectLastMode();
