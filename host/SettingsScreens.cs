@@ -21,8 +21,6 @@ namespace MusicRacer.Host
     /// </summary>
     public static partial class Scenes
     {
-        static readonly string[] Languages = { "English", "Russian" };
-
         // The phrases in the order of the per-language files in Localization/ (LanguageSaverLoader's format).
         static readonly string[] TextPhrases =
         {
@@ -36,17 +34,19 @@ namespace MusicRacer.Host
         static partial void BuildMainSettings()
         {
             var localization = Wire.Add<LeanLocalization>("LeanLocalization");
+            string folder = Path.Combine(AppContext.BaseDirectory, "Localization");
+            var languages = Directory.GetFiles(folder, "*.txt").Select(Path.GetFileNameWithoutExtension).ToArray();
             foreach (var name in TextPhrases)
             {
                 var phrase = new LeanPhrase { Name = name };
-                foreach (var language in Languages)
+                foreach (var language in languages)
                     phrase.AddTranslation(language);
                 localization.Phrases.Add(phrase);
             }
             // The phrases whose translation is an asset (a flag sprite, a font) come after the texts.
             var flag = new LeanPhrase { Name = "FLAG" };
             var font = new LeanPhrase { Name = "FONT" };
-            foreach (var language in Languages)
+            foreach (var language in languages)
             {
                 flag.AddTranslation(language).Object = Named(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), "Flag_" + language);
                 font.AddTranslation(language).Object = Named(new Font(), "Font_" + language);
@@ -54,7 +54,7 @@ namespace MusicRacer.Host
             localization.Phrases.Add(flag);
             localization.Phrases.Add(font);
             var phrases = localization.gameObject.AddComponent<LanguageSaverLoader>();
-            phrases.path = Path.Combine(AppContext.BaseDirectory, "Localization");
+            phrases.path = folder;
             phrases.Load();
 
             var fpsCounter = Wire.Add<Canvas>("FPSCounter");

@@ -85,6 +85,12 @@ namespace MusicRacer.Tests
         {
             Boot();
             Assert.Equal(("Quality", "LANGUAGE"), (TextOf("QualityUILabel"), TextOf("LanguageCaption")));
+            var phrases = UnityEngine.Object.FindObjectOfType<LeanLocalization>().Phrases;
+            for (int i = 0; i < GameObject.Find("LanguageDropdown").GetComponent<Dropdown>().options.Count; i++)
+            {
+                Script.Do("set LanguageDropdown " + i);
+                Assert.All(phrases, p => Assert.True(LeanLocalization.GetTranslation(p.Name) is { } t && (!string.IsNullOrEmpty(t.Text) || t.Object != null), LeanLocalization.CurrentLanguage + " " + p.Name));
+            }
 
             Script.Do("set LanguageDropdown 1");
             Assert.Equal(("Качество", "Русский", "Низкое"), (TextOf("QualityUILabel"), TextOf("LanguageCaption"), LeanLocalization.GetTranslation("LOW").Text));
