@@ -7,17 +7,16 @@ using System;
 public static class ArrayUtils
 {
     /// <summary>
-    /// Mixes length and values as floats, then truncates. Example: [1, 2] gives 2, then 35, then
-    /// 597.
+    /// Mixes length and each value's bits, times 17 per value; the int wraps on overflow.
     /// </summary>
     public static int GetHash(float[] arr)
     {
-        float r = arr.Length;
+        int r = arr.Length;
         for (int i = 0; i < arr.Length; i++)
         {
-            r = r * 17 + arr[i];
+            r = r * 17 + arr[i].GetHashCode();
         }
-        return (int)r;
+        return r;
     }
 
     /// <summary>

@@ -96,6 +96,18 @@ public class ReviveScreenUI : MonoBehaviour
 
     private void Update()
     {
+        if (isTimerActive)
+        {
+            countDownTimer -= Time.unscaledDeltaTime;
+            if (countDownTimer <= 0)
+            {
+                HideScreen();
+            }
+            else
+            {
+                countDownLabel.text = Mathf.CeilToInt(countDownTimer).ToString();
+            }
+        }
     }
 
     private void Revive()

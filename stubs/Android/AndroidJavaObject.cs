@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's AndroidJavaObject and AndroidJavaClass: calls go by reflection to the C# stand-in of the named Java class.
-// Rule: a Java class is a Stubs class marked [AndroidStandIns.JavaClass("java.class.Name")]; its public static methods/fields answer CallStatic/GetStatic, an object's public instance methods answer Call (matched by name and argument count); AndroidJavaObject arguments arrive as the stand-in object they wrap (currentActivity is an AndroidStandIns.Activity), and a result asked for as AndroidJavaObject is wrapped.
+// Rule: a Java class is a Stubs class marked [AndroidStandIns.JavaClass("java.class.Name")]; new AndroidJavaObject(className, args) calls its constructor, its public static methods/fields answer CallStatic/GetStatic, an object's public instance methods answer Call (matched by name and argument count); AndroidJavaObject arguments arrive as the stand-in object they wrap (currentActivity is an AndroidStandIns.Activity), and a result asked for as AndroidJavaObject is wrapped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,12 @@ namespace UnityEngine
             this.target = target;
         }
 
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            type = AndroidJavaClass.Find(className);
+            target = Activator.CreateInstance(type, Unwrap(args));
+        }
+
         public void Call(string methodName, params object[] args)
         {
             Invoke(target, methodName, args);
@@ -48,8 +54,12 @@ namespace UnityEngine
             {
                 throw new AndroidJavaException("java.lang.NoSuchMethodError: " + type.Name + "." + methodName);
             }
-            var unwrapped = args.Select(a => a is AndroidJavaObject j ? j.target : a).ToArray();
-            return method.Invoke(self, BindingFlags.DoNotWrapExceptions, null, unwrapped, null);
+            return method.Invoke(self, BindingFlags.DoNotWrapExceptions, null, Unwrap(args), null);
+        }
+
+        private static object[] Unwrap(object[] args)
+        {
+            return args.Select(a => a is AndroidJavaObject j ? j.target : a).ToArray();
         }
 
         protected T Read<T>(string fieldName)
@@ -95,7 +105,7 @@ namespace UnityEngine
             return Read<T>(fieldName);
         }
 
-        private static Type Find(string className)
+        internal static Type Find(string className)
         {
             standIns ??= typeof(AndroidJavaClass).Assembly.GetTypes()
                 .Where(t => t.GetCustomAttribute<JavaClassAttribute>() != null)

@@ -35,5 +35,12 @@ namespace AndroidStandIns
         {
             return false;
         }
+
+        public void startActivity(Intent intent)
+        {
+            var target = intent.Extras.TryGetValue(Intent.EXTRA_INTENT, out var inner) ? (Intent)inner : intent;
+            string file = target.Extras.TryGetValue(Intent.EXTRA_STREAM, out var uri) ? ((Uri)uri).Path : null;
+            Debug.Log("Activity starts " + intent.Action + ": " + target.Action + " " + target.Type + " " + file + (System.IO.File.Exists(file) ? " (exists)" : " (missing)"));
+        }
     }
 }

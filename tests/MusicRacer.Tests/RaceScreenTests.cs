@@ -131,6 +131,24 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
+        public void AReviveLeftAloneCountsDownFiveToOneAndClosesIntoTheEndScreen()
+        {
+            StartRace("LevelMode_Hard");
+            var revive = ReviveScreenUI.instance;
+            for (int i = 0; i < 400 && !revive.isScreenShown; i++)
+                Game.Run(0.05f);
+            var label = (UnityEngine.UI.Text)Wire.Get(revive, "countDownLabel");
+            Game.Run(0.1f);
+            Assert.Equal("5", label.text);
+            Game.Run(4);
+            Assert.Equal("1", label.text);
+            Assert.False(Module.EndScreenUIObj.endScreenIsShown);
+            Game.Run(1);
+            Assert.False(revive.isScreenShown);
+            Assert.True(Module.EndScreenUIObj.endScreenIsShown);
+        }
+
+        [Fact]
         public void CinematicHidesTheHudAndADragOrbitsTheCamera()
         {
             StartRace("LevelMode_Cinematic");

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using ActionTimelines;
 using CoordinatesAnchor;
 using MathUtilsUnity;
+using MusicRacer.LevelModules;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +44,22 @@ namespace MusicRacer.Tests
             Assert.Equal(1, shifts);
             Assert.Equal((-3500d, 0d, 0d), (coords.Offset.x, coords.Offset.y, coords.Offset.z));
             Assert.Equal(new Vector3(0, 0, 0), coords.CoordsPosToScene(new Vector3d(3500, 0, 0)));
+        }
+
+        [Fact]
+        public void TheRoadSeedIsOneForATrackAndDiffersBetweenTracks()
+        {
+            int Seed(float[] amplitudes)
+            {
+                var builder = new GameObject("road").AddComponent<OffsettedSplineBuilder>();
+                builder.GeneratePoints(amplitudes);
+                return builder.GetSeed();
+            }
+            var track = Enumerable.Range(0, 1500).Select(i => 0.5f + 0.4f * System.MathF.Sin(i * 0.03f)).ToArray();
+            var other = track.Select((a, i) => i == 1000 ? a + 0.01f : a).ToArray();
+
+            Assert.Equal(Seed(track), Seed(track.ToArray()));
+            Assert.NotEqual(Seed(track), Seed(other));
         }
     }
 }

@@ -77,6 +77,17 @@ namespace  MusicRacer.UI.Modules.SplineCarModules
 
 		public void ShareLastScreenshot()
 		{
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+				AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<string>("ACTION_SEND"));
+				intent.Call<AndroidJavaObject>("setType", "image/png");
+				AndroidJavaObject uri = new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", "file://" + lastSavedScreenshotPath);
+				intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uri);
+				AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intent, "Share");
+				AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+				activity.Call("startActivity", chooser);
+			}
 		}
 
 		// Update is called once per frame
