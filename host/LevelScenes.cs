@@ -115,6 +115,7 @@ namespace MusicRacer.Host
             Cars.Add(Car("Car_1", new Vector3(2.4f, 0.8f, 5f), 0.5f));
             Cars.Add(Car("Car_2", new Vector3(2.2f, 0.9f, 4.5f), 0.45f));
             Cars.Add(Car("Car_3", new Vector3(2.6f, 0.7f, 5.5f), 0.5f));
+            Cars.Add(Car("Car_4", new Vector3(2.8f, 0.8f, 5.8f), 0.55f));
         }
 
         /// <summary>

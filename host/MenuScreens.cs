@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using CloudFiles;
 using MusicRacer.Characters;
 using MusicRacer.Effects;
 using MusicRacer.Logic;
@@ -24,7 +26,12 @@ namespace MusicRacer.Host
             ("Car_1", "Cruiser", 3000, "140", "100", 1.4f, 1.5f, 0),
             ("Car_2", "Thunder", 0, "150", "110", 1.5f, 2f, 3),
             ("Car_3", "Phantom", 20000, "190", "150", 2f, 3f, 0),
+            ("Car_4", "Volt", 0, "210", "170", 2.5f, 4f, 0),
         };
+
+        // The car sold for money, through its limited offer; the offer file is served from <data>/DonationServer/.
+        const string DonationCar = "Car_4";
+        static FileServer donationServer;
 
         // itemName (the level), alias shown, cost, unlocked by a rewarded video
         static readonly (string name, string alias, int cost, bool video)[] LevelShop =
@@ -137,6 +144,11 @@ namespace MusicRacer.Host
                 Wire.Set(entry, "priceItem", item);
                 Wire.Set(entry, "showDelay", 0.3f);
                 Wire.Set(entry, "destroyDelay", 1f);
+                if (item.itemName == DonationCar)
+                {
+                    Wire.Set(entry, "isOnlyDonationItem", true);
+                    Wire.Set(entry, "dontationItem", DonationOffer(menu.selectCharacterUI));
+                }
                 return entry;
             }).ToList();
 
@@ -164,6 +176,26 @@ namespace MusicRacer.Host
             Wire.Set(colors, "bodyColorPicker", ColorPicker("Body", menu.selectCharacterUI));
             Wire.Set(colors, "diskColorPicker", ColorPicker("Disk", menu.selectCharacterUI));
             Wire.Blanks(colors);
+        }
+
+        /// <summary>
+        /// The limited offer, with its offer file active and ending in 30 days unless the served folder has one.
+        /// </summary>
+        static DonationItem DonationOffer(Transform parent)
+        {
+            donationServer ??= new FileServer();
+            donationServer.Folder = Path.Combine(Application.persistentDataPath, "DonationServer");
+            string file = Path.Combine(donationServer.Folder, "cybertruck-data.txt");
+            if (!File.Exists(file))
+            {
+                var lastDay = System.DateTime.Now.AddDays(30);
+                Directory.CreateDirectory(donationServer.Folder);
+                File.WriteAllText(file, JsonUtility.ToJson(new DonationItem.DonateDataClass { isActive = true, year = lastDay.Year, month = lastDay.Month, day = lastDay.Day }));
+            }
+            var offer = Wire.Add<DonationItem>("DonationItem", parent);
+            Wire.Set(offer, "dataUrl", donationServer.Url + "/cybertruck-data.txt");
+            Wire.Set(offer, "_isLimitedOffer", true);
+            return offer;
         }
 
         static ColoredPartLabel ColorLabel(string name, Transform parent)

@@ -1,8 +1,11 @@
+using System;
+using System.Globalization;
 using MusicRacer.PlayerInfo;
+using MusicRacer.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class DonateUI : MonoBehaviour
+public class DonateUI : PayListener
 {
     private static DonateUI _instance;
 
@@ -22,6 +25,11 @@ public class DonateUI : MonoBehaviour
     public GameObject Getmoney;
     public Text[] priceText;
     public GameObject windowPanel;
+
+    private void Awake()
+    {
+        MarReceive.instance.initPayListener(this);
+    }
 
     #region UI
     public void OpenUI()
@@ -53,6 +61,27 @@ public class DonateUI : MonoBehaviour
 
     public void ClickOnDonate(int ID)
     {
+        var item = DonationCar(ID.ToString());
+        // The price goes to the billing in cents: "2.99$" asks 299.
+        int price = (int)Math.Round(decimal.Parse(item.DonationItem.priceText.Trim('$'), CultureInfo.InvariantCulture) * 100);
+        MarReceive.instance.Pay(price, ID.ToString(), item.PriceItemObj.itemAlias, item.PriceItemObj.itemName);
+    }
+
+    public override void PayResult(int code, string productId, string orderId)
+    {
+        var item = DonationCar(productId);
+        if (code != MarReceive.SendAndroid.payOK || item == null)
+        {
+            return;
+        }
+        PlayerStore.Instance.TryshowAdCharacter(item.PriceItemObj);
+        MarReceive.instance.setPropDeliveredComplete(orderId);
+        SelectCharacterUI.Instance.UpdateCharacterStoreInfo();
+    }
+
+    private static CharacterGalleryItem DonationCar(string productId)
+    {
+        return CharactersGallery.Instance.items.Find(i => i.IsDonationItem && i.DonationItem.DonateID.ToString() == productId);
     }
 
     public void Restore()

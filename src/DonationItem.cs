@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
@@ -13,6 +14,10 @@ public class DonationItem : MonoBehaviour
 
     [SerializeField]
     private int donateID = 4;
+    public int DonateID
+    {
+        get { return donateID; }
+    }
 
     [SerializeField]
     private string dataUrl = @"http://donations.example/cybertruck-data.txt";
@@ -86,12 +91,23 @@ public class DonationItem : MonoBehaviour
 
     public IEnumerator Init()
     {
-        yield return null;
+        using (UnityWebRequest request = UnityWebRequest.Get(dataUrl))
+        {
+            yield return request.SendWebRequest();
+            if (request.isNetworkError || request.isHttpError)
+            {
+                Debug.Log(request.error);
+                yield break;
+            }
+            loadedData = JsonUtility.FromJson<DonateDataClass>(request.downloadHandler.text);
+        }
+        lastSalesDay = new DateTime(loadedData.year, loadedData.month, loadedData.day);
+        _loadedTime = DateTime.Now;
     }
 
     public void Buy()
     {
-
+        DonateUI.instance.ClickOnDonate(donateID);
     }
 
     public void BuildLimitDate()

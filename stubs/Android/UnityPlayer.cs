@@ -1,4 +1,7 @@
-// Stand-in for the Android side's com.unity3d.player.UnityPlayer and the game's activity: logs the bridge messages; no ad is ever available.
+// Stand-in for the Android side's com.unity3d.player.UnityPlayer and the game's activity: logs the bridge messages; no ad is ever available; billing answers each Pay unpaid, back to the MarReceive object on the next frame.
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace AndroidStandIns
@@ -14,6 +17,10 @@ namespace AndroidStandIns
         public void ReciveMessageFromUnity(int type, string message)
         {
             Debug.Log("Activity message " + type + ": " + message);
+            if (type == 2)
+            {
+                AnswerPay(message);
+            }
         }
 
         public bool getBigNativeFlag()
@@ -34,6 +41,23 @@ namespace AndroidStandIns
         public bool isSupportExit()
         {
             return false;
+        }
+
+        /// <summary>The payResult billing answers with: unpaid, unless a test sets the game's paid code.</summary>
+        public static int PayResultCode = -1;
+
+        private static void AnswerPay(string order)
+        {
+            var result = new JObject { ["payResult"] = PayResultCode, ["productId"] = JObject.Parse(order)["ProductId"], ["orderId"] = Guid.NewGuid().ToString("N") };
+            string answer = new JObject { ["type"] = 5, ["msg"] = result.ToString(Formatting.None) }.ToString(Formatting.None);
+            Debug.Log("Activity pay answer: " + answer);
+            Engine.Post(() =>
+            {
+                foreach (var component in GameObject.Find("MarReceive").components)
+                {
+                    component.GetType().GetMethod("recieveMessageFromAndroid")?.Invoke(component, new object[] { answer });
+                }
+            });
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the server the cloud tracks are downloaded from: an HttpListener on a free port of 127.0.0.1 that serves the files of a folder; the other stand-in servers answer through it.
+// Stand-in for the server the cloud tracks are downloaded from, and the one the donation offer is read from: an HttpListener on a free port of 127.0.0.1 that serves the files of a folder; the other stand-in servers answer through it.
 using System;
 using System.IO;
 using System.Net;

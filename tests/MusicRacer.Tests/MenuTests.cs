@@ -25,6 +25,7 @@ namespace MusicRacer.Tests
         public void BrowsingDissolvesOneCarOutAndTheNextInAndADragSpinsThePodium()
         {
             Boot();
+            LoadedDonationCar();
             var cars = CharactersGallery.Instance;
             var first = cars.items[0].Character_current;
             cars.MoveNext();
@@ -37,7 +38,7 @@ namespace MusicRacer.Tests
 
             cars.MoveBack();
             cars.MoveBack();
-            Assert.Equal(3, cars.CurrentIndex);
+            Assert.Equal(4, cars.CurrentIndex);
 
             var before = cars.podium.rotation;
             Script.Do("drag 300 0 PodiumDrag");
@@ -197,6 +198,50 @@ namespace MusicRacer.Tests
             Assert.Equal("Horizon", race.gameObject.scene.name);
             Assert.Equal("LevelMode_Standard", race.GameMode);
             Assert.Equal(Path.Combine(Data, "CloudMusic", "GoldenHour.mp3"), race.State.trackInfo.path);
+        }
+
+        [Fact]
+        public void TheDonationCarShowsWhileItsOfferRunsAndOnlyAPaidAnswerUnlocksIt()
+        {
+            Boot();
+            var cars = CharactersGallery.Instance;
+            var car = LoadedDonationCar();
+            cars.MoveBack();
+            Assert.Equal(4, cars.CurrentIndex);
+            Assert.Equal("2.99$", ((Text)Wire.Get(SelectCharacterUI.Instance, "costLabel")).text);
+
+            SelectCharacterUI.Instance.BuyCurrentCharacter();
+            Game.Run(0.1f);
+            Assert.Contains("Activity message 2: {\"Price\":299,\"ProductId\":\"4\",\"ProductName\":\"Volt\",\"ProductDesc\":\"Car_4\"}", Logs);
+            Assert.False(PlayerStore.Instance.CheckCharacter(car.PriceItemObj));
+            Assert.DoesNotContain(Logs, l => l.StartsWith("Activity message 7"));
+
+            AndroidStandIns.Activity.PayResultCode = MarReceive.SendAndroid.payOK;
+            try
+            {
+                SelectCharacterUI.Instance.BuyCurrentCharacter();
+                Game.Run(0.1f);
+            }
+            finally
+            {
+                AndroidStandIns.Activity.PayResultCode = -1;
+            }
+            Assert.Contains(car.PriceItemObj.itemName, Saved.unlockedCharacters);
+            Assert.True(Field(SelectCharacterUI.Instance, "selectButton").activeSelf);
+            string order = Logs.Single(l => l.StartsWith("Activity message 7: ")).Substring(20);
+            Assert.Contains("\\\"orderId\\\":\\\"" + order + "\\\"", Logs.Last(l => l.StartsWith("Activity pay answer")));
+        }
+
+        /// <summary>
+        /// Runs until the donation car's offer, active and dated ahead on a fresh data folder, is loaded.
+        /// </summary>
+        static CharacterGalleryItem LoadedDonationCar()
+        {
+            var car = CharactersGallery.Instance.items[4];
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!car.DonationItem.isAvailable && clock.Elapsed < TimeSpan.FromSeconds(10))
+                Game.Run(0.1f);
+            return car;
         }
 
         static Color BodyColor()
