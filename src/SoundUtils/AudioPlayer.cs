@@ -68,7 +68,7 @@ namespace SoundUtils
         {
             _channel.stop();
             _sound = sound;
-            sound.getDefaults(out _rate);
+            sound.getDefaults(out _rate, out _);
             RuntimeManager.Instance.coreSystem.playSound(sound, default, true, out _channel);
             _waiting = false;
             _held = false;

@@ -100,20 +100,40 @@ namespace SoundUtils
 
         private static float[] ReadMono(Sound sound)
         {
-            sound.getFormat(out int channels);
+            sound.getFormat(out SOUND_TYPE type, out SOUND_FORMAT format, out int channels, out int bits);
             sound.getLength(out uint length, TIMEUNIT.PCM);
-            var samples = new float[length * channels];
+            int bytes = bits / 8;
+            var data = new byte[length * channels * bytes];
             sound.seekData(0);
-            sound.readData(samples, out uint read);
+            sound.readData(data, out uint read);
             var mono = new float[length];
             for (int i = 0; i < mono.Length; i++)
             {
                 for (int c = 0; c < channels; c++)
                 {
-                    mono[i] += samples[i * channels + c] / channels;
+                    mono[i] += Sample(data, (i * channels + c) * bytes, format) / channels;
                 }
             }
             return mono;
+        }
+
+        private static float Sample(byte[] data, int at, SOUND_FORMAT format)
+        {
+            switch (format)
+            {
+                case SOUND_FORMAT.PCM8:
+                    return (sbyte)data[at] / 128f;
+                case SOUND_FORMAT.PCM16:
+                    return BitConverter.ToInt16(data, at) / 32768f;
+                case SOUND_FORMAT.PCM24:
+                    return (data[at] << 8 | data[at + 1] << 16 | data[at + 2] << 24) / 2147483648f;
+                case SOUND_FORMAT.PCM32:
+                    return BitConverter.ToInt32(data, at) / 2147483648f;
+                case SOUND_FORMAT.PCMFLOAT:
+                    return BitConverter.ToSingle(data, at);
+                default:
+                    throw new ArgumentException("Unsupported sample format " + format);
+            }
         }
 
         private static void Fft(double[] re, double[] im)

@@ -1,4 +1,4 @@
-// Stand-in for FMOD's Channel: a virtual voice whose position moves with the engine's unscaled clock while it plays, with a live spectrum of what it plays.
+// Stand-in for FMOD's Channel: a virtual voice whose position moves with the engine's unscaled clock while it plays; an FFT DSP added to it reads what it plays.
 using System;
 using UnityEngine;
 
@@ -21,6 +21,8 @@ namespace FMOD
         }
 
         internal double Position => Paused || Stopped ? StartPcm : Math.Min(Sound.Length, StartPcm + (Time.unscaledTime - StartTime) * (double)Sound.Rate);
+
+        internal bool Audible => Sound.Samples != null && !Paused && !Stopped && Position < Sound.Length;
 
         internal void Restart(double pcm)
         {
@@ -99,79 +101,16 @@ namespace FMOD
         }
 
         /// <summary>
-        /// Stand-in member (FMOD gives this through an FFT DSP): fills spectrum with the amplitude of each band of
-        /// the last 2 × spectrum.Length samples the channel played (Hann window, channels mixed, volume applied);
-        /// all zeros while paused, stopped or finished. spectrum.Length must be a power of two.
+        /// Wherever index puts it, the unit reads the channel's output, its volume applied.
         /// </summary>
-        public RESULT getSpectrum(float[] spectrum)
+        public RESULT addDSP(int index, DSP dsp)
         {
-            Array.Clear(spectrum);
-            isPlaying(out bool playing);
-            if (!playing || data.Paused)
+            if (!Valid || dsp.data == null)
             {
-                return Result;
+                return RESULT.ERR_INVALID_HANDLE;
             }
-            int size = spectrum.Length * 2;
-            int channels = data.Sound.Channels;
-            long end = (long)data.Position;
-            var re = new double[size];
-            var im = new double[size];
-            for (int i = 0; i < size; i++)
-            {
-                long frame = end - size + i;
-                if (frame >= 0)
-                {
-                    double sum = 0;
-                    for (int c = 0; c < channels; c++)
-                    {
-                        sum += data.Sound.Samples[frame * channels + c];
-                    }
-                    re[i] = sum / channels * (0.5 - 0.5 * Math.Cos(2 * Math.PI * i / size));
-                }
-            }
-            Fft(re, im);
-            for (int k = 0; k < spectrum.Length; k++)
-            {
-                spectrum[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) * 4 / size * data.Volume);
-            }
+            dsp.data.Channel = data;
             return RESULT.OK;
-        }
-
-        private static void Fft(double[] re, double[] im)
-        {
-            int n = re.Length;
-            for (int i = 1, j = 0; i < n; i++)
-            {
-                int bit = n >> 1;
-                for (; (j & bit) != 0; bit >>= 1)
-                {
-                    j ^= bit;
-                }
-                j ^= bit;
-                if (i < j)
-                {
-                    (re[i], re[j]) = (re[j], re[i]);
-                    (im[i], im[j]) = (im[j], im[i]);
-                }
-            }
-            for (int len = 2; len <= n; len <<= 1)
-            {
-                for (int k = 0; k < len / 2; k++)
-                {
-                    double wr = Math.Cos(-2 * Math.PI * k / len);
-                    double wi = Math.Sin(-2 * Math.PI * k / len);
-                    for (int a = k; a < n; a += len)
-                    {
-                        int b = a + len / 2;
-                        double xr = re[b] * wr - im[b] * wi;
-                        double xi = re[b] * wi + im[b] * wr;
-                        re[b] = re[a] - xr;
-                        im[b] = im[a] - xi;
-                        re[a] += xr;
-                        im[a] += xi;
-                    }
-                }
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for FMOD's codecs: WAV by its own reader, MP3 through NLayer, Ogg Vorbis through NVorbis, all to float PCM.
+// Stand-in for FMOD's codecs: WAV by its own reader (its PCM kept as it is), MP3 through NLayer, Ogg Vorbis through NVorbis, all to float PCM.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +25,7 @@ namespace FMOD
             if (tag == "OggS")
             {
                 using var ogg = new VorbisReader(path);
-                return ReadAll(ogg.Channels, ogg.SampleRate, ogg.ReadSamples);
+                return ReadAll(ogg.Channels, ogg.SampleRate, ogg.ReadSamples, SOUND_TYPE.OGGVORBIS);
             }
             if (tag.StartsWith("ID3") || (head[0] == 0xFF && (head[1] & 0xE0) == 0xE0))
             {
@@ -43,7 +43,7 @@ namespace FMOD
             SoundData sound;
             using (var mp3 = new MpegFile(path))
             {
-                sound = ReadAll(mp3.Channels, mp3.SampleRate, mp3.ReadSamples);
+                sound = ReadAll(mp3.Channels, mp3.SampleRate, mp3.ReadSamples, SOUND_TYPE.MPEG);
             }
             byte[] b = File.ReadAllBytes(path);
             int frame = b[0] == 'I' ? 10 + (b[6] << 21 | b[7] << 14 | b[8] << 7 | b[9]) : 0;
@@ -56,13 +56,13 @@ namespace FMOD
                     int skip = (b[x + 141] << 4 | b[x + 142] >> 4) + 529;
                     int padding = Math.Max(0, ((b[x + 142] & 0xF) << 8 | b[x + 143]) - 529);
                     long keep = ((long)sound.Length - skip - padding) * sound.Channels;
-                    return keep > 0 ? new SoundData(sound.Samples.AsSpan(skip * sound.Channels, (int)keep).ToArray(), sound.Channels, sound.Rate) : sound;
+                    return keep > 0 ? new SoundData(sound.Samples.AsSpan(skip * sound.Channels, (int)keep).ToArray(), sound.Channels, sound.Rate, SOUND_TYPE.MPEG) : sound;
                 }
             }
             return sound;
         }
 
-        private static SoundData ReadAll(int channels, int rate, Func<float[], int, int, int> read)
+        private static SoundData ReadAll(int channels, int rate, Func<float[], int, int, int> read, SOUND_TYPE type)
         {
             var samples = new List<float>();
             var buffer = new float[channels * 4096];
@@ -74,7 +74,7 @@ namespace FMOD
             {
                 throw new InvalidDataException("No audio decoded");
             }
-            return new SoundData(samples.ToArray(), channels, rate);
+            return new SoundData(samples.ToArray(), channels, rate, type);
         }
 
         private static SoundData Wav(byte[] b)
@@ -108,7 +108,18 @@ namespace FMOD
                     {
                         samples[i] = Sample(b, pos + i * bytes, format, bits);
                     }
-                    return new SoundData(samples, channels, rate);
+                    byte[] pcm = b.AsSpan(pos, samples.Length * bytes).ToArray();
+                    // FMOD's 8-bit PCM is signed, a WAV file's unsigned.
+                    for (int i = 0; bits == 8 && i < pcm.Length; i++)
+                    {
+                        pcm[i] ^= 0x80;
+                    }
+                    return new SoundData(samples, channels, rate, SOUND_TYPE.WAV)
+                    {
+                        Format = format == 3 ? SOUND_FORMAT.PCMFLOAT : (SOUND_FORMAT)bytes,
+                        Bits = bits,
+                        Pcm = pcm
+                    };
                 }
                 pos += (int)(size + (size & 1));
             }

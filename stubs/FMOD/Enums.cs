@@ -1,4 +1,4 @@
-// Stand-in for FMOD's result codes, modes, time units, speaker modes and channel callback type.
+// Stand-in for FMOD's result codes, modes, time units, speaker modes, sound types and formats, DSP types and parameters, and channel callback type.
 using System;
 
 namespace FMOD
@@ -28,6 +28,32 @@ namespace FMOD
     public enum SPEAKERMODE
     {
         STEREO
+    }
+
+    public enum SOUND_TYPE
+    {
+        MPEG,
+        OGGVORBIS,
+        WAV
+    }
+
+    public enum SOUND_FORMAT
+    {
+        PCM8 = 1,
+        PCM16,
+        PCM24,
+        PCM32,
+        PCMFLOAT
+    }
+
+    public enum DSP_TYPE
+    {
+        FFT
+    }
+
+    public enum DSP_FFT
+    {
+        SPECTRUMDATA = 2
     }
 
     public delegate RESULT CHANNELCONTROL_CALLBACK();

@@ -1,4 +1,4 @@
-// Stand-in for FMOD's core System: decodes whole files into memory, plays them on virtual channels, and reports one output device.
+// Stand-in for FMOD's core System: decodes whole files into memory, plays them on virtual channels, makes FFT DSP units, and reports one output device.
 using System;
 using System.IO;
 
@@ -40,6 +40,12 @@ namespace FMOD
                 return RESULT.ERR_INVALID_HANDLE;
             }
             channel = new Channel(new ChannelData(sound.data, paused));
+            return RESULT.OK;
+        }
+
+        public RESULT createDSPByType(DSP_TYPE type, out DSP dsp)
+        {
+            dsp = new DSP(new DSPData());
             return RESULT.OK;
         }
 
