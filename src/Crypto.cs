@@ -13,7 +13,9 @@ public static class Crypto
     {
         using Aes aes = CreateAes(sharedSecret);
         byte[] iv = aes.IV;
-        byte[] data = aes.EncryptCbc(Encoding.UTF8.GetBytes(plainText), iv);
+        byte[] plain = Encoding.UTF8.GetBytes(plainText);
+        using ICryptoTransform encryptor = aes.CreateEncryptor();
+        byte[] data = encryptor.TransformFinalBlock(plain, 0, plain.Length);
         byte[] result = new byte[iv.Length + data.Length];
         iv.CopyTo(result, 0);
         data.CopyTo(result, iv.Length);
@@ -25,14 +27,16 @@ public static class Crypto
         using Aes aes = CreateAes(sharedSecret);
         byte[] bytes = Convert.FromBase64String(cipherText);
         int ivLength = aes.BlockSize / 8;
-        byte[] plain = aes.DecryptCbc(bytes.AsSpan(ivLength), bytes.AsSpan(0, ivLength));
+        using ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, bytes.AsSpan(0, ivLength).ToArray());
+        byte[] plain = decryptor.TransformFinalBlock(bytes, ivLength, bytes.Length - ivLength);
         return Encoding.UTF8.GetString(plain);
     }
 
     private static Aes CreateAes(string sharedSecret)
     {
         Aes aes = Aes.Create();
-        aes.Key = Rfc2898DeriveBytes.Pbkdf2(sharedSecret, salt, 1000, HashAlgorithmName.SHA256, 32);
+        using var keys = new Rfc2898DeriveBytes(sharedSecret, salt, 1000, HashAlgorithmName.SHA256);
+        aes.Key = keys.GetBytes(32);
         return aes;
     }
 }

@@ -8,12 +8,12 @@ namespace ActionTimelines
     /// </summary>
     public class ActionTimeline
     {
-        private readonly PriorityQueue<Action, (float time, long order)> actions = new PriorityQueue<Action, (float, long)>();
+        private readonly SortedList<(float time, long order), Action> actions = new SortedList<(float, long), Action>();
         private long added;
 
         public void Add(Action action, float time)
         {
-            actions.Enqueue(action, (time, added++));
+            actions.Add((time, added++), action);
         }
 
         /// <summary>
@@ -22,9 +22,10 @@ namespace ActionTimelines
         /// </summary>
         public bool TryInvokeNext(float t)
         {
-            if (!actions.TryPeek(out Action action, out var key) || key.time > t)
+            if (actions.Count == 0 || actions.Keys[0].time > t)
                 return false;
-            actions.Dequeue();
+            Action action = actions.Values[0];
+            actions.RemoveAt(0);
             action();
             return true;
         }

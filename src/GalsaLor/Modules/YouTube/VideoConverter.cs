@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Threading.Tasks;
 using UnityEngine;
 
 
@@ -21,14 +22,10 @@ namespace GalsaLor.Modules.YouTube
         /// </summary>
         public static async void Convert(string input, string output)
         {
-            var info = new ProcessStartInfo("ffmpeg") { UseShellExecute = false };
-            foreach (var arg in new[] { "-nostdin", "-loglevel", "error", "-y", "-i", input, "-vn", "-c:a", "libvorbis", output })
-            {
-                info.ArgumentList.Add(arg);
-            }
+            var info = new ProcessStartInfo("ffmpeg", $"-nostdin -loglevel error -y -i \"{input}\" -vn -c:a libvorbis \"{output}\"") { UseShellExecute = false };
             using (var ffmpeg = Process.Start(info))
             {
-                await ffmpeg.WaitForExitAsync();
+                await Task.Run(() => ffmpeg.WaitForExit());
             }
             YouTubeUI.Instance.OnConvertingFinish(video);
         }
