@@ -49,7 +49,11 @@ namespace MusicRacer.Host
         {
             var codeNotEnough = Engine.CreatePrefab("CodeNotEnough", go => Wire.Add<Text>("NotEnoughText", go.transform).text = "Not enough coins");
             Engine.RegisterResource("CodeNotEnough", codeNotEnough);
-            Engine.RegisterResource("PopUp/InfoWindow", Engine.CreatePrefab("InfoWindow", go => Wire.Blanks(go.AddComponent<PopUpWindow>())));
+            Engine.RegisterResource("PopUp/InfoWindow", Engine.CreatePrefab("InfoWindow", go =>
+            {
+                var window = Wire.Blanks(go.AddComponent<PopUpWindow>());
+                UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(window.ok_btn.onClick, go.SetActive, false);
+            }));
 
             var cars = CarShop.Select(c => new PriceItem
             {

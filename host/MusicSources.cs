@@ -96,8 +96,7 @@ namespace MusicRacer.Host
             var button = Engine.CreatePrefab("LibraryButton", go =>
             {
                 Wire.Add<Text>("Label", go.transform);
-                go.AddComponent<Button>();
-                go.AddComponent<LibraryElement>();
+                Clicks(go.AddComponent<Button>().gameObject, go.AddComponent<LibraryElement>().ClickPlay);
             });
             var ui = canvas.gameObject.AddComponent<SelectLocalLibraryTrackUI>();
             ui.uiModule = menu;
@@ -128,9 +127,9 @@ namespace MusicRacer.Host
                 Wire.Set(element, "loadingUI", Labelled("Waiting", "Waiting...", go.transform, true));
                 Wire.Set(element, "loadingProgressUI", Labelled("Progress", "", go.transform, false));
                 Wire.Set(element, "loadingProgressTxt", ((GameObject)Wire.Get(element, "loadingProgressUI")).GetComponent<Text>());
-                Wire.Set(element, "playUI", Labelled("Play", "Play", go.transform, false));
-                Wire.Set(element, "AdButton", Labelled("WatchVideo", "Watch a video", go.transform, false));
-                Wire.Set(element, "buyBtn", Labelled("Buy", "", go.transform, false));
+                Wire.Set(element, "playUI", Clicks(Labelled("Play", "Play", go.transform, false), element.ClickPlay));
+                Wire.Set(element, "AdButton", Clicks(Labelled("WatchVideo", "Watch a video", go.transform, false), element.ClickShowAD));
+                Wire.Set(element, "buyBtn", Clicks(Labelled("Buy", "", go.transform, false), element.BuySong));
                 Wire.Set(element, "hotIcon", Labelled("Hot", "HOT", go.transform, false));
             });
             var main = Wire.Add<MainMenuUI>("MainMenuUI", menu.mainMenuTransform);
@@ -206,8 +205,7 @@ namespace MusicRacer.Host
             Wire.Set(youTube, "loadingScreenText", loading.GetComponent<Text>());
             Wire.Set(youTube, "pageCell", Engine.CreatePrefab("YouTubeCell", go =>
             {
-                go.AddComponent<Button>();
-                Wire.Blanks(go.AddComponent<YouTubeCell>());
+                Clicks(go.AddComponent<Button>().gameObject, Wire.Blanks(go.AddComponent<YouTubeCell>()).OnClick);
             }).GetComponent<YouTubeCell>());
 
             var ui = screen.gameObject.AddComponent<SelectYouTubeTrackUI>();
@@ -248,6 +246,15 @@ namespace MusicRacer.Host
             label.gameObject.AddComponent<Button>();
             label.gameObject.SetActive(active);
             return label.gameObject;
+        }
+
+        /// <summary>
+        /// The editor's wiring of a prefab's button: a persistent listener, which Instantiate points at the clone.
+        /// </summary>
+        static GameObject Clicks(GameObject button, UnityEngine.Events.UnityAction click)
+        {
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(button.GetComponent<Button>().onClick, click);
+            return button;
         }
 
         /// <summary>

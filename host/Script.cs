@@ -42,7 +42,7 @@ namespace MusicRacer.Host
                     if (parts[1].Contains('.'))
                         Call(parts[1], arg);
                     else
-                        UnityEngine.EventSystems.UIInput.Tap(Find(parts[1]));
+                        UnityEngine.EventSystems.UIInput.Tap(arg == null ? Find(parts[1]) : Row(Find(parts[1]).transform, arg));
                     break;
                 case "set":
                     SetValue(Find(parts[1]), arg);
@@ -75,6 +75,17 @@ namespace MusicRacer.Host
         static GameObject Find(string name)
         {
             return GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
+        }
+
+        /// <summary>
+        /// The n-th row (from 1) of a list, or the object of that name in it: "2 WatchVideo".
+        /// </summary>
+        static GameObject Row(Transform list, string arg)
+        {
+            var parts = arg.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            int n = int.Parse(parts[0]);
+            var row = n >= 1 && n <= list.childCount ? list.GetChild(n - 1) : throw new ArgumentException(list.name + " has no row " + n);
+            return parts.Length == 1 ? row.gameObject : (row.Find(parts[1]) ?? throw new ArgumentException("no " + parts[1] + " in " + row.name)).gameObject;
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace MusicRacer.Tests
             var rows = GameObject.Find("Elements").GetComponentsInChildren<LibraryElement>();
             Assert.Equal(new[] { "Music Racer - Cloud 9", "Music Racer - Sunrise" }, rows.Select(r => r.GetComponentInChildren<Text>().text));
 
-            rows[1].ClickPlay();
+            Script.Do("tap Elements 2");
             Game.Run(0.1f);
             Assert.Equal("Sunrise", Picked().title);
             AssertPlayable(Picked());
@@ -115,20 +115,20 @@ namespace MusicRacer.Tests
             Assert.True(Part(1, "AdButton").activeSelf);
             Assert.Equal("500", Part(0, "buyBtn").GetComponent<Text>().text);
 
-            rows[0].BuySong();
+            Script.Do("tap CloudRows 1 Buy");
             Assert.True(((GameObject)Wire.Get(MainMenuUI.Instance, "CodeNotEnough")).activeSelf);
             Assert.False(Part(0, "playUI").activeSelf);
             PlayerStorage.CurrData.coins = 600;
-            rows[0].BuySong();
+            Script.Do("tap CloudRows 1 Buy");
             Assert.Equal(100, PlayerStorage.CurrData.coins);
             Assert.True(Part(0, "playUI").activeSelf);
             Assert.Contains("GoldenHour", PlayerStorage.CurrData.unlockedCloudMusic);
 
-            rows[1].ClickShowAD();
+            Script.Do("tap CloudRows 2 WatchVideo");
             Game.Run(0.1f);
             Assert.True(Part(1, "playUI").activeSelf);
 
-            rows[0].ClickPlay();
+            Script.Do("tap CloudRows 1 Play");
             Assert.Equal("GoldenHour", Picked().title);
             AssertPlayable(Picked());
             Assert.False(MainMenuUI.Instance.transform.GetChild(0).gameObject.activeSelf);
@@ -184,7 +184,7 @@ namespace MusicRacer.Tests
             RunUntil(() => UnityEngine.Object.FindObjectOfType<YouTubeCell>() != null);
             Assert.Equal(new[] { "Race Mix" }, UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title));
 
-            Script.Do("tap YouTubeCell.OnClick");
+            Script.Do("tap Cells 1");
             RunUntil(() => Picked() != null);
             Assert.StartsWith(Path.Combine(Data, "YouTube"), Path.GetFullPath(Picked().path));
             Assert.EndsWith("v1/audioFile.ogg", Picked().path);

@@ -1,6 +1,9 @@
-// Stand-in for UnityEngine.Events' UnityEvent and UnityAction: runtime listeners invoked in order (a clone starts with none, as in Unity).
+// Stand-in for UnityEngine.Events' UnityEvent and UnityAction: the persistent listeners that the editor wires (a method with
+// no argument or a bool, kept through Instantiate and re-pointed at the clone's copy of its target), then the runtime listeners
+// (a clone starts with none, as in Unity), invoked in order; and UnityEditor.Events' UnityEventTools, with which the host wires them.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -25,11 +28,38 @@ namespace UnityEngine.Events
         }
     }
 
+    internal enum PersistentListenerMode { Void, Bool }
+
+    [Serializable]
+    internal class PersistentCall
+    {
+        [SerializeField] internal Object m_Target;
+        [SerializeField] internal string m_MethodName;
+        [SerializeField] internal PersistentListenerMode m_Mode;
+        [SerializeField] internal bool m_BoolArgument;
+
+        internal void Invoke()
+        {
+            if (m_Target != null)
+            {
+                bool withBool = m_Mode == PersistentListenerMode.Bool;
+                var method = m_Target.GetType().GetMethod(m_MethodName, withBool ? new[] { typeof(bool) } : Type.EmptyTypes);
+                method.Invoke(m_Target, BindingFlags.DoNotWrapExceptions, null, withBool ? new object[] { m_BoolArgument } : null, null);
+            }
+        }
+    }
+
     [Serializable]
     public class UnityEvent : UnityEventBase<UnityAction>
     {
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
         public void Invoke()
         {
+            foreach (var call in m_PersistentCalls.ToArray())
+            {
+                call.Invoke();
+            }
             foreach (var call in listeners.ToArray())
             {
                 call();
@@ -46,6 +76,29 @@ namespace UnityEngine.Events
             {
                 call(arg0);
             }
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
+        {
+            unityEvent.m_PersistentCalls.Add(new PersistentCall { m_Target = Target(call), m_MethodName = call.Method.Name });
+        }
+
+        public static void AddBoolPersistentListener(UnityEvent unityEvent, UnityAction<bool> call, bool argument)
+        {
+            unityEvent.m_PersistentCalls.Add(new PersistentCall { m_Target = Target(call), m_MethodName = call.Method.Name, m_Mode = PersistentListenerMode.Bool, m_BoolArgument = argument });
+        }
+
+        private static UnityEngine.Object Target(Delegate call)
+        {
+            return call.Target as UnityEngine.Object ?? throw new ArgumentException("The target of a persistent listener must be a UnityEngine.Object.");
         }
     }
 }
