@@ -103,7 +103,14 @@ namespace MusicRacer.Host
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .First(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
             var args = arg == null ? new object[0] : new[] { Argument(method.GetParameters()[0].ParameterType, arg) };
-            method.Invoke(component, args);
+            try
+            {
+                method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         static object Argument(Type type, string arg)

@@ -132,7 +132,14 @@ namespace UnityEngine.EventSystems
             }
             foreach (var handler in Handlers<T>(target))
             {
-                call(handler);
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
