@@ -109,7 +109,7 @@ namespace MusicRacer.Host
             bonusWindow.SetActive(false);
             Wire.Add<JoinUsUI>("JoinUsUI", canvas.transform);
             Wire.Blanks(Wire.Add<NoAdsUI>("NoAdsUI", canvas.transform));
-            Wire.Add<CloseNeGamess>("FirstGameOverlay", canvas.transform);
+            Wire.Add<Text>("FirstGameHint", Wire.Add<CloseNeGamess>("FirstGameOverlay", canvas.transform).transform);
             Wire.Blanks(Wire.Add<GDPRConsentUI>("GDPRConsentUI"));
             var rateUs = Wire.Set(Wire.Add<RateUsUI>("RateUsUI"), "mainCanvas", canvas.gameObject);
             Wire.Blanks(rateUs);

@@ -23,6 +23,8 @@ namespace MusicRacer.Host
             Game.Start(data);
             using (var reader = scriptPath == null ? Console.In : new StreamReader(scriptPath))
                 Script.Run(reader);
+            // The player leaves the app: Android pauses it before it stops it.
+            UnityEngine.Engine.SendApplicationPause(true);
             return 0;
         }
     }

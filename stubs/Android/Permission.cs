@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Android's Permission: a permission is granted once requested, for the install (persistentDataPath) that asked.
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Android's Permission: a permission is granted once requested, and stays granted for the install, kept in persistentDataPath/permissions.txt.
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine.Android
 {
@@ -8,17 +9,20 @@ namespace UnityEngine.Android
         public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
         public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
 
-        private static readonly HashSet<(string, string)> granted = new HashSet<(string, string)>();
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "permissions.txt");
 
         public static bool HasUserAuthorizedPermission(string permission)
         {
-            return granted.Contains((Application.persistentDataPath, permission));
+            return File.Exists(FilePath) && File.ReadLines(FilePath).Contains(permission);
         }
 
         public static void RequestUserPermission(string permission)
         {
-            granted.Add((Application.persistentDataPath, permission));
-            Debug.Log("Permission granted: " + permission);
+            if (!HasUserAuthorizedPermission(permission))
+            {
+                File.AppendAllLines(FilePath, new[] { permission });
+                Debug.Log("Permission granted: " + permission);
+            }
         }
     }
 }

@@ -158,7 +158,17 @@ namespace UnityEngine
             Time.Advance();
         }
 
-        public static void SendApplicationPause(bool paused) => SendAll("OnApplicationPause", paused);
+        /// <summary>
+        /// The app goes to the background (or back): OnApplicationPause, and the PlayerPrefs written on the way out.
+        /// </summary>
+        public static void SendApplicationPause(bool paused)
+        {
+            SendAll("OnApplicationPause", paused);
+            if (paused)
+            {
+                PlayerPrefs.Save();
+            }
+        }
 
         private static void SendAll(string method, bool value)
         {
