@@ -1,5 +1,6 @@
 // Stand-in for the Android plugin com.unityplugins.androidplugins.audiohelper.AudioFinder: the app's internal data path and the audio files of the device's music folder.
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using FMOD;
@@ -28,7 +29,7 @@ namespace AndroidStandIns
 
         /// <summary>
         /// Four strings per audio file under the music folder, in path order: path, title (the
-        /// file name without extension), artist ("&lt;unknown&gt;", as untagged files show on
+        /// file name without extension), artist (its tag, or "&lt;unknown&gt;" as untagged files show on
         /// Android) and the duration in ms (0 when the file can't be decoded).
         /// </summary>
         public static string[] parseAllAudio(Activity activity)
@@ -45,10 +46,24 @@ namespace AndroidStandIns
                     RuntimeManager.Instance.coreSystem.createSound(path, MODE.CREATESAMPLE, out Sound sound);
                     sound.getLength(out uint ms, TIMEUNIT.MS);
                     sound.release();
-                    found.AddRange(new[] { path, Path.GetFileNameWithoutExtension(path), "<unknown>", ms.ToString() });
+                    found.AddRange(new[] { path, Path.GetFileNameWithoutExtension(path), Artist(path), ms.ToString() });
                 }
             }
             return found.ToArray();
+        }
+
+        /// <summary>
+        /// The artist tag of the file (ID3, Vorbis comment, RIFF INFO …) as ffprobe reads it, or "&lt;unknown&gt;".
+        /// </summary>
+        private static string Artist(string path)
+        {
+            var info = new ProcessStartInfo("ffprobe", new[] { "-v", "error", "-show_entries", "format_tags=artist:stream_tags=artist", "-of", "default=nw=1:nk=1", path }) { RedirectStandardOutput = true };
+            using (var ffprobe = Process.Start(info))
+            {
+                string artist = ffprobe.StandardOutput.ReadToEnd().Split('\n').Select(line => line.Trim()).FirstOrDefault(line => line.Length > 0);
+                ffprobe.WaitForExit();
+                return artist ?? "<unknown>";
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for libvideo's YouTube service: the site is a local catalogue folder (catalogue.json and <id>.mp4 files, set by the host); a download copies the video file.
+// Stand-in for libvideo's YouTube service: the site is a local catalogue folder (catalogue.json and <id>.mp4 files, set by the host); a download copies the video file, whose resolution is its picture's height.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using Newtonsoft.Json;
 
@@ -51,9 +52,21 @@ namespace VideoLibrary
             this.file = file;
         }
 
+        /// <summary>
+        /// The height of the video's picture, as ffprobe reads it (0 when it has none).
+        /// </summary>
         public int Resolution
         {
-            get { return 360; }
+            get
+            {
+                var info = new ProcessStartInfo("ffprobe", new[] { "-v", "error", "-select_streams", "v:0", "-show_entries", "stream=height", "-of", "csv=p=0", file }) { RedirectStandardOutput = true };
+                using (var ffprobe = Process.Start(info))
+                {
+                    string height = ffprobe.StandardOutput.ReadToEnd().Trim();
+                    ffprobe.WaitForExit();
+                    return int.TryParse(height, out int pixels) ? pixels : 0;
+                }
+            }
         }
 
         public byte[] GetBytes()

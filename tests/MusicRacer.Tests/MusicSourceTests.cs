@@ -174,7 +174,7 @@ namespace MusicRacer.Tests
         public void AYouTubeSearchDownloadsAndConvertsTheClickedVideoAndPicksItsAudio()
         {
             Directory.CreateDirectory(Path.Combine(Music, "YouTube"));
-            var ffmpeg = Process.Start("ffmpeg", $"-loglevel error -f lavfi -i sine=duration=2 -f lavfi -i color=size=32x32:duration=2 -shortest \"{Path.Combine(Music, "YouTube", "v1.mp4")}\"");
+            var ffmpeg = Process.Start("ffmpeg", $"-loglevel error -f lavfi -i sine=duration=2 -f lavfi -i color=size=640x360:duration=2 -shortest \"{Path.Combine(Music, "YouTube", "v1.mp4")}\"");
             ffmpeg.WaitForExit();
             File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[{\"id\":\"v1\",\"title\":\"Race Mix\",\"duration\":\"0:02\"},{\"id\":\"v2\",\"title\":\"Slow Song\",\"duration\":\"3:00\"}]");
             Start();
