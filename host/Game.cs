@@ -35,8 +35,7 @@ namespace MusicRacer.Host
 
         public static void Run(float seconds)
         {
-            int frames = Mathf.RoundToInt(seconds / Engine.FrameStep);
-            for (int i = 0; i < frames; i++)
+            for (float left = seconds; left > Engine.FrameStep / 2; left -= Time.unscaledDeltaTime)
             {
                 Engine.Step();
                 Check();

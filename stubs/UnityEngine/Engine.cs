@@ -11,8 +11,11 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const int FramesPerSecond = 60;
-        public const float FrameStep = 1f / FramesPerSecond;
+        private const int ScreenRefreshRate = 60;
+
+        /// <summary>Application.targetFrameRate, up to the screen's refresh rate (which -1 asks for).</summary>
+        internal static int FramesPerSecond => Application.targetFrameRate > 0 ? Math.Min(Application.targetFrameRate, ScreenRefreshRate) : ScreenRefreshRate;
+        public static float FrameStep => 1f / FramesPerSecond;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -54,8 +57,8 @@ namespace UnityEngine
             prefabDepth = 0;
             context = new MainThread();
             SynchronizationContext.SetSynchronizationContext(context);
-            Time.Reset();
             Application.Reset(persistentDataPath);
+            Time.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reset();
             Screen.Reset();
