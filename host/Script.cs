@@ -115,8 +115,6 @@ namespace MusicRacer.Host
 
         static object Argument(Type type, string arg)
         {
-            if (type == typeof(SoundUtils.AudioTrackInfo))
-                return new SoundUtils.AudioTrackInfo(arg, Path.GetFileNameWithoutExtension(arg), "", "");
             if (typeof(Object).IsAssignableFrom(type))
             {
                 var go = GameObject.Find(arg) ?? Scenes.Prefab(arg) ?? Find(arg);

@@ -13,14 +13,8 @@ namespace AndroidStandIns
     public static class AudioFinder
     {
         private static readonly string[] AudioExtensions = { ".mp3", ".ogg", ".wav", ".m4a", ".mp4" };
-        private static string musicFolder;
 
-        /// <summary>Host API: the device's music folder; by default persistentDataPath/Music.</summary>
-        public static string MusicFolder
-        {
-            get => musicFolder ?? Path.Combine(Application.persistentDataPath, "Music");
-            set => musicFolder = value;
-        }
+        private static string MusicFolder => Path.Combine(Application.persistentDataPath, "Music");
 
         public static string getInternalDataPath(Activity activity)
         {

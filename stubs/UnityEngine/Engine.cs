@@ -90,14 +90,6 @@ namespace UnityEngine
 
         internal static bool OnMainThread => SynchronizationContext.Current == context;
 
-        public static void Run(float seconds)
-        {
-            for (int n = (int)Math.Ceiling(seconds / FrameStep - 1e-3); n > 0; n--)
-            {
-                Step();
-            }
-        }
-
         public static void Step()
         {
             SynchronizationContext.SetSynchronizationContext(context);

@@ -17,12 +17,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        [SerializeField] Vector3 m_Center;
         [SerializeField] Vector3 m_Size = Vector3.one;
 
         public Vector3 size { get => m_Size; set => m_Size = value; }
 
-        Vector3 WorldCenter => transform.TransformPoint(m_Center);
+        Vector3 WorldCenter => transform.position;
 
         Vector3 WorldHalf
         {

@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using AndroidStandIns;
+using MusicRacer.Host;
 using SoundUtils;
 using UnityEngine;
 using Xunit;
@@ -35,18 +35,18 @@ namespace MusicRacer.Tests
             player.SetSound(FmodManager.CreateSound(Wav.ClickTrack(Path.Combine(Data, "song.wav"), 10, 1)));
             player.PlayDelayed(4);
 
-            Engine.Run(3.9f);
+            Game.Run(3.9f);
             Assert.Equal(0, player.Time_sec);
             Assert.True(player.IsPaused());
-            Engine.Run(1.1f);
+            Game.Run(1.1f);
             Assert.InRange(player.Time_sec, 0.95f, 1.05f);
             Assert.False(player.IsPaused());
 
             player.Pause();
-            Engine.Run(2);
+            Game.Run(2);
             Assert.InRange(player.Time_sec, 0.95f, 1.05f);
             player.UnPause();
-            Engine.Run(1);
+            Game.Run(1);
             Assert.InRange(player.Time_sec, 1.95f, 2.05f);
         }
 
@@ -58,7 +58,6 @@ namespace MusicRacer.Tests
             Wav.ClickTrack(Path.Combine(music, "b.wav"), 1);
             Wav.ClickTrack(Path.Combine(music, "a", "c.wav"), 2);
             File.Copy(Path.Combine(music, "b.wav"), Path.Combine(music, "a.mp4"));
-            AudioFinder.MusicFolder = null;
 
             TrackFinder.FindTracks();
 
