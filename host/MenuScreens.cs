@@ -56,7 +56,11 @@ namespace MusicRacer.Host
         {
             var codeNotEnough = Engine.CreatePrefab("CodeNotEnough", go => Wire.Add<Text>("NotEnoughText", go.transform).text = "Not enough coins");
             Engine.RegisterResource("CodeNotEnough", codeNotEnough);
-            Engine.RegisterResource("PopUp/InfoWindow", Engine.CreatePrefab("InfoWindow", go => Wire.Blanks(go.AddComponent<PopUpWindow>())));
+            Engine.RegisterResource("PopUp/InfoWindow", Engine.CreatePrefab("InfoWindow", go =>
+            {
+                var window = Wire.Blanks(go.AddComponent<PopUpWindow>());
+                UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(window.ok_btn.onClick, go.SetActive, false);
+            }));
 
             var cars = CarShop.Select(c => new PriceItem
             {
@@ -112,7 +116,7 @@ namespace MusicRacer.Host
             bonusWindow.SetActive(false);
             Wire.Add<JoinUsUI>("JoinUsUI", canvas.transform);
             Wire.Blanks(Wire.Add<NoAdsUI>("NoAdsUI", canvas.transform));
-            Wire.Add<CloseNeGamess>("FirstGameOverlay", canvas.transform);
+            Wire.Add<Text>("FirstGameHint", Wire.Add<CloseNeGamess>("FirstGameOverlay", canvas.transform).transform);
             Wire.Blanks(Wire.Add<GDPRConsentUI>("GDPRConsentUI"));
             var rateUs = Wire.Set(Wire.Add<RateUsUI>("RateUsUI"), "mainCanvas", canvas.gameObject);
             Wire.Blanks(rateUs);

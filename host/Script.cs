@@ -42,7 +42,7 @@ namespace MusicRacer.Host
                     if (parts[1].Contains('.'))
                         Call(parts[1], arg);
                     else
-                        UnityEngine.EventSystems.UIInput.Tap(Find(parts[1]));
+                        UnityEngine.EventSystems.UIInput.Tap(arg == null ? Find(parts[1]) : Row(Find(parts[1]).transform, arg));
                     break;
                 case "set":
                     SetValue(Find(parts[1]), arg);
@@ -78,6 +78,17 @@ namespace MusicRacer.Host
         }
 
         /// <summary>
+        /// The n-th row (from 1) of a list, or the object of that name in it: "2 WatchVideo".
+        /// </summary>
+        static GameObject Row(Transform list, string arg)
+        {
+            var parts = arg.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            int n = int.Parse(parts[0]);
+            var row = n >= 1 && n <= list.childCount ? list.GetChild(n - 1) : throw new ArgumentException(list.name + " has no row " + n);
+            return parts.Length == 1 ? row.gameObject : (row.Find(parts[1]) ?? throw new ArgumentException("no " + parts[1] + " in " + row.name)).gameObject;
+        }
+
+        /// <summary>
         /// What a button wired in the editor does: a public method of the active component of that type,
         /// with at most one argument.
         /// </summary>
@@ -92,13 +103,18 @@ namespace MusicRacer.Host
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .First(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
             var args = arg == null ? new object[0] : new[] { Argument(method.GetParameters()[0].ParameterType, arg) };
-            method.Invoke(component, args);
+            try
+            {
+                method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         static object Argument(Type type, string arg)
         {
-            if (type == typeof(SoundUtils.AudioTrackInfo))
-                return new SoundUtils.AudioTrackInfo(arg, Path.GetFileNameWithoutExtension(arg), "", "");
             if (typeof(Object).IsAssignableFrom(type))
             {
                 var go = GameObject.Find(arg) ?? Scenes.Prefab(arg) ?? Find(arg);

@@ -11,8 +11,11 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const int FramesPerSecond = 60;
-        public const float FrameStep = 1f / FramesPerSecond;
+        private const int ScreenRefreshRate = 60;
+
+        /// <summary>Application.targetFrameRate, up to the screen's refresh rate (which -1 asks for).</summary>
+        internal static int FramesPerSecond => Application.targetFrameRate > 0 ? Math.Min(Application.targetFrameRate, ScreenRefreshRate) : ScreenRefreshRate;
+        public static float FrameStep => 1f / FramesPerSecond;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -54,8 +57,8 @@ namespace UnityEngine
             prefabDepth = 0;
             context = new MainThread();
             SynchronizationContext.SetSynchronizationContext(context);
-            Time.Reset();
             Application.Reset(persistentDataPath);
+            Time.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reset();
             Screen.Reset();
@@ -86,14 +89,6 @@ namespace UnityEngine
         public static void Post(Action action) => context.Post(_ => action(), null);
 
         internal static bool OnMainThread => SynchronizationContext.Current == context;
-
-        public static void Run(float seconds)
-        {
-            for (int n = (int)Math.Ceiling(seconds / FrameStep - 1e-3); n > 0; n--)
-            {
-                Step();
-            }
-        }
 
         public static void Step()
         {
@@ -158,7 +153,17 @@ namespace UnityEngine
             Time.Advance();
         }
 
-        public static void SendApplicationPause(bool paused) => SendAll("OnApplicationPause", paused);
+        /// <summary>
+        /// The app goes to the background (or back): OnApplicationPause, and the PlayerPrefs written on the way out.
+        /// </summary>
+        public static void SendApplicationPause(bool paused)
+        {
+            SendAll("OnApplicationPause", paused);
+            if (paused)
+            {
+                PlayerPrefs.Save();
+            }
+        }
 
         private static void SendAll(string method, bool value)
         {
