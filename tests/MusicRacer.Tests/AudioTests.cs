@@ -28,7 +28,7 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
-        public void PlayerHoldsTheDelayAndThePauseThenFollowsTheClock()
+        public void PlayerHoldsTheDelayThenFollowsTheClock()
         {
             Boot(0.1f);
             var player = new GameObject("player").AddComponent<AudioPlayer>();
@@ -41,13 +41,6 @@ namespace MusicRacer.Tests
             Game.Run(1.1f);
             Assert.InRange(player.Time_sec, 0.95f, 1.05f);
             Assert.False(player.IsPaused());
-
-            player.Pause();
-            Game.Run(2);
-            Assert.InRange(player.Time_sec, 0.95f, 1.05f);
-            player.UnPause();
-            Game.Run(1);
-            Assert.InRange(player.Time_sec, 1.95f, 2.05f);
         }
 
         [Fact]

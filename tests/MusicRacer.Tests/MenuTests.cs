@@ -17,7 +17,6 @@ namespace MusicRacer.Tests
 {
     public class MenuTests : GameTest
     {
-        PlayerData Saved => PlayerStorage.GetDeserializedData(File.ReadAllText(Path.Combine(Data, "playerData.data")));
 
         static GameObject Field(object owner, string name) => (GameObject)Wire.Get(owner, name);
 
@@ -184,9 +183,7 @@ namespace MusicRacer.Tests
             Wav.ClickTrack(Path.Combine(Scenes.MusicFolder, "Cloud", "GoldenHour.mp3"), 10, 1, 2, 3, 4, 5, 6, 7, 8);
             Boot();
             var download = CloudMusicLibrary.Instance.cloudMusicLibrary.Find(t => t.filename == "GoldenHour");
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!download.isLoaded && clock.Elapsed < TimeSpan.FromSeconds(20))
-                Game.Run(0.1f);
+            RunUntil(() => download.isLoaded);
             CharactersGallery.Instance.MoveTo(2);
             PlayerStore.Instance.TryshowAdCharacter(CharactersGallery.Instance.items[2].PriceItemObj);
 
@@ -206,9 +203,7 @@ namespace MusicRacer.Tests
             Scenes.MusicFolder = Data + "-music";
             Wav.ClickTrack(Path.Combine(Scenes.MusicFolder, "Cloud", "GoldenHour.mp3"), 10, 1, 2, 3, 4);
             Boot();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!CloudMusicLibrary.Instance.cloudMusicLibrary[0].isLoaded && clock.Elapsed < TimeSpan.FromSeconds(20))
-                Game.Run(0.1f);
+            RunUntil(() => CloudMusicLibrary.Instance.cloudMusicLibrary[0].isLoaded);
 
             SelectLevelUI.Instance.SelectCurrentLevel();
             CloudMusicLibrary.Instance.ClickMusicElement(0);
@@ -256,9 +251,7 @@ namespace MusicRacer.Tests
         static CharacterGalleryItem LoadedDonationCar()
         {
             var car = CharactersGallery.Instance.items[4];
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!car.DonationItem.isAvailable && clock.Elapsed < TimeSpan.FromSeconds(10))
-                Game.Run(0.1f);
+            RunUntil(() => car.DonationItem.isAvailable);
             return car;
         }
 

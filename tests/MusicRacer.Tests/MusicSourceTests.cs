@@ -26,17 +26,6 @@ namespace MusicRacer.Tests
             Boot(1);
         }
 
-        /// <summary>
-        /// Runs the game until the condition holds; downloads and ffmpeg take real time, the game virtual time.
-        /// </summary>
-        static void RunUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(30))
-                Game.Run(0.1f);
-            Assert.True(done());
-        }
-
         static AudioTrackInfo Picked()
         {
             var args = (Dictionary<string, object>)Wire.Get(StartMenuLogic.Instance, "levelArgs");

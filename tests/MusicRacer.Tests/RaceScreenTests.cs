@@ -17,23 +17,16 @@ namespace MusicRacer.Tests
     {
         SplineCarUIModule Module => SplineCarUIModule.instance;
         MusicalLevelLogic Logic => MusicalLevelLogic.instance;
-        PlayerData Saved => PlayerStorage.GetDeserializedData(File.ReadAllText(Path.Combine(Data, "playerData.data")));
 
         /// <summary>
-        /// Picks the first car, Vega, a click track and the mode, then presses the menu's play.
+        /// Races Vega in the mode to a click track with a click every second.
         /// </summary>
         void StartRace(string mode, float songSeconds = 20)
         {
             Boot();
             var clicks = Enumerable.Range(1, (int)songSeconds - 1).Select(i => (float)i).ToArray();
-            var track = Wav.ClickTrack(Path.Combine(Data, "song.wav"), songSeconds, clicks);
-            var menu = StartMenuLogic.Instance;
-            menu.SelectCharacter(Scenes.Cars[0]);
-            menu.SelectLevel(Scenes.LevelStates["Vega"]);
-            menu.SelectTrack(new AudioTrackInfo(track, "Title", "Artist", (songSeconds * 1000).ToString()));
-            menu.SelectMode(mode);
-            StartMenuUIModule.Instance.RunRace();
-            Game.Run(0.5f);
+            StartRace("Vega", mode, Wav.ClickTrack(Path.Combine(Data, "song.wav"), songSeconds, clicks));
+            Game.Run(0.4f);
         }
 
         [Fact]
@@ -109,9 +102,7 @@ namespace MusicRacer.Tests
         {
             StartRace("LevelMode_Hard");
             var revive = ReviveScreenUI.instance;
-            for (int i = 0; i < 20 && !revive.isScreenShown; i++)
-                Game.Run(1);
-            Assert.True(revive.isScreenShown);
+            RunUntil(() => revive.isScreenShown);
             Assert.True(Logic.AudioPlayerObj.IsPaused());
 
             PlayerStorage.CurrData.coins = 499;
@@ -135,8 +126,7 @@ namespace MusicRacer.Tests
         {
             StartRace("LevelMode_Hard");
             var revive = ReviveScreenUI.instance;
-            for (int i = 0; i < 400 && !revive.isScreenShown; i++)
-                Game.Run(0.05f);
+            RunUntil(() => revive.isScreenShown);
             var label = (UnityEngine.UI.Text)Wire.Get(revive, "countDownLabel");
             Game.Run(0.1f);
             Assert.Equal("5", label.text);

@@ -33,22 +33,11 @@ namespace MusicRacer.Tests
             return Wav.Write(Path.Combine(Data, "track.wav"), samples);
         }
 
-        void Race(string level, string mode, string track)
-        {
-            var menu = StartMenuLogic.Instance;
-            menu.SelectCharacter(Scenes.Cars[0]);
-            menu.SelectLevel(Scenes.LevelStates[level]);
-            menu.SelectTrack(new AudioTrackInfo(track, "Swell", "Tests", "12000"));
-            menu.SelectMode(mode);
-            menu.StartConfiguratedLevel();
-            Game.Run(0.1f);
-        }
-
         [Fact]
         public void CarRidesTheRoadInTimeAndScoresTheCrystalsOnItsLane()
         {
             Boot();
-            Race("Vega", "LevelMode_Standard", Track(12));
+            StartRace("Vega", "LevelMode_Standard", Track(12));
             var player = Logic.AudioPlayerObj;
             var judge = Logic.Judge;
 
@@ -90,7 +79,7 @@ namespace MusicRacer.Tests
             {
                 Game.Run(2.5f);
                 Logs.Clear();
-                Race(level, "LevelMode_Standard", track);
+                StartRace(level, "LevelMode_Standard", track);
                 Game.Run(8);
                 Assert.Equal(level, Logic.State.sceneName);
                 Assert.True(Logic.AudioPlayerObj.Time_sec > 3, level);
@@ -108,7 +97,7 @@ namespace MusicRacer.Tests
         {
             Boot();
             string track = Track(10);
-            Race("Vega", "LevelMode_Standard", track);
+            StartRace("Vega", "LevelMode_Standard", track);
             var crystal = Content<Crystal>();
             var pillar = Content<Pillar>();
             var judge = Logic.Judge;
@@ -124,7 +113,7 @@ namespace MusicRacer.Tests
 
             Logic.GoToMenu();
             Game.Run(0.5f);
-            Race("Vega", "LevelMode_Hard", track);
+            StartRace("Vega", "LevelMode_Hard", track);
             judge = Logic.Judge;
             judge.OnDetected(crystal);
             judge.OnDetected(pillar);
@@ -135,7 +124,7 @@ namespace MusicRacer.Tests
             {
                 Logic.GoToMenu();
                 Game.Run(0.5f);
-                Race("Vega", mode, track);
+                StartRace("Vega", mode, track);
                 judge = Logic.Judge;
                 judge.OnDetected(crystal);
                 judge.OnDetected(pillar);
@@ -150,7 +139,7 @@ namespace MusicRacer.Tests
         public void StarsFollowTheShareOfCrystalsAndAnUncleanRaceCapsThemAtTwo()
         {
             Boot();
-            Race("Vega", "LevelMode_Standard", Track(10));
+            StartRace("Vega", "LevelMode_Standard", Track(10));
             var judge = Logic.Judge;
             var crystal = Content<Crystal>();
             int max = Logic.ContentGenerator.MaxCrystalsCount;
@@ -174,7 +163,7 @@ namespace MusicRacer.Tests
         public void GeneratorsPlaceACrystalPerSpacedBeatOneLaneApart()
         {
             Boot();
-            Race("Vega", "LevelMode_Standard", Track(10));
+            StartRace("Vega", "LevelMode_Standard", Track(10));
             var generator = Logic.ContentGenerator;
             float[] beats = generator.BeatMap;
             float len = generator.TrackLengthInSec, last = 0;

@@ -65,20 +65,20 @@ namespace MusicRacer.Tests
                 {""uniqueCode"":""news2"",""title"":""News 2""}]}");
 
             Boot(0);
-            Assert.True(RunUntil(() => GameObject.Find("PageField") != null));
+            RunUntil(() => GameObject.Find("PageField") != null);
             Assert.Equal("News 1", GameObject.Find("PageTitle").GetComponent<Text>().text);
             Assert.Null(GameObject.Find("cancelTopBtn"));
             Game.Run(2.1f);
             Assert.NotNull(GameObject.Find("cancelTopBtn"));
             UIInput.Tap(GameObject.Find("confirmBottomBtn"));
-            Assert.True(RunUntil(() => Logs.Any(l => l.EndsWith("/Click/ news1"))));
+            RunUntil(() => Logs.Any(l => l.EndsWith("/Click/ news1")));
             Game.Run(0.5f);
             Assert.Contains(Logs, l => l.EndsWith("/Impression/ news1"));
             Assert.Contains("OpenURL https://example.org/1", Logs);
             Assert.Null(Object.FindObjectOfType<Page>());
 
             Boot(0);
-            Assert.True(RunUntil(() => GameObject.Find("PageField") != null));
+            RunUntil(() => GameObject.Find("PageField") != null);
             Assert.Equal("News 2", GameObject.Find("PageTitle").GetComponent<Text>().text);
         }
 
@@ -94,20 +94,6 @@ namespace MusicRacer.Tests
 
             Assert.Equal(2, Logs.Count(l => l == "Activity message 8: "));
             Assert.Contains("Activity message 20: {\"eventID\":\"car_1\",\"eventName\":\"Racer\"}", Logs);
-        }
-
-        /// <summary>
-        /// Runs the game until the condition holds, for at most ten seconds of real time: replies from
-        /// the news server arrive in real time.
-        /// </summary>
-        static bool RunUntil(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < 10)
-            {
-                Game.Run(0.1f);
-            }
-            return done();
         }
     }
 }

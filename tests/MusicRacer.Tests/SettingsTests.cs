@@ -60,12 +60,7 @@ namespace MusicRacer.Tests
             Assert.Equal(("3", "50%"), (TextOf("CameraDistanceValue"), TextOf("ResolutionScalingValue")));
             Assert.Equal(("ShakeLow", 1, 1), (PlayerPrefs.GetString("ShakeCurrent"), PlayerPrefs.GetInt("GDPR_Consent"), PlayerPrefs.GetInt("BlurOn")));
 
-            var logic = StartMenuLogic.Instance;
-            logic.SelectCharacter(Scenes.Cars[0]);
-            logic.SelectLevel(Scenes.LevelStates["Horizon"]);
-            logic.SelectTrack(new AudioTrackInfo(Wav.ClickTrack(Path.Combine(Data, "song.wav"), 20, Enumerable.Range(1, 38).Select(i => i * 0.5f).ToArray()), "Song", "Artist", "20000"));
-            logic.SelectMode("LevelMode_Standard");
-            logic.StartConfiguratedLevel();
+            StartRace("Horizon", "LevelMode_Standard", Wav.ClickTrack(Path.Combine(Data, "song.wav"), 20, Enumerable.Range(1, 38).Select(i => i * 0.5f).ToArray()));
             Game.Run(12);
             var module = UnityEngine.Object.FindObjectOfType<SplineCarUIModule>();
             Assert.Equal((Vector3)Wire.Get(module, "startTargLocalPos") * 3, (Vector3)Wire.Get(module, "_targLocalPos"));
