@@ -30,11 +30,10 @@ public static class ArrayUtils
 
         for (var k = 0; k < iterations; k++)
         {
-            // Elements 1 and length-2 are never written here. They hold whatever the spare buffer
-            // held.
-            for (int i = 2; i < arr.Length - 2; i++)
+            // Elements 1 and length-2 take the edge element in place of their missing neighbour.
+            for (int i = 1; i < arr.Length - 1; i++)
             {
-                newValues[i] = oldValues[i - 2] * 0.06136f + oldValues[i - 1] * 0.24477f + oldValues[i] * 0.38774f + oldValues[i + 1] * 0.24477f + oldValues[i + 2] * 0.06136f;
+                newValues[i] = oldValues[Math.Max(i - 2, 0)] * 0.06136f + oldValues[i - 1] * 0.24477f + oldValues[i] * 0.38774f + oldValues[i + 1] * 0.24477f + oldValues[Math.Min(i + 2, arr.Length - 1)] * 0.06136f;
             }
             newValues[0] = oldValues[0] * 0.5583f + oldValues[1] * 0.3524f + oldValues[2] * 0.0893f;
             int ind = arr.Length - 1;

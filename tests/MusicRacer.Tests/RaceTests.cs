@@ -202,6 +202,15 @@ namespace MusicRacer.Tests
                 Assert.InRange(ordered[i] - ordered[i - 1], -1, 1);
         }
 
+        [Fact]
+        public void ALightlySmoothedRoadKeepsItsHeightToItsEnd()
+        {
+            Boot();
+            StartRace("Retro_2", "LevelMode_Standard", Track(10));
+            var points = Logic.SplineBuilder.Points;
+            Assert.InRange(points[^1].y, points[^2].y / 2, points[^2].y * 2);
+        }
+
         /// <summary>
         /// A crystal or pillar of the running level, placed in its coordinates.
         /// </summary>
