@@ -17,9 +17,9 @@ namespace MusicRacer.Tests
         MusicalLevelLogic Logic => MusicalLevelLogic.instance;
 
         /// <summary>
-        /// A tone whose loudness swells and fades every 8 s, with a click every half second.
+        /// A tone whose loudness swells and fades every 8 s, with a click every half second or as asked.
         /// </summary>
-        string Track(float seconds)
+        string Track(float seconds, double clickEvery = 0.5)
         {
             var samples = new short[(int)(seconds * Wav.Rate)];
             var random = new System.Random(1);
@@ -27,7 +27,7 @@ namespace MusicRacer.Tests
             {
                 double t = (double)i / Wav.Rate;
                 double envelope = 0.2 + 0.3 * (0.5 + 0.5 * Math.Sin(2 * Math.PI * t / 8));
-                double click = (t % 0.5) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % 0.5) * 30) : 0;
+                double click = (t % clickEvery) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % clickEvery) * 30) : 0;
                 samples[i] = (short)(32767 * Math.Clamp(envelope * 0.3 * Math.Sin(2 * Math.PI * 220 * t) + click, -1, 1));
             }
             return Wav.Write(Path.Combine(Data, "track.wav"), samples);
@@ -165,18 +165,8 @@ namespace MusicRacer.Tests
             Boot();
             StartRace("Vega", "LevelMode_Standard", Track(10));
             var generator = Logic.ContentGenerator;
-            float[] beats = generator.BeatMap;
-            float len = generator.TrackLengthInSec, last = 0;
-            int expected = 0;
-            for (int i = 0; i < beats.Length; i++)
-            {
-                float t_sec = (float)i / (beats.Length - 1) * len;
-                if (t_sec <= generator.DeadZone || t_sec >= len - generator.DeadZone || beats[i] <= 0)
-                    continue;
-                if (t_sec - last > 0.2f)
-                    expected++;
-                last = t_sec;
-            }
+            float len = generator.TrackLengthInSec;
+            int expected = SpacedBeats(generator, 0.2f);
             Assert.Equal(expected, generator.MaxCrystalsCount);
 
             var builder = Logic.SplineBuilder;
@@ -203,12 +193,47 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
+        public void BeatsCloserThanTheGapStillGetACrystalOnceTheGapHasPassedSinceTheLast()
+        {
+            Boot();
+            string track = Track(10, 0.1);
+            foreach (string level in Scenes.Levels)
+            {
+                Game.Run(2.5f);
+                StartRace(level, "LevelMode_Standard", track);
+                var generator = Logic.ContentGenerator;
+                Assert.Equal(SpacedBeats(generator, level == "New_Kyoto" ? 0.15f : 0.2f), generator.MaxCrystalsCount);
+                Logic.GoToMenu();
+            }
+        }
+
+        [Fact]
         public void ALightlySmoothedRoadKeepsItsHeightToItsEnd()
         {
             Boot();
             StartRace("Retro_2", "LevelMode_Standard", Track(10));
             var points = Logic.SplineBuilder.Points;
             Assert.InRange(points[^1].y, points[^2].y / 2, points[^2].y * 2);
+        }
+
+        /// <summary>
+        /// The beats outside the dead zones that come more than gap seconds after the last one that got a crystal.
+        /// </summary>
+        static int SpacedBeats(LevelContentGeneratorBase generator, float gap)
+        {
+            float[] beats = generator.BeatMap;
+            float len = generator.TrackLengthInSec, last = 0;
+            int count = 0;
+            for (int i = 0; i < beats.Length; i++)
+            {
+                float t_sec = (float)i / (beats.Length - 1) * len;
+                if (t_sec > generator.DeadZone && t_sec < len - generator.DeadZone && beats[i] > 0 && t_sec - last > gap)
+                {
+                    count++;
+                    last = t_sec;
+                }
+            }
+            return count;
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace MusicRacer.LevelModules
                     if (BeatMap[i] > 0)
                     {
                         int nextInd = currInd;
-                        // Beats closer than 0.2 s to the last placed one add no crystal but still
-                        // move prevT_sec forward.
+                        // Beats closer than 0.2 s to the last placed one add no crystal.
                         if (t_sec - prevT_sec > 0.2f)
                         {// accidental change
                             if (t_sec - prevT_sec > 0.2f)
@@ -52,6 +51,7 @@ namespace MusicRacer.LevelModules
                             }
 
                             CreateCrystal(t_local, t_sec, lines[nextInd]);
+                            prevT_sec = t_sec;
                             // A pillar goes on a different lane roughly one beat in five, only
                             // where the normal's z component is below 0.3; with a single lane the
                             // loop below never ends.
@@ -67,7 +67,6 @@ namespace MusicRacer.LevelModules
                         }
                         {
                             currInd = nextInd;
-                            prevT_sec = t_sec;
                         }
                     }
                     if (BeatMap[i] > maxVal * 0.5f)

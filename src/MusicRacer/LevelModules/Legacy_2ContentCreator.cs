@@ -46,9 +46,7 @@ namespace MusicRacer.LevelModules
                 {
                     int lineIndex = prevLineIndex_crystal;
 
-                    // Beats closer than 0.2 s to the last crystal get no new crystal, but the
-                    // timer and lane still update below, so a dense run of beats keeps pushing the
-                    // next crystal back.
+                    // Beats closer than 0.2 s to the last crystal get no new crystal.
                     if (t_sec - lastCrystalCreation_sec > 0.2f)
                     {
                         if ((t_sec - lastCrystalCreation_sec) > 0.2f)
@@ -69,6 +67,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         // Pillars are only considered where the track normal's z is below 0.3, and
                         // then with a 1-in-5 chance.
@@ -89,7 +88,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 // ARK

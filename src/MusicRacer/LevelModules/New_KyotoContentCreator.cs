@@ -65,6 +65,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -81,7 +82,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 if (BeatMap[step] > (BeatMapMaxInv * 0.5f))

@@ -57,6 +57,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -73,7 +74,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
             }
 

@@ -69,6 +69,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -85,7 +86,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 if (BeatMap[step] > (BeatMapAverage * 0.7f))

@@ -68,6 +68,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -84,7 +85,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 // Mountains are spaced by time only, every mountainsDelta_sec seconds.

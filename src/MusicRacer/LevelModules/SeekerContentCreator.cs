@@ -53,9 +53,7 @@ namespace MusicRacer.LevelModules
                 if (BeatMap[i] > 0f)
                 {
                     var newIndex = lastLineIndex;
-                    // Crystals closer than 0.2 s to the previous one are dropped, but
-                    // lastCrystalSec still advances below, so a steady run of beats under 0.2 s
-                    // apart yields only the first crystal.
+                    // Crystals closer than 0.2 s to the previous one are dropped.
                     if (t_sec - lastCrystalSec > 0.2f)
                     {
                         for (int hfh = 0; hfh < 10; hfh++)
@@ -68,6 +66,7 @@ namespace MusicRacer.LevelModules
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);
+                        lastCrystalSec = t_sec;
                         // Pillars go only where the normal's z is below 0.3, with a one-in-five
                         // chance, and always on a lane other than the crystal's; with a single
                         // lane the reroll loop never ends.
@@ -81,7 +80,6 @@ namespace MusicRacer.LevelModules
                         }
                     }
                     lastLineIndex = newIndex;
-                    lastCrystalSec = t_sec;
                 }
 
                 // Arks appear only on beats stronger than 60% of the peak.

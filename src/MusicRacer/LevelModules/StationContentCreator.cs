@@ -53,6 +53,7 @@ namespace MusicRacer.LevelModules
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);
+                        lastCrystalSec = t_sec;
                         if (PointsCreator.GetNormal(t).z < 0.3f && randGen.Next(0, 5) == 0)
                         {
                             var randIndex = randGen.Next(0, lines.Length);
@@ -63,7 +64,6 @@ namespace MusicRacer.LevelModules
                         }
                     }
                     lastLineIndex = newIndex;
-                    lastCrystalSec = t_sec;
                 }
 
                 // Decorations use a lower threshold than arks elsewhere: beats over 30% of the

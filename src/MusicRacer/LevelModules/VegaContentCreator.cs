@@ -43,6 +43,7 @@ namespace MusicRacer.LevelModules
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);
+                        lastCrystalSec = t_sec;
                         if (PointsCreator.GetNormal(t).z < 0.3f && randGen.Next(0, 5) == 0)
                         {
                             var randIndex = randGen.Next(0, lines.Length);
@@ -53,7 +54,6 @@ namespace MusicRacer.LevelModules
                         }
                     }
                     lastLineIndex = newIndex;
-                    lastCrystalSec = t_sec;
                 }
                 // Arcs need beats over 60% of the peak and obelisks over 40%, so strong beats get
                 // both.
