@@ -6,8 +6,10 @@ using MusicRacer.Host;
 using MusicRacer.LevelModules;
 using MusicRacer.LevelModules.LevelContents;
 using MusicRacer.Logic;
+using MusicRacer.Managers;
 using SoundUtils;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace MusicRacer.Tests
@@ -214,6 +216,22 @@ namespace MusicRacer.Tests
             StartRace("Retro_2", "LevelMode_Standard", Track(10));
             var points = Logic.SplineBuilder.Points;
             Assert.InRange(points[^1].y, points[^2].y / 2, points[^2].y * 2);
+        }
+
+        [Fact]
+        public void ALevelOpenInDevModeInitsOnceOnEachLoad()
+        {
+            Boot();
+            var state = UnityEngine.Object.Instantiate(Scenes.LevelStates["Vega"]);
+            state.devMode = true;
+            state.character_prefab = Scenes.Cars[0];
+            state.trackInfo = new AudioTrackInfo(Track(10), "Title", "Artist", "0");
+            SceneManager.LoadScene("Vega", LoadSceneMode.Additive);
+            MainManager.MainStateMachine.State = state;
+            Game.Run(1);
+            Logic.Restart();
+            Game.Run(1);
+            Assert.Equal(2, Logs.Count(l => l == "Begin Level Init"));
         }
 
         /// <summary>

@@ -40,8 +40,8 @@ namespace MusicRacer.Logic
                 LevelArgs["CharacterPrefab"] = character_prefab;
 
                 sound = FmodManager.CreateSound(trackInfo.path);
-                OnSceneLoadedHandler(SceneManager.GetSceneByName(sceneName), LoadSceneMode.Additive);
                 SceneManager.sceneLoaded += OnSceneLoadedHandler;
+                OnSceneLoadedHandler(SceneManager.GetSceneByName(sceneName), LoadSceneMode.Additive);
             }
             else
             {
