@@ -28,10 +28,9 @@ namespace Splines
         public static Vector3d GetCubicSmooth(Vector3d[] arr, double t)
         {
             var count = arr.Length;
-            // The segment index is clamped to [1, count - 5], so arrays need at least 6 points;
-            // the first and last few control points are only used as neighbours, and t near 1
-            // yields a local parameter above 1 (extrapolation).
-            var I = Mathf.Clamp(Mathd.FloorToInt(t * (count - 1)), 1, count - 5);
+            // The segment index is clamped to [0, count - 2], so arrays need at least 2 points;
+            // t = 0 gives the first point and t = 1 the last.
+            var I = Mathf.Clamp(Mathd.FloorToInt(t * (count - 1)), 0, count - 2);
             var j1 = Mathf.Clamp(I - 1, 0, count - 1);
             var j2 = Mathf.Clamp(I, 0, count - 1);
             var j3 = Mathf.Clamp(I + 1, 0, count - 1);
