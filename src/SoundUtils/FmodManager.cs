@@ -33,8 +33,8 @@ namespace SoundUtils
 
         void OnDestroy()
         {
-            fmodSystem.release();
-            fmodStudio.release();
+            fmodSystem.clearHandle();
+            fmodStudio.clearHandle();
         }
 
         void Init()

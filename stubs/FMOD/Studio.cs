@@ -1,11 +1,11 @@
-// Stand-in for FMOD Studio's System: the game only releases it.
+// Stand-in for FMOD Studio's System: the game only clears its handle.
 namespace FMOD.Studio
 {
     public struct System
     {
-        public RESULT release()
+        public void clearHandle()
         {
-            return RESULT.OK;
+            this = default;
         }
     }
 }

@@ -66,9 +66,9 @@ namespace FMOD
             return known ? RESULT.OK : RESULT.ERR_INVALID_PARAM;
         }
 
-        public RESULT release()
+        public void clearHandle()
         {
-            return RESULT.OK;
+            this = default;
         }
     }
 }
