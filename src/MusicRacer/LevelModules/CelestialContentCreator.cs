@@ -91,7 +91,7 @@ namespace MusicRacer.LevelModules
         {
             Vector3d[] points = PointsCreator.Points;
             int len = points.Length;
-            double totalLen = (points[1] - points[0]).Magnitude;
+            double totalLen = 0;
             double cellStart = 0;
             int curCell = 0;
             int randomCell = 0;

@@ -80,7 +80,7 @@ namespace MusicRacer.LevelModules
         }
 
         /// <summary>
-        /// Arcs appear delta seconds early and are removed delta seconds after their beat, except
+        /// Arcs appear delta seconds early and are removed twice delta after their beat, except
         /// near the track end.
         /// </summary>
         void CreateArcs(float t, float t_sec)

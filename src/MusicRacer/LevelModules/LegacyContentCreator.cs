@@ -77,7 +77,7 @@ namespace MusicRacer.LevelModules
         }
 
         /// <summary>
-        /// Rings appear delta seconds early and are removed delta seconds after their beat, except
+        /// Rings appear delta seconds early and are removed twice delta after their beat, except
         /// near the track end.
         /// </summary>
         void CreateRing(float t, float t_sec)

@@ -132,7 +132,7 @@ namespace MusicRacer.LevelModules
 
         /// <summary>
         /// Schedules a building 30 s plus up to buildingOffset_Tmax seconds before its beat and
-        /// removes it the same delay after, so it lives for twice that delay.
+        /// removes it twice that delay after, so it lives for three times that delay.
         /// </summary>
         private void CreateBuilding(float t, float t_sec)
         {

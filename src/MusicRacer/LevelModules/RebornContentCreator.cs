@@ -89,9 +89,7 @@ namespace MusicRacer.LevelModules
         {
             Vector3d[] pts = PointsCreator.Points;
             int N = pts.Length;
-            // Distance starts at the first segment's length and that segment is added again at i =
-            // 1, so the first segment counts twice.
-            double wl = (pts[1] - pts[0]).Magnitude; // world length
+            double wl = 0; // world length
             double st_wl = 0; // start tube
 
             int currTubeIndex = 0; 

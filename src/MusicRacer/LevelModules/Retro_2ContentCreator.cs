@@ -150,8 +150,7 @@ namespace MusicRacer.LevelModules
                 newPalm.CoordsGoComponent.RotationInCoords = Quaternion.LookRotation((Vector3)bitan, nor);
 
                 Vector3 tmpAngleEulers = newPalm.transform.localEulerAngles;
-                // Random.value is 0 to 1, so this yaw is at most one degree.
-                tmpAngleEulers.y = UnityEngine.Random.value;
+                tmpAngleEulers.y = UnityEngine.Random.value * 360;
                 newPalm.transform.localEulerAngles = tmpAngleEulers;
 
                 SoundUtils.ISpectrumObserver[] specs = newPalm.GetComponentsInChildren<SoundUtils.ISpectrumObserver>();

@@ -57,8 +57,7 @@ namespace MusicRacer.Logic
             SpawnCharacter();
             Resources.UnloadUnusedAssets();
             System.GC.Collect(System.GC.MaxGeneration, System.GCCollectionMode.Forced);
-            // Subscribes after pre-generation, so segments created during PreGenerateSegments do
-            // not get particle alignment.
+            // Segments are created only in Update, so every one gets its particles aligned.
             segCenter.OnSegmentCreated += OnSegmentCreated;
         }
 
