@@ -15,6 +15,7 @@ namespace MusicRacer.LevelModules
         public float radius = 1.0f;
 
         MathUtilsUnity.Vector3d lastPos;
+        bool hasLastPos;
 
         List<LevelContentObj> toInvoke = new List<LevelContentObj>();
 
@@ -25,8 +26,12 @@ namespace MusicRacer.LevelModules
             if (coordsTr == null || coordsTr.Coords == null)
                 return;
 
-            // Must run before lastPos is updated so the sweep covers this frame's movement; on the
-            // first frame lastPos is the zero vector.
+            if (!hasLastPos)
+            {
+                lastPos = coordsTr.PosInCoords;
+                hasLastPos = true;
+            }
+            // Must run before lastPos is updated so the sweep covers this frame's movement.
             TestCapsulePoint();
 
             lastPos = coordsTr.PosInCoords;

@@ -53,6 +53,7 @@ namespace MusicRacer.Logic
         {
             this.levelStatePrefab = (MonoBehaviour)args["LevelPrefab"];
             this.lastArgs = args;
+            SceneManager.sceneUnloaded -= OnSceneUnloadedHandler;
             SceneManager.sceneUnloaded += OnSceneUnloadedHandler;
             SceneManager.UnloadSceneAsync(this.sceneName);
 
