@@ -6,8 +6,10 @@ using MusicRacer.Host;
 using MusicRacer.LevelModules;
 using MusicRacer.LevelModules.LevelContents;
 using MusicRacer.Logic;
+using MusicRacer.Managers;
 using SoundUtils;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace MusicRacer.Tests
@@ -17,9 +19,9 @@ namespace MusicRacer.Tests
         MusicalLevelLogic Logic => MusicalLevelLogic.instance;
 
         /// <summary>
-        /// A tone whose loudness swells and fades every 8 s, with a click every half second.
+        /// A tone whose loudness swells and fades every 8 s, with a click every half second or as asked.
         /// </summary>
-        string Track(float seconds)
+        string Track(float seconds, double clickEvery = 0.5)
         {
             var samples = new short[(int)(seconds * Wav.Rate)];
             var random = new System.Random(1);
@@ -27,7 +29,7 @@ namespace MusicRacer.Tests
             {
                 double t = (double)i / Wav.Rate;
                 double envelope = 0.2 + 0.3 * (0.5 + 0.5 * Math.Sin(2 * Math.PI * t / 8));
-                double click = (t % 0.5) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % 0.5) * 30) : 0;
+                double click = (t % clickEvery) < 1 / 30.0 ? (random.NextDouble() * 2 - 1) * 0.6 * (1 - (t % clickEvery) * 30) : 0;
                 samples[i] = (short)(32767 * Math.Clamp(envelope * 0.3 * Math.Sin(2 * Math.PI * 220 * t) + click, -1, 1));
             }
             return Wav.Write(Path.Combine(Data, "track.wav"), samples);
@@ -165,18 +167,8 @@ namespace MusicRacer.Tests
             Boot();
             StartRace("Vega", "LevelMode_Standard", Track(10));
             var generator = Logic.ContentGenerator;
-            float[] beats = generator.BeatMap;
-            float len = generator.TrackLengthInSec, last = 0;
-            int expected = 0;
-            for (int i = 0; i < beats.Length; i++)
-            {
-                float t_sec = (float)i / (beats.Length - 1) * len;
-                if (t_sec <= generator.DeadZone || t_sec >= len - generator.DeadZone || beats[i] <= 0)
-                    continue;
-                if (t_sec - last > 0.2f)
-                    expected++;
-                last = t_sec;
-            }
+            float len = generator.TrackLengthInSec;
+            int expected = SpacedBeats(generator, 0.2f);
             Assert.Equal(expected, generator.MaxCrystalsCount);
 
             var builder = Logic.SplineBuilder;
@@ -200,6 +192,66 @@ namespace MusicRacer.Tests
             Assert.All(ordered, lane => Assert.InRange(lane, -1, 1));
             for (int i = 1; i < ordered.Length; i++)
                 Assert.InRange(ordered[i] - ordered[i - 1], -1, 1);
+        }
+
+        [Fact]
+        public void BeatsCloserThanTheGapStillGetACrystalOnceTheGapHasPassedSinceTheLast()
+        {
+            Boot();
+            string track = Track(10, 0.1);
+            foreach (string level in Scenes.Levels)
+            {
+                Game.Run(2.5f);
+                StartRace(level, "LevelMode_Standard", track);
+                var generator = Logic.ContentGenerator;
+                Assert.Equal(SpacedBeats(generator, level == "New_Kyoto" ? 0.15f : 0.2f), generator.MaxCrystalsCount);
+                Logic.GoToMenu();
+            }
+        }
+
+        [Fact]
+        public void ALightlySmoothedRoadKeepsItsHeightToItsEnd()
+        {
+            Boot();
+            StartRace("Retro_2", "LevelMode_Standard", Track(10));
+            var points = Logic.SplineBuilder.Points;
+            Assert.InRange(points[^1].y, points[^2].y / 2, points[^2].y * 2);
+        }
+
+        [Fact]
+        public void ALevelOpenInDevModeInitsOnceOnEachLoad()
+        {
+            Boot();
+            var state = UnityEngine.Object.Instantiate(Scenes.LevelStates["Vega"]);
+            state.devMode = true;
+            state.character_prefab = Scenes.Cars[0];
+            state.trackInfo = new AudioTrackInfo(Track(10), "Title", "Artist", "0");
+            SceneManager.LoadScene("Vega", LoadSceneMode.Additive);
+            MainManager.MainStateMachine.State = state;
+            Game.Run(1);
+            Logic.Restart();
+            Game.Run(1);
+            Assert.Equal(2, Logs.Count(l => l == "Begin Level Init"));
+        }
+
+        /// <summary>
+        /// The beats outside the dead zones that come more than gap seconds after the last one that got a crystal.
+        /// </summary>
+        static int SpacedBeats(LevelContentGeneratorBase generator, float gap)
+        {
+            float[] beats = generator.BeatMap;
+            float len = generator.TrackLengthInSec, last = 0;
+            int count = 0;
+            for (int i = 0; i < beats.Length; i++)
+            {
+                float t_sec = (float)i / (beats.Length - 1) * len;
+                if (t_sec > generator.DeadZone && t_sec < len - generator.DeadZone && beats[i] > 0 && t_sec - last > gap)
+                {
+                    count++;
+                    last = t_sec;
+                }
+            }
+            return count;
         }
 
         /// <summary>

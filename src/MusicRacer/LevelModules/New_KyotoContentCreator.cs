@@ -65,6 +65,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -81,7 +82,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 if (BeatMap[step] > (BeatMapMaxInv * 0.5f))
@@ -132,7 +132,7 @@ namespace MusicRacer.LevelModules
 
         /// <summary>
         /// Schedules a building 30 s plus up to buildingOffset_Tmax seconds before its beat and
-        /// removes it the same delay after, so it lives for twice that delay.
+        /// removes it twice that delay after, so it lives for three times that delay.
         /// </summary>
         private void CreateBuilding(float t, float t_sec)
         {

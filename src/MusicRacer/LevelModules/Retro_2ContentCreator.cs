@@ -68,6 +68,7 @@ namespace MusicRacer.LevelModules
                         }
 
                         CreateCrystal(t, t_sec, lines[lineIndex]);
+                        lastCrystalCreation_sec = t_sec;
 
                         if (PointsCreator.GetNormal(t).z < 0.3f)
                         {
@@ -84,7 +85,6 @@ namespace MusicRacer.LevelModules
                     }
 
                     prevLineIndex_crystal = lineIndex;
-                    lastCrystalCreation_sec = t_sec;
                 }
 
                 // Mountains are spaced by time only, every mountainsDelta_sec seconds.
@@ -150,8 +150,7 @@ namespace MusicRacer.LevelModules
                 newPalm.CoordsGoComponent.RotationInCoords = Quaternion.LookRotation((Vector3)bitan, nor);
 
                 Vector3 tmpAngleEulers = newPalm.transform.localEulerAngles;
-                // Random.value is 0 to 1, so this yaw is at most one degree.
-                tmpAngleEulers.y = UnityEngine.Random.value;
+                tmpAngleEulers.y = UnityEngine.Random.value * 360;
                 newPalm.transform.localEulerAngles = tmpAngleEulers;
 
                 SoundUtils.ISpectrumObserver[] specs = newPalm.GetComponentsInChildren<SoundUtils.ISpectrumObserver>();
