@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using MusicRacer.Characters;
+using MusicRacer.Effects;
 using MusicRacer.Host;
 using MusicRacer.Logic;
 using MusicRacer.PlayerInfo;
@@ -19,11 +20,12 @@ namespace MusicRacer.Tests
         MusicalLevelLogic Logic => MusicalLevelLogic.instance;
 
         /// <summary>
-        /// Races Vega in the mode to a click track with a click every second.
+        /// Races Vega in the mode to a click track with a click every second, after setUp changes what the boot left.
         /// </summary>
-        void StartRace(string mode, float songSeconds = 20)
+        void StartRace(string mode, float songSeconds = 20, System.Action setUp = null)
         {
             Boot();
+            setUp?.Invoke();
             var clicks = Enumerable.Range(1, (int)songSeconds - 1).Select(i => (float)i).ToArray();
             StartRace("Vega", mode, Wav.ClickTrack(Path.Combine(Data, "song.wav"), songSeconds, clicks));
             Game.Run(0.4f);
@@ -53,6 +55,32 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
+        public void ANewPlayerWithNoStoredSchemeSteersByTheTapsThatTheTutorialShows()
+        {
+            StartRace("LevelMode_Standard", setUp: PlayerPrefs.DeleteAll);
+            Assert.True(((GameObject)Wire.Get(Module.ControlUIObj, "tapsTutorial")).activeSelf);
+            Assert.True(Object.FindObjectOfType<TapsJoystickControl>().isTaps);
+        }
+
+        [Fact]
+        public void ASwipeMovesOneLaneAndATapUnderTheThresholdLeavesNoPressForTheNextTap()
+        {
+            StartRace("LevelMode_Standard", setUp: () => PlayerPrefs.SetString("ControlCurrent", "ControlSwipe"));
+            Game.Run(4);
+            float Target() => (float)Wire.Get(Module.SplineCarObj, "slideTarget");
+            Script.Do("drag 50 0");
+            Assert.Equal(14f, Target());
+
+            Script.Do("drag 5 0");
+            Input.mousePosition = new Vector3(100, 960, 0);
+            Input.SimulateMouseButton(0, true);
+            Game.Run(0.1f);
+            Input.SimulateMouseButton(0, false);
+            Game.Run(0.1f);
+            Assert.Equal(14f, Target());
+        }
+
+        [Fact]
         public void PauseHoldsTheSongTimeAndResumeCountsDownThenContinuesIt()
         {
             StartRace("LevelMode_Standard");
@@ -71,6 +99,9 @@ namespace MusicRacer.Tests
             Assert.InRange(player.Time_sec, held + 0.9f, held + 1.1f);
             Assert.Equal(1f, Time.timeScale);
 
+            Engine.SendApplicationPause(false);
+            Game.Run(1);
+            Assert.False(player.IsPaused());
             Engine.SendApplicationPause(true);
             Game.Run(1);
             Assert.True(player.IsPaused());
@@ -95,6 +126,14 @@ namespace MusicRacer.Tests
             int paid = (int)((judge.Scores + judge.Combo) * 3 * ParametersController.currentBitMultiplayer);
             Assert.True(paid > 0);
             Assert.Equal(coins + paid, Saved.coins);
+        }
+
+        [Fact]
+        public void ABlackBodyColourLeavesTheCarsGlowBlack()
+        {
+            StartRace("LevelMode_Standard", setUp: () => PlayerStorage.CurrData.charactersInfo[Scenes.Cars[0].Codename + "_bodyColor"] = "000000");
+            var body = Module.SplineCarObj.GetComponentInChildren<ColoredCarBody>().GetComponent<MeshRenderer>();
+            Assert.Equal(new Color(0, 0, 0, 0.9f), body.material.GetColor("_BackEmissionCol"));
         }
 
         [Fact]

@@ -74,8 +74,8 @@ namespace MusicRacer.Effects
                 Color _lastColor = Bodies[0].MeshRendererColorSetter.MeshRenderer.material.GetColor("_MainCol");
                 float _maxChannel = Mathf.Max(_lastColor.r, _lastColor.g, _lastColor.b);
                 // Scales the colour so its brightest channel becomes 1. For example, (0.5, 0.25,
-                // 0) becomes (1, 0.5, 0). A pure black body divides by zero here.
-                Color _emissionCol = _lastColor * (1.0f / _maxChannel);
+                // 0) becomes (1, 0.5, 0). A pure black body stays black.
+                Color _emissionCol = _maxChannel > 0 ? _lastColor * (1.0f / _maxChannel) : _lastColor;
                 _emissionCol.a = 1;
 
                 EngineParticles = gameObject.GetComponentsInChildren<EngineParticle>();

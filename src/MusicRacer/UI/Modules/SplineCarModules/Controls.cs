@@ -62,7 +62,7 @@ namespace MusicRacer.UI.Modules.SplineCarModules
         }
         void OnDestroy()
         {
-            Screen.sleepTimeout = SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }               
     }
 
@@ -128,8 +128,6 @@ namespace MusicRacer.UI.Modules.SplineCarModules
             PlayerPrefs.SetInt("TutorialsCount", PlayerPrefs.GetInt("TutorialsCount", 4) - 1);
             PlayerPrefs.Save();
 
-            // The fallback here is "ControlTaps", while SelectControl falls back to
-            // "ControlSwipe".
             switch (PlayerPrefs.GetString("ControlCurrent", "ControlTaps"))
             {
                 case "ControlTaps":
@@ -167,11 +165,12 @@ namespace MusicRacer.UI.Modules.SplineCarModules
         
         /// <summary>
         /// Enables only the chosen control. Taps and swipe share one component, told apart by
-        /// isTaps; unknown values fall back to swipe.
+        /// isTaps; a missing value means taps, as in the settings, and unknown values fall back
+        /// to swipe.
         /// </summary>
         private ISlideInput SelectControl()
         {
-            switch (PlayerPrefs.GetString("ControlCurrent", "ControlSwipe"))
+            switch (PlayerPrefs.GetString("ControlCurrent", "ControlTaps"))
             {
                 case "ControlTaps":
                     {
@@ -314,6 +313,11 @@ namespace MusicRacer.UI.Modules.SplineCarModules
                     {
                         MoveLeft();
                     }
+                }
+
+                if (Input.GetMouseButtonUp(0))
+                {
+                    firstPressPos = Vector3.zero;
                 }
             }
             float axis = Input.GetAxisRaw(horizontalAxis);

@@ -115,7 +115,7 @@ namespace MusicRacer.UI.Modules.SplineCarModules
 		{		
 					// Backgrounding the app pauses the race, except during a restart or while the
 					// end or revive screen is shown.
-					if (!restartaadsshow && !EndScreenUI.instance.endScreenIsShown && !ReviveScreenUI.instance.isScreenShown)
+					if (pause && !restartaadsshow && !EndScreenUI.instance.endScreenIsShown && !ReviveScreenUI.instance.isScreenShown)
 						{
 							ShowPauseMenu();
 
