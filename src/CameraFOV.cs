@@ -25,9 +25,8 @@ public class CameraFOV : MonoBehaviour
     }
     private void Update()
     {
-        // Distance moved this frame times deltaTime times 100; at 60 fps a 24-unit step gives
-        // 24*0.0167*100 ≈ 40, the default threshold.
-        float speed = Vector3.Distance(cam.position, lastPosition) * Time.deltaTime * 100;
+        // Distance moved this frame over deltaTime, in units per second.
+        float speed = Vector3.Distance(cam.position, lastPosition) / Time.deltaTime;
         lastPosition = cam.position;
 
         if (speed >= speedToChangeFov)

@@ -13,6 +13,7 @@ namespace UIUtils
     {
         public readonly List<PointerEventData> Pointers = new List<PointerEventData>();
         public event Action<PointerEventData> OnPointerDownEvent;
+        public event Action<PointerEventData> OnPointerUpEvent;
         public void OnPointerDown(PointerEventData eventData)
         {
             // Contains check keeps one entry per event object even if down arrives twice.
@@ -25,7 +26,7 @@ namespace UIUtils
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            OnPointerDownEvent?.Invoke(eventData);
+            OnPointerUpEvent?.Invoke(eventData);
             // Entry is dropped once the pointer is released.
             Pointers.Remove(eventData);
         }

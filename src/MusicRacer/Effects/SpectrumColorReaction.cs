@@ -47,12 +47,12 @@ namespace MusicRacer.Effects
                 return;
 
             // .materials makes per-renderer copies; sharedMaterial changes every user of that
-            // asset.
-            materials = Rend.materials;
+            // asset, so it is taken before the copies replace it on the renderer.
             if (useSharedMaterial)
             {
                 sharedMaterial = Rend.sharedMaterial;
             }
+            materials = Rend.materials;
 
             if (SpectrumFlowMonoBeh != null)
             {
