@@ -31,8 +31,23 @@ public class GaussianBlur : MonoBehaviour
 
     void OnEnable()
     {
-        // A new material is created on every enable.
-        opMaterial = new Material(opShader);
+        // Made on the first enable only and released in OnDestroy.
+        if (opMaterial == null)
+        {
+            opMaterial = new Material(opShader);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (material != null)
+        {
+            DestroyImmediate(material);
+        }
+        if (opMaterial != null)
+        {
+            DestroyImmediate(opMaterial);
+        }
     }
 
     void Update()

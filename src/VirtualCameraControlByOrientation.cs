@@ -12,9 +12,13 @@ public class VirtualCameraControlByOrientation : MonoBehaviour
 
     void Awake()
     {
-        // The event is static, so it can still call this handler after the object is destroyed.
-        // The handlers check for that first.
+        // The event is static, so the handler is removed again in OnDestroy.
         UIUtils.CanvasPositionByOrientation.OnOrientationChanged += OrientationChanged;
+    }
+
+    void OnDestroy()
+    {
+        UIUtils.CanvasPositionByOrientation.OnOrientationChanged -= OrientationChanged;
     }
     /// <summary>
     /// Reapplies the saved orientation on every enable so the lens matches it.

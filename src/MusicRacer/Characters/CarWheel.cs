@@ -21,9 +21,9 @@ namespace MusicRacer.Characters
                 // spikes. The first frame measures from the origin.
                 Vector3d _posDiff = (Car.CoordsGoComponent.PosInCoords - lastPos) / Mathf.Max(0.02f, Time.deltaTime);
                 float _magnitude = (float)_posDiff.Magnitude;
-                // Angle is speed over radius, passed to AngleAxis as degrees. A zero Radius gives
-                // infinity.
-                float _angle = _magnitude / Radius;
+                // Angle is the frame's distance over radius, turned into degrees for AngleAxis. A
+                // zero Radius gives infinity.
+                float _angle = _magnitude * Mathf.Max(0.02f, Time.deltaTime) / Radius * Mathf.Rad2Deg;
                 transform.localRotation *= Quaternion.AngleAxis(_angle, rotationAxis);
 
                 lastPos = Car.CoordsGoComponent.PosInCoords;

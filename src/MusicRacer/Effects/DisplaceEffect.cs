@@ -222,14 +222,17 @@ namespace MusicRacer.Effects
                                     (vertices[vert0].y + vertices[vert1].y + vertices[vert2].y) / 3,
                                     (vertices[vert0].z + vertices[vert1].z + vertices[vert2].z) / 3, 0);
 
-                colors[vert0] = _col;
-                colors[vert1] = _col;
-                colors[vert2] = _col;
+                lock (colors)
+                {
+                    colors[vert0] = _col;
+                    colors[vert1] = _col;
+                    colors[vert2] = _col;
 
-                Vector4 _tangent = randVectors[i];
-                tangents[vert0] = _tangent;
-                tangents[vert1] = _tangent;
-                tangents[vert2] = _tangent;
+                    Vector4 _tangent = randVectors[i];
+                    tangents[vert0] = _tangent;
+                    tangents[vert1] = _tangent;
+                    tangents[vert2] = _tangent;
+                }
             });
 
 

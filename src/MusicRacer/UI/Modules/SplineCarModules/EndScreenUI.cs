@@ -94,8 +94,9 @@ namespace MusicRacer.UI.Modules.SplineCarModules
 
             isMultipy = true;
             videoBonus.SetActive(true);
-            // Shows the tripled total, e.g. scores 120 and combo 30 show 450.
-            scoresValue.text = ((judge.Scores + judge.Combo) * 3).ToString();
+            // Shows the tripled total that PayReward pays, e.g. scores 120 and combo 30 show 450
+            // with a multiplier of 1.
+            scoresValue.text = ((int)((judge.Scores + judge.Combo) * 3 * ParametersController.currentBitMultiplayer)).ToString();
 
             DontshowADTime = DateTime.Now.AddSeconds(30);
              if (module.SplineCarObj.LevelLogic.GameMode != "LevelMode_Standard")

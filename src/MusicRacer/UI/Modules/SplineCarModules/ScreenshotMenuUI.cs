@@ -58,12 +58,12 @@ namespace  MusicRacer.UI.Modules.SplineCarModules
 
 		public void MoveForward(float f)
 		{
-			moveF = f * Time.unscaledDeltaTime * speedCorrection;
+			moveF = f * speedCorrection;
 		}
 
 		public void MoveRight(float f)
 		{
-			moveR = f * Time.unscaledDeltaTime * speedCorrection;
+			moveR = f * speedCorrection;
 		}
 
 		public void OnDrag(BaseEventData eventData)
