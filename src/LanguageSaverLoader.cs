@@ -61,9 +61,9 @@ public class LanguageSaverLoader : MonoBehaviour
 
     public void Load()
     {
-        // Every file in the folder is taken as a language, named after the file with ".txt"
+        // Every .txt file in the folder is taken as a language, named after the file with ".txt"
         // removed.
-        string[] languages = Directory.GetFiles(path);
+        string[] languages = Directory.GetFiles(path, "*.txt");
         for (int langID = 0; langID < languages.Length; langID++)
         {
             languages[langID] = Path.GetFileName(languages[langID]);

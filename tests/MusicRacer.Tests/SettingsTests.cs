@@ -5,6 +5,7 @@ using Lean.Localization;
 using MusicRacer.Host;
 using MusicRacer.Logic;
 using MusicRacer.Managers;
+using MusicRacer.UI;
 using MusicRacer.UI.Modules.SplineCarModules;
 using SoundUtils;
 using UnityEngine;
@@ -37,6 +38,13 @@ namespace MusicRacer.Tests
 
             Script.Do("tap SettingsUI.Exit");
             Assert.Contains("Activity message 8: ", Logs);
+
+            // A slow fade-in stays open from its first frame.
+            Boot();
+            Wire.Set(UnityEngine.Object.FindObjectOfType<SettingsUI>(), "lerpSpeed", 0.5f);
+            Script.Do("tap SettingsButton");
+            Game.Run(1);
+            Assert.True(GameObject.Find("SettingsPanel").GetComponent<CanvasGroup>().alpha > 0.3f);
         }
 
         [Fact]
@@ -79,7 +87,7 @@ namespace MusicRacer.Tests
         public void ALanguageSwitchTranslatesTheTextsAndSurvivesANewStart()
         {
             Boot();
-            Assert.Equal(("Quality", "LANGUAGE"), (TextOf("QualityUILabel"), TextOf("LanguageCaption")));
+            Assert.Equal(("Quality", "English"), (TextOf("QualityUILabel"), TextOf("LanguageCaption")));
             var phrases = UnityEngine.Object.FindObjectOfType<LeanLocalization>().Phrases;
             for (int i = 0; i < GameObject.Find("LanguageDropdown").GetComponent<Dropdown>().options.Count; i++)
             {
@@ -107,6 +115,7 @@ namespace MusicRacer.Tests
             Assert.StartsWith(shipped, File.ReadAllText(saved));
 
             File.WriteAllText(saved, File.ReadAllText(saved).Replace("Качество", "Графика"));
+            File.WriteAllText(saved + ".meta", "");
             phrases.Load();
             Script.Do("set LanguageDropdown 1");
             Assert.Equal("Графика", TextOf("QualityUILabel"));

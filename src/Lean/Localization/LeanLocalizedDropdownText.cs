@@ -19,9 +19,14 @@ namespace Lean.Localization
 
 		public override void UpdateTranslation(LeanTranslation translation)
 		{
-			// The label's own text is looked up as a phrase name; once it is replaced by a
-			// translation, later lookups use that translated text.
-			var newTranslation = LeanLocalization.GetTranslationText(text.text);
+			// Before Start finds the dropdown there is no option to translate.
+			if (drop == null)
+			{
+				return;
+			}
+			// The dropdown's current option is the phrase name; the label's own text is the
+			// translation once one is applied.
+			var newTranslation = LeanLocalization.GetTranslationText(drop.options[drop.value].text);
 
 			if (newTranslation != null)
 			{
@@ -33,10 +38,11 @@ namespace Lean.Localization
 			}
 		}
 
+		private Dropdown drop;
+
 		private void Start()
 		{
-			// The result is discarded; this only looks up the parent dropdown.
-			GetComponentInParent<Dropdown>();
+			drop = GetComponentInParent<Dropdown>();
 
 			text = GetComponent<Text>();
 			// Setting PhraseName runs UpdateLocalization when it changes, translating the initial

@@ -17,10 +17,9 @@ namespace Lean.Localization
 		{
 			var image = GetComponent<Image>();
 
-			if (translation != null)
+			// A translation without a Sprite object gets the fallback sprite.
+			if (translation != null && translation.Object is Sprite)
 			{
-				// The cast yields null when the translation object is not a Sprite, which clears
-				// the image.
 				image.sprite = translation.Object as Sprite;
 			}
 			else

@@ -16,9 +16,9 @@ namespace Lean.Localization
 		{
 			var spriteRenderer = GetComponent<SpriteRenderer>();
 
-			if (translation != null)
+			// A translation without a Sprite object gets the fallback sprite.
+			if (translation != null && translation.Object is Sprite)
 			{
-				// A translation whose object is not a Sprite leaves the renderer with no sprite.
 				spriteRenderer.sprite = translation.Object as Sprite;
 			}
 			else

@@ -17,9 +17,9 @@ namespace Lean.Localization
 		{
 			var text = GetComponent<Text>();
 
-			if (translation != null)
+			// A translation without a Font object gets the fallback font.
+			if (translation != null && translation.Object is Font)
 			{
-				// A non-Font object leaves the Text with a null font.
 				text.font = translation.Object as Font;
 			}
 			else

@@ -49,7 +49,7 @@ namespace MusicRacer.UI
             group.gameObject.SetActive(true);
             group.interactable = true;
             group.blocksRaycasts = true;
-            menuStateMachine.State = new MenuState(group, 1, lerpSpeed, false);
+            menuStateMachine.State = new MenuState(group, 1, lerpSpeed, true);
             mainMenuCanvas.SetActive(false);
             settingsBtn.SetActive(true);
         }
@@ -95,8 +95,7 @@ namespace MusicRacer.UI
             public float lerpSpeed;
 
             /// <summary>
-            /// All states are created with firstOpen false, so the deactivate check below always
-            /// applies.
+            /// True for a fade-in, which the deactivate check below leaves alone.
             /// </summary>
             bool firstOpen = true;
 
@@ -122,9 +121,8 @@ namespace MusicRacer.UI
                 // Framerate-dependent exponential ease. The alpha nears the target but never
                 // reaches it exactly.
                 group.alpha = Mathf.Lerp(group.alpha, targetAlpha, lerpSpeed * Time.deltaTime);
-                // Below 0.015 the panel counts as hidden. It is switched off and the state
-                // cleared. A fade-in starting from 0 could trip this on its first frame if it does
-                // not climb far enough.
+                // Below 0.015 a fading-out panel counts as hidden. It is switched off and the state
+                // cleared.
                 if (group.alpha < 0.015f && !firstOpen)
                 {
                     group.interactable = false;
