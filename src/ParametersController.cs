@@ -84,6 +84,8 @@ public class ParametersController : SingletonMonoBeh<ParametersController>
     #region Unity Methods
     public void OnEnable()
     {
+        // The animator starts again on the logo whenever the panel is enabled.
+        stateEnum = StateEnum.Logo;
     }
     #endregion
 

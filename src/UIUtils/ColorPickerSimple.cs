@@ -56,9 +56,9 @@ namespace UIUtils
             // Blocks the slider callbacks while the sliders are moved, so loading a colour does
             // not raise OnColorChanged.
             blockCallbacks = true;
-            // Relies on maxValue, which Start sets to ColorsCount.
-            HueSlider.value = hue * HueSlider.maxValue;
-            ValueSlider.value = b * ValueSlider.maxValue;
+            // Relies on maxValue, which Start sets to ColorsCount; the sliders run to maxValue - 1.
+            HueSlider.value = hue * (HueSlider.maxValue - 1);
+            ValueSlider.value = b * (ValueSlider.maxValue - 1);
             CalcColor();
             blockCallbacks = false;
         }
@@ -71,11 +71,11 @@ namespace UIUtils
         void CalcColor()
         {
             Color = Color.HSVToRGB(HueSlider.value / (HueSlider.maxValue - 1), 1f, ValueSlider.value / (ValueSlider.maxValue - 1));
-            // Hue step 0 stands for grey: white scaled by the brightness step, matching the white
+            // Hue step 0 stands for grey: an opaque grey of the brightness step, matching the white
             // band in the hue sprite.
             if (HueSlider.value == 0)
             {
-                Color = Color.white * ValueSlider.value / (ValueSlider.maxValue - 1);
+                Color = Color.HSVToRGB(0f, 0f, ValueSlider.value / (ValueSlider.maxValue - 1));
             }
         }
 

@@ -137,6 +137,14 @@ namespace MusicRacer.Tests
             parameters.UpgradeActiveCar();
             Assert.True(Field(parameters, "MoneyNO").activeSelf);
             Assert.Equal(514, PlayerStorage.CurrData.coins);
+
+            // Painting hides the panel, whose animator comes back on the logo: the next switch shows the stats.
+            parameters.SwitchView();
+            var colors = Object.FindObjectOfType<SelectColorUI>();
+            colors.ToggleLabels();
+            colors.ToggleLabels();
+            parameters.SwitchView();
+            Assert.Equal(ParametersController.StateEnum.Parameters, parameters.stateEnum);
         }
 
         [Fact]
@@ -152,6 +160,15 @@ namespace MusicRacer.Tests
             Boot();
             Game.Run(0.5f);
             Assert.Equal(green, BodyColor());
+
+            // The opened picker holds the saved colour: a brightness step keeps its hue; hue step 0 is an opaque grey.
+            var colors = Object.FindObjectOfType<SelectColorUI>();
+            picker = (UIUtils.ColorPickerSimple)Wire.Get(colors, "bodyColorPicker");
+            colors.ShowPickerForBody();
+            picker.ValueSlider.value = 10;
+            Assert.Equal(Color.HSVToRGB(5 / 15f, 1, 10 / 15f).ToString(), BodyColor().ToString());
+            picker.HueSlider.value = 0;
+            Assert.Equal(Color.HSVToRGB(0, 0, 10 / 15f).ToString(), BodyColor().ToString());
         }
 
         [Fact]
