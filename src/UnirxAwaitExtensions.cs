@@ -18,6 +18,9 @@ public static class UnirxAwaitExtensions
 		ex => {					// OnException
 		  if (subscription != null) subscription.Dispose();
 		  tcs.TrySetException(ex);
+		},
+		() => {					// OnCompleted
+		  tcs.TrySetException(new InvalidOperationException("Sequence contains no elements."));
 		});
 
 	  return tcs.Task.GetAwaiter();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace MusicRacer.UI
 {
     /// <summary>
-    /// Sound effects toggle that reads "SoundFXOn" inverted, 0 meaning on, but writes on as 1.
+    /// Sound effects toggle stored under "SoundFXOn", 1 meaning on.
     /// </summary>
     public class SoundEffectsUI : SettingsElemUI
     {
@@ -15,8 +15,7 @@ namespace MusicRacer.UI
         public override void Refresh()
         {
             base.Refresh();
-            // The inverted read means each Refresh flips the stored value through the listener.
-            bool isOn = PlayerPrefs.GetInt("SoundFXOn", 0) == 0;
+            bool isOn = PlayerPrefs.GetInt("SoundFXOn", 0) == 1;
             toggle.isOn = isOn;
             toggle.onValueChanged.Invoke(isOn);
         }
