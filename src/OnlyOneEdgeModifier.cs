@@ -28,7 +28,7 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
     public ProceduralImageEdge Side
     {
         get { return side; }
-        set { side = value; }
+        set { side = value; _Graphic.SetVerticesDirty(); }
     }
 
     /// <summary>

@@ -27,13 +27,13 @@ public static class StFPS
     {
         var curFB = fpsBuffer.Count;
 
-        if (curFB <= frameUpdate) fpsBuffer.Add(1f / Time.deltaTime);
+        if (curFB <= frameUpdate) fpsBuffer.Add(1f / deltaTime);
         else
         {
             for (int i = 0; i < curFB; i++) fpsB += fpsBuffer[i];
             List<float> newList = new List<float>();
             // The current sample starts the next window.
-            newList.Add(1f / Time.deltaTime);
+            newList.Add(1f / deltaTime);
             fpsBuffer = newList;
             fpsB = fpsB / curFB;
 

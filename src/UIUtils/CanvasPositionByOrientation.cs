@@ -93,10 +93,13 @@ namespace UIUtils
             OrientationChanged();
         }
 
+        void OnDestroy()
+        {
+            OnOrientationChanged -= OrientationChanged;
+        }
+
         public void OrientationChanged()
         {
-            // A destroyed component still in the static event compares equal to null under Unity's
-            // ==.
             if (this == null)
             {
                 return;

@@ -12,8 +12,7 @@ namespace MusicRacer.UI
     {
         [SerializeField] private Dropdown dropdown;
         /// <summary>
-        /// True until the first change, so the call made by Refresh at startup is told apart from a
-        /// player's choice.
+        /// True while Refresh sets the dropdown, so its calls are told apart from a player's choice.
         /// </summary>
         bool initChange = true;
 
@@ -42,9 +41,11 @@ namespace MusicRacer.UI
                     break;
             }
 
+            initChange = true;
             dropdown.value = index;
 
-            // This call goes through OnValueChanged while initChange is still true.
+            // This call too goes through OnValueChanged with initChange true.
+            initChange = true;
             dropdown.onValueChanged.Invoke(index);
         }
 

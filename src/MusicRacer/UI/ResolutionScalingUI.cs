@@ -68,8 +68,8 @@ namespace MusicRacer.UI
 
         void UpdateLabel()
         {
-            // Rounds up, so 0.85 shows as "85%" even if float error puts it just below.
-            valueText.text = Mathf.Ceil(currValue*100)+"%";
+            // Rounds, so 0.85 shows as "85%" even if float error puts it just below or above.
+            valueText.text = Mathf.RoundToInt(currValue*100)+"%";
         }
     }
 }
