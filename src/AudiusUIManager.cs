@@ -318,7 +318,8 @@ public class AudiusUIManager : MonoBehaviour
 
     public void SearchCallback(AudiusDataModel dataModel)
     {
-        // A new list replaces the previous results. startPositionSearch keeps its current value.
+        // A new list replaces the previous results and is shown from its first result.
+        startPositionSearch = 0;
         AudiusTrackDataSearch = new List<Datum>();
         AudiusSearchData = dataModel;
         foreach(Datum d in AudiusSearchData.Data)
@@ -356,6 +357,7 @@ public class AudiusUIManager : MonoBehaviour
         // The genre is saved only after it has produced tracks, so a genre that came back empty is
         // never restored at the next start.
         SaveStateTrends();
+        startPosition = 0;
         AudiusTrackDataTrends = new List<Datum>();
         foreach (Datum d in AudiusTrendingData.Data)
         {
@@ -832,16 +834,15 @@ public class AudiusUIManager : MonoBehaviour
         {
             image.enabled = true;
         }
-        // Pages move four tracks at a time. If the next page would start at or past Count - 4, the
-        // position is set to Count - 5 and the slots are not redrawn. With 20 tracks, moving on
-        // from 12 gives 16, which is not below 16, so the position becomes 15.
-        if (startPosition >= AudiusTrackDataTrends.Count - 4)
+        // Pages move four tracks at a time. A step past the last track is taken back and the slots
+        // are not redrawn. With 20 tracks the pages start at 0, 4, 8, 12 and 16.
+        if (startPosition >= AudiusTrackDataTrends.Count)
         {
             foreach (Image image in TrendLoads)
             {
                 image.enabled = false;
             }
-            startPosition = AudiusTrackDataTrends.Count - 5;
+            startPosition -= 4;
             return;
         }
         foreach (TrendingAudiusElement trending in TrendingAudiusElements)
@@ -880,13 +881,12 @@ public class AudiusUIManager : MonoBehaviour
     {
         if (AudiusTrackDataSearch == null) return;
         if (AudiusTrackDataSearch.Count == 0)      return;
-        startPositionSearch += 5;
-        // Forward steps here move five and back steps move four. With 12 results, 0 becomes 5,
-        // which is not above 8, so the list redraws from 5. A further step gives 10, which is
-        // above 8, so the position becomes 7 without a redraw.
-        if (startPositionSearch > AudiusTrackDataSearch.Count -4)
+        startPositionSearch += 4;
+        // Same four-result step as the trending pages: a step past the last result is taken back
+        // without a redraw.
+        if (startPositionSearch >= AudiusTrackDataSearch.Count)
         {
-            startPositionSearch = AudiusTrackDataSearch.Count - 5;
+            startPositionSearch -= 4;
             return;
         }
         FormSearchList();
@@ -1025,7 +1025,7 @@ public class AudiusUIManager : MonoBehaviour
         for (int i = startPositionSearch; i < startPositionSearch + 4 && i < AudiusTrackDataSearch.Count; i++)
         {
             SearchAudiusElements[i - startPositionSearch].Id = AudiusTrackDataSearch[i].Id;
-            if (AudiusTrackDataSearch[i].Artwork.smallArtwork != null)
+            if (AudiusTrackDataSearch[i].Artwork?.smallArtwork != null)
             {
                 StartCoroutine(GetTextureForSearchList(AudiusTrackDataSearch[i].Artwork.smallArtwork, i - startPositionSearch));
             }

@@ -182,7 +182,7 @@ public class WebRequestAudius : MonoBehaviour
 	}
 	IEnumerator GetSearchResults(string name)
 	{
-		UnityWebRequest www = UnityWebRequest.Get(tracksServer + "/v1/tracks/search?query=" + name + "&app_name=YOUR_APP_NAME");
+		UnityWebRequest www = UnityWebRequest.Get(tracksServer + "/v1/tracks/search?query=" + Uri.EscapeDataString(name) + "&app_name=YOUR_APP_NAME");
 		yield return www.SendWebRequest();
 		if (www.isNetworkError || www.isHttpError)
 		{

@@ -124,16 +124,21 @@ namespace MusicRacer.Tests
             Assert.True(ModePanelOpen);
         }
 
-        [Fact]
-        public void AudiusShowsShortGenrePagesSkipsEmptyGenresAndPlayPicksTheSearchedTrack()
+        void AudiusCatalogue(params (string id, string title, string artist, string genre)[] tracks)
         {
             string catalogue = "[";
-            foreach (var (id, title, artist, genre) in new[] { ("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic") })
+            foreach (var (id, title, artist, genre) in tracks)
             {
                 Wav.ClickTrack(Path.Combine(Music, "Audius", id + ".wav"), 2, 1);
                 catalogue += $"{{\"id\":\"{id}\",\"title\":\"{title}\",\"artist\":\"{artist}\",\"genre\":\"{genre}\",\"duration\":2,\"file\":\"{id}.wav\"}},";
             }
             File.WriteAllText(Path.Combine(Music, "Audius", "catalogue.json"), catalogue.TrimEnd(',') + "]");
+        }
+
+        [Fact]
+        public void AudiusShowsShortGenrePagesSkipsEmptyGenresAndPlayPicksTheSearchedTrack()
+        {
+            AudiusCatalogue(("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic"));
             Start();
             Script.Do("tap AudiusButton");
             RunUntil(() => Shown("TrendArtist2") != "");
@@ -157,6 +162,34 @@ namespace MusicRacer.Tests
             Assert.Equal(("Pulse", "Beat Lab", "2000"), (Picked().title, Picked().artist, Picked().time_ms));
             AssertPlayable(Picked());
             Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void AudiusPagesToTheLastTracksAndShowsANewChartOrSearchFromItsFirstTrack()
+        {
+            AudiusCatalogue(Enumerable.Range(0, 8).Select(i => ("t" + i, i == 6 ? "Salt Lake" : i == 7 ? "Salt & Pepper" : "Song " + i, "Artist " + i, i < 6 ? "Rock" : "Electronic")).ToArray());
+            Start();
+            Script.Do("tap AudiusButton");
+            RunUntil(() => Shown("TrendArtist3") == "Artist 3");
+            Script.Do("tap Audius_right");
+            Assert.Equal(new[] { "Artist 4", "Artist 5", "Artist 6", "Artist 7" }, Slots("TrendArtist"));
+            Script.Do("tap Audius_right");
+            Script.Do("tap Audius_left");
+            Assert.Equal("Artist 0", Shown("TrendArtist0"));
+            Script.Do("tap Audius_right");
+            Script.Do("tap Audius_rightGenre");
+            RunUntil(() => Shown("TrendArtist0") == "Artist 6");
+            Assert.Equal("Artist 7", Shown("TrendArtist1"));
+
+            Script.Do("set AudiusSearchField song");
+            Script.Do("tap Audius_searchButton");
+            RunUntil(() => Shown("SearchArtist3") == "Artist 3");
+            Script.Do("tap Audius_rightSearch");
+            Assert.Equal(new[] { "Artist 4", "Artist 5" }, Slots("SearchArtist").Take(2));
+            Script.Do("set AudiusSearchField salt & pepper");
+            Script.Do("tap Audius_searchButton");
+            RunUntil(() => Shown("SearchArtist0") != "Artist 4");
+            Assert.Equal("Artist 7", Shown("SearchArtist0"));
         }
 
         [Fact]
