@@ -44,6 +44,8 @@ namespace MusicRacer.Tests
 
         static string[] Rows => UnityEngine.Object.FindObjectsOfType<TrackListElem>().Select(e => e.title.text).ToArray();
 
+        static string[] Cells => UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title).ToArray();
+
         static bool ModePanelOpen => StartMenuUIModule.Instance.selectModeUI.GetChild(0).gameObject.activeSelf;
 
         [Fact]
@@ -203,8 +205,8 @@ namespace MusicRacer.Tests
             Script.Do("tap YouTubeButton");
             Script.Do("set YouTubeSearchField mix");
             Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<YouTubeCell>() != null);
-            Assert.Equal(new[] { "Race Mix" }, UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title));
+            RunUntil(() => Cells.Length > 0);
+            Assert.Equal(new[] { "Race Mix" }, Cells);
 
             Script.Do("tap Cells 1");
             RunUntil(() => Picked() != null);
@@ -213,6 +215,39 @@ namespace MusicRacer.Tests
             AssertPlayable(Picked());
             Assert.False(YouTubeUI.Instance.gameObject.activeSelf);
             Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void YouTubeListsTheSavedVideosShowsOnePageAtATimeAndAFailedSearchOrDownloadPicksNothing()
+        {
+            Directory.CreateDirectory(Path.Combine(Music, "YouTube"));
+            File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[{\"id\":\"v2\",\"title\":\"Slow Song\",\"duration\":\"3:00\"}]");
+            string saved = Path.Combine(Data, "YouTube", "[Saved] v1");
+            Directory.CreateDirectory(saved);
+            foreach (var (file, text) in new[] { ("Title", "Race Mix"), ("Length", "0:02"), ("ThumbnailUrl", "") })
+                File.WriteAllText(Path.Combine(saved, file), text);
+            Start();
+            PlayerPrefs.SetInt("DeleteOldFav", 1);
+            Script.Do("tap YouTubeButton");
+            Assert.Equal(new[] { "Race Mix" }, Cells);
+
+            Script.Do("set YouTubeSearchField song");
+            Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
+            RunUntil(() => Cells.SequenceEqual(new[] { "Slow Song" }));
+            Script.Do("tap SelectYouTubeTrackUI.ShowPopularPage");
+            Assert.Null(GameObject.Find("SearchPage"));
+            Assert.NotNull(GameObject.Find("PopularPage"));
+            Script.Do("tap SelectYouTubeTrackUI.ShowSearchPage");
+
+            Script.Do("tap Cells 1");
+            RunUntil(() => Picked() != null || Logs.Any(l => l.Contains("Video unavailable")));
+            Assert.Null(Picked());
+
+            File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[");
+            Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
+            var loading = (Text)Wire.Get(YouTubeUI.Instance, "loadingScreenText");
+            RunUntil(() => loading.text == "Done.");
+            Assert.Empty(Cells);
         }
     }
 }

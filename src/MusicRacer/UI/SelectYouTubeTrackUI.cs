@@ -79,12 +79,9 @@ namespace MusicRacer.UI
             {
                 SearchPage.Show();
             }
-            /// <summary>
-            /// Exit leaves the search page visible; it stays shown after switching to another
-            /// state.
-            /// </summary>
             public int Exit()
             {
+                SearchPage.Hide();
                 return (0);
             }
             public void UpdateState()

@@ -74,11 +74,14 @@ namespace GalsaLor.Modules.YouTube
             {
                 yield return null;
             }
-            // IsCompleted is also true for a faulted or cancelled task, so the callback runs then
-            // too.
-            if (task.IsCompleted)
+            // A faulted download is logged and not reported as loaded.
+            if (task.IsCompletedSuccessfully)
             {
                 OnVideoLoaded.Invoke(video);
+            }
+            else
+            {
+                UnityEngine.Debug.LogException(task.Exception);
             }
         }
     }

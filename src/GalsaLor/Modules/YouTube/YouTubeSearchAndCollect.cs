@@ -58,15 +58,16 @@ namespace GalsaLor.Modules.YouTube{
             {
                 yield return null;
             }
-            if (asyncOperation.IsCompleted)
+            if (asyncOperation.IsCompletedSuccessfully)
             {
                 for(int i = 0; i < x.Count; i++)
                 {
                     var vid = x[i];
                     videos.Add(new VideoClass(vid.getTitle(), vid.getDuration(), vid.getUrl(), vid.getThumbnail()));
                 }
-                OnSearchComplete.Invoke();
             }
+            // A failed search completes with the emptied list.
+            OnSearchComplete.Invoke();
 
         }
 

@@ -109,10 +109,9 @@ namespace GalsaLor.Modules.YouTube
 
             foreach (var directory in directories)
             {
-                if (Directory.Exists(directory))
+                // A folder that still holds its metadata stays, to be listed by GetLoadedVideos.
+                if (Directory.Exists(directory) && Directory.GetFileSystemEntries(directory).Length == 0)
                 {
-                    // Directory.Delete without recursion only removes empty folders and throws if
-                    // files remain.
                     Directory.Delete(directory);
                 }
             }
