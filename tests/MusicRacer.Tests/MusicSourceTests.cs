@@ -74,6 +74,11 @@ namespace MusicRacer.Tests
             Assert.Equal("Gamma", Picked().title);
             AssertPlayable(Picked());
             Assert.True(ModePanelOpen);
+
+            File.Delete(Path.Combine(Data, "Music", "Alpha.wav"));
+            Wav.ClickTrack(Path.Combine(Data, "Music", "Delta.wav"), 2, 1);
+            Script.Do("tap PhoneTracksButton");
+            Assert.Equal(new[] { "Beta", "Delta", "Gamma" }, Rows);
         }
 
         [Fact]

@@ -237,7 +237,8 @@ namespace MusicRacer.UI
 
         /// <summary>
         /// TrackFinder.FindTracks runs on every enable, but the state machine, the search listener
-        /// and the page view are set up only once.
+        /// and the page view are set up only once; a later enable clears the search, leaves the
+        /// active view and shows the tracks found again.
         /// </summary>
         private void OnEnable()
         {
@@ -249,6 +250,13 @@ namespace MusicRacer.UI
                 searchField.onValueChanged.AddListener(SearchUpdate);
                 currentList = TrackFinder.TracksData;
                 pageView.Init(trackListElem_prefab, currentList.Length, ElemConstrustor, ElemInitializer);
+            }
+            else
+            {
+                searchField.text = "";
+                pageViewMachine.State = null;
+                currentList = TrackFinder.TracksData;
+                pageView.ItemsCount = currentList.Length;
             }
             emptyLabel.SetActive(TrackFinder.TracksData.Length == 0);
         }
