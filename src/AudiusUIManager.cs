@@ -990,7 +990,7 @@ public class AudiusUIManager : MonoBehaviour
             TrendingAudiusElements[idInArray].TrackTumbnail.sprite = sprite;
             TrendingAudiusElements[idInArray].TrackTumbnail.enabled = true;
         }
-
+        www.Dispose();
     }
 
     IEnumerator GetTextureForSearchList(string url, int idInArray)
@@ -1016,7 +1016,7 @@ public class AudiusUIManager : MonoBehaviour
             SearchAudiusElements[idInArray].TrackTumbnail.sprite = sprite;
             SearchAudiusElements[idInArray].TrackTumbnail.enabled = true;
         }
-
+        www.Dispose();
     }
 
     private void FormSearchList()

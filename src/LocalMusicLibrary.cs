@@ -67,10 +67,12 @@ public class LocalMusicLibrary : MonoBehaviour
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debuger.LogError("Can't read");
+                www.Dispose();
                 yield break;
             }
             // The selection UI gets a path to the copied file, not the bytes.
             selectLibraryTrackUI.SelectTrack(title, artist, CreateFileCopy(www.bytes, filename), soundLength);
+            www.Dispose();
         }
         else
         {
@@ -120,11 +122,13 @@ public class LocalMusicLibrary : MonoBehaviour
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debuger.LogError("[WWW] File not found! (" + title + ")");
+                www.Dispose();
                 yield break;
             }
             else
             {
                 Debuger.Log("[WWW] File found! (" + title + ")");
+                www.Dispose();
             }
         }
         else if (File.Exists(filepath))

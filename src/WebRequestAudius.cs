@@ -57,6 +57,7 @@ public class WebRequestAudius : MonoBehaviour
 			audiusUIManager.AudiusTrendingData = trendData;
 			audiusUIManager.TrendsCallback();
 		}
+		www.Dispose();
 	}
 	public void RequestGenre(string genre)
 	{
@@ -87,6 +88,7 @@ public class WebRequestAudius : MonoBehaviour
 			audiusUIManager.AudiusTrendingData = trendData;
 			audiusUIManager.TrendsCallback();
 		}
+		www.Dispose();
 	}
 	public void GetDuration(string name)
 	{
@@ -112,6 +114,7 @@ public class WebRequestAudius : MonoBehaviour
 			// from this response.
 			StartCoroutine(GetAudio(name, duration, nameTrack, nameArtist));
 		}
+		www.Dispose();
 	}
 	public IEnumerator GetAudio(string name, int duration, string nameTrack, string nameArtist)
 	{
@@ -119,13 +122,14 @@ public class WebRequestAudius : MonoBehaviour
 		// overwrites it.
 		var path = Application.persistentDataPath + "/" + name + ".mp3";
 
+		loadingRequest?.Dispose();
 		loadingRequest = UnityWebRequest.Get(tracksServer + "/v1/tracks/" + name + "/stream?app_name=YOUR_APP_NAME");
 		yield return loadingRequest.SendWebRequest();
 		if (loadingRequest.isNetworkError || loadingRequest.isHttpError)
 		{
 			Debug.Log(loadingRequest.error);
 			// A failed download restarts itself until StopTryingLoadAudio sets the flag; that stop
-			// clears the flag, so the next download retries again.
+			// clears the flag, as a success does, so the next download retries again.
 			if (StopTrying)
 			{
 				StopTrying = false;
@@ -135,6 +139,7 @@ public class WebRequestAudius : MonoBehaviour
 		}
 		else
 		{
+			StopTrying = false;
 			var wautData1 = loadingRequest.downloadHandler.data;
 			File.WriteAllBytes(path, wautData1);
 			// Duration is multiplied by 1000, e.g. 215 becomes 215000.
@@ -187,6 +192,7 @@ public class WebRequestAudius : MonoBehaviour
 		if (www.isNetworkError || www.isHttpError)
 		{
 			Debug.Log(www.error);
+			www.Dispose();
 			yield break;
 		}
 		else
@@ -196,6 +202,7 @@ public class WebRequestAudius : MonoBehaviour
 		}
 		// Only reached on success, since the error branch exits the coroutine first.
 		var searchResults = JsonConvert.DeserializeObject<AudiusDataModel>(www.downloadHandler.text);
+		www.Dispose();
 		SearchData = searchResults;
 		Debug.Log(searchResults.Data.Count);
 		audiusUIManager.SearchCallback(searchResults);

@@ -45,6 +45,7 @@ namespace MusicRacer.UI
             var request = UnityWebRequestTexture.GetTexture(info.ImageURL);
             await request.SendWebRequest();
             var texture = ((DownloadHandlerTexture)request.downloadHandler).texture;
+            request.Dispose();
             // The sprite covers the whole texture, with its pivot at the bottom-left corner.
             var sprite = Sprite.Create(texture, new Rect(Vector2.zero, 
                                                          new Vector2(texture.width, texture.height)), 
