@@ -44,6 +44,8 @@ namespace MusicRacer.Tests
 
         static string[] Rows => UnityEngine.Object.FindObjectsOfType<TrackListElem>().Select(e => e.title.text).ToArray();
 
+        static string[] Cells => UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title).ToArray();
+
         static bool ModePanelOpen => StartMenuUIModule.Instance.selectModeUI.GetChild(0).gameObject.activeSelf;
 
         [Fact]
@@ -72,6 +74,11 @@ namespace MusicRacer.Tests
             Assert.Equal("Gamma", Picked().title);
             AssertPlayable(Picked());
             Assert.True(ModePanelOpen);
+
+            File.Delete(Path.Combine(Data, "Music", "Alpha.wav"));
+            Wav.ClickTrack(Path.Combine(Data, "Music", "Delta.wav"), 2, 1);
+            Script.Do("tap PhoneTracksButton");
+            Assert.Equal(new[] { "Beta", "Delta", "Gamma" }, Rows);
         }
 
         [Fact]
@@ -124,16 +131,21 @@ namespace MusicRacer.Tests
             Assert.True(ModePanelOpen);
         }
 
-        [Fact]
-        public void AudiusShowsShortGenrePagesSkipsEmptyGenresAndPlayPicksTheSearchedTrack()
+        void AudiusCatalogue(params (string id, string title, string artist, string genre)[] tracks)
         {
             string catalogue = "[";
-            foreach (var (id, title, artist, genre) in new[] { ("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic") })
+            foreach (var (id, title, artist, genre) in tracks)
             {
                 Wav.ClickTrack(Path.Combine(Music, "Audius", id + ".wav"), 2, 1);
                 catalogue += $"{{\"id\":\"{id}\",\"title\":\"{title}\",\"artist\":\"{artist}\",\"genre\":\"{genre}\",\"duration\":2,\"file\":\"{id}.wav\"}},";
             }
             File.WriteAllText(Path.Combine(Music, "Audius", "catalogue.json"), catalogue.TrimEnd(',') + "]");
+        }
+
+        [Fact]
+        public void AudiusShowsShortGenrePagesSkipsEmptyGenresAndPlayPicksTheSearchedTrack()
+        {
+            AudiusCatalogue(("r1", "Stone Road", "The Boulders", "Rock"), ("e1", "Neon", "Synth Rider", "Electronic"), ("e2", "Pulse", "Beat Lab", "Electronic"));
             Start();
             Script.Do("tap AudiusButton");
             RunUntil(() => Shown("TrendArtist2") != "");
@@ -160,6 +172,34 @@ namespace MusicRacer.Tests
         }
 
         [Fact]
+        public void AudiusPagesToTheLastTracksAndShowsANewChartOrSearchFromItsFirstTrack()
+        {
+            AudiusCatalogue(Enumerable.Range(0, 8).Select(i => ("t" + i, i == 6 ? "Salt Lake" : i == 7 ? "Salt & Pepper" : "Song " + i, "Artist " + i, i < 6 ? "Rock" : "Electronic")).ToArray());
+            Start();
+            Script.Do("tap AudiusButton");
+            RunUntil(() => Shown("TrendArtist3") == "Artist 3");
+            Script.Do("tap Audius_right");
+            Assert.Equal(new[] { "Artist 4", "Artist 5", "Artist 6", "Artist 7" }, Slots("TrendArtist"));
+            Script.Do("tap Audius_right");
+            Script.Do("tap Audius_left");
+            Assert.Equal("Artist 0", Shown("TrendArtist0"));
+            Script.Do("tap Audius_right");
+            Script.Do("tap Audius_rightGenre");
+            RunUntil(() => Shown("TrendArtist0") == "Artist 6");
+            Assert.Equal("Artist 7", Shown("TrendArtist1"));
+
+            Script.Do("set AudiusSearchField song");
+            Script.Do("tap Audius_searchButton");
+            RunUntil(() => Shown("SearchArtist3") == "Artist 3");
+            Script.Do("tap Audius_rightSearch");
+            Assert.Equal(new[] { "Artist 4", "Artist 5" }, Slots("SearchArtist").Take(2));
+            Script.Do("set AudiusSearchField salt & pepper");
+            Script.Do("tap Audius_searchButton");
+            RunUntil(() => Shown("SearchArtist0") != "Artist 4");
+            Assert.Equal("Artist 7", Shown("SearchArtist0"));
+        }
+
+        [Fact]
         public void AYouTubeSearchDownloadsAndConvertsTheClickedVideoAndPicksItsAudio()
         {
             Directory.CreateDirectory(Path.Combine(Music, "YouTube"));
@@ -170,8 +210,8 @@ namespace MusicRacer.Tests
             Script.Do("tap YouTubeButton");
             Script.Do("set YouTubeSearchField mix");
             Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<YouTubeCell>() != null);
-            Assert.Equal(new[] { "Race Mix" }, UnityEngine.Object.FindObjectsOfType<YouTubeCell>().Select(c => c.trackInfo.title));
+            RunUntil(() => Cells.Length > 0);
+            Assert.Equal(new[] { "Race Mix" }, Cells);
 
             Script.Do("tap Cells 1");
             RunUntil(() => Picked() != null);
@@ -180,6 +220,39 @@ namespace MusicRacer.Tests
             AssertPlayable(Picked());
             Assert.False(YouTubeUI.Instance.gameObject.activeSelf);
             Assert.True(ModePanelOpen);
+        }
+
+        [Fact]
+        public void YouTubeListsTheSavedVideosShowsOnePageAtATimeAndAFailedSearchOrDownloadPicksNothing()
+        {
+            Directory.CreateDirectory(Path.Combine(Music, "YouTube"));
+            File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[{\"id\":\"v2\",\"title\":\"Slow Song\",\"duration\":\"3:00\"}]");
+            string saved = Path.Combine(Data, "YouTube", "[Saved] v1");
+            Directory.CreateDirectory(saved);
+            foreach (var (file, text) in new[] { ("Title", "Race Mix"), ("Length", "0:02"), ("ThumbnailUrl", "") })
+                File.WriteAllText(Path.Combine(saved, file), text);
+            Start();
+            PlayerPrefs.SetInt("DeleteOldFav", 1);
+            Script.Do("tap YouTubeButton");
+            Assert.Equal(new[] { "Race Mix" }, Cells);
+
+            Script.Do("set YouTubeSearchField song");
+            Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
+            RunUntil(() => Cells.SequenceEqual(new[] { "Slow Song" }));
+            Script.Do("tap SelectYouTubeTrackUI.ShowPopularPage");
+            Assert.Null(GameObject.Find("SearchPage"));
+            Assert.NotNull(GameObject.Find("PopularPage"));
+            Script.Do("tap SelectYouTubeTrackUI.ShowSearchPage");
+
+            Script.Do("tap Cells 1");
+            RunUntil(() => Picked() != null || Logs.Any(l => l.Contains("Video unavailable")));
+            Assert.Null(Picked());
+
+            File.WriteAllText(Path.Combine(Music, "YouTube", "catalogue.json"), "[");
+            Script.Do("tap SelectYouTubeTrackUI.SubmitSearchRequest");
+            var loading = (Text)Wire.Get(YouTubeUI.Instance, "loadingScreenText");
+            RunUntil(() => loading.text == "Done.");
+            Assert.Empty(Cells);
         }
     }
 }
