@@ -17,12 +17,12 @@ namespace MusicRacer.Characters
         {
             if (Car != null)
             {
-                // Speed is distance per frame divided by frame time, floored at 0.02 s to limit
-                // spikes. The first frame measures from the origin.
+                // Speed is distance per frame divided by frame time, floored at 0.02 s. The first
+                // frame measures from the origin.
                 Vector3d _posDiff = (Car.CoordsGoComponent.PosInCoords - lastPos) / Mathf.Max(0.02f, Time.deltaTime);
                 float _magnitude = (float)_posDiff.Magnitude;
-                // Angle is the frame's distance over radius, turned into degrees for AngleAxis. A
-                // zero Radius gives infinity.
+                // Angle is the speed times the same floored time, so the frame's distance, over
+                // radius, turned into degrees for AngleAxis. A zero Radius gives infinity.
                 float _angle = _magnitude * Mathf.Max(0.02f, Time.deltaTime) / Radius * Mathf.Rad2Deg;
                 transform.localRotation *= Quaternion.AngleAxis(_angle, rotationAxis);
 
