@@ -84,8 +84,6 @@ namespace MusicRacer.LevelModules
                     }
                 }
             }
-            string currentQuality = QualityManager.CurrQuality;
-            _ = currentQuality;
             CreateGround();
             CreateEndWall();
         }
