@@ -91,7 +91,7 @@ namespace MusicRacer.LevelModules
             for (float t_sec = 0f; t_sec < TrackLengthInSec; t_sec += quantum)
             {
                 int point_ind = (int)Mathf.Clamp(
-                    (t_sec / (float)TrackLengthInSec) * (float)PointsCreator.Points.Length,
+                    (t_sec / TrackLengthInSec) * (float)PointsCreator.Points.Length,
                     0, (float)(PointsCreator.Points.Length - 1));
                 double depth_e = PointsCreator.Points[point_ind].z;
                 // Rounds depth up to a multiple of groundLength; with groundLength 40, z = 95

@@ -130,7 +130,7 @@ namespace MusicRacer.LevelModules
                 var nor = PointsCreator.GetNormal(t);
                 newHedra.CoordsGoComponent.RotationInCoords = Quaternion.LookRotation(bt, nor);
                 var point = PointsCreator.GetPoint(t);
-                newHedra.CoordsGoComponent.PosInCoords = (Vector3d)point + (Quaternion.Euler(0, 0, UnityEngine.Random.value * 360) * Vector3d.right) * UnityEngine.Random.Range(newHedra.radius, hedraMaxRadius);
+                newHedra.CoordsGoComponent.PosInCoords = point + (Quaternion.Euler(0, 0, UnityEngine.Random.value * 360) * Vector3d.right) * UnityEngine.Random.Range(newHedra.radius, hedraMaxRadius);
 
                 SoundUtils.ISpectrumObserver[] specs = newHedra.GetComponentsInChildren<SoundUtils.ISpectrumObserver>();
 

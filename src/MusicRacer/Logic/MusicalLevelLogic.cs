@@ -306,7 +306,7 @@ namespace MusicRacer.Logic
             // 0–46 and a high band from 372 up to 1024.
             int lowFreqBoundary = (int)(1f / 22f * (spectrums[0].Length - 1));
             int highFreqBoundary = (int)(8f / 22f * (spectrums[0].Length - 1));
-            int highestBoundary = (int)(spectrums[0].Length - 1);
+            int highestBoundary = spectrums[0].Length - 1;
 
             TrackAnalyzer.GetBeatmap(spectrums, 0, lowFreqBoundary, out beatmap);
             TrackAnalyzer.GetBeatmap(spectrums, highFreqBoundary, highestBoundary, out float[] highFreqBeatmap);
