@@ -26,7 +26,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
             // All five creators get the same arrays, so every lane follows the same spline.
             Vector3d[] pointsResampled = SplineBuilder.Points_hires.ToArray();
@@ -40,18 +40,18 @@ namespace MusicRacer.Logic
             segL3.Coords = Coords;
             // Each creator takes the TrackMeshCreator found under its own object, so each lane
             // object needs one as a child.
-            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL2.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL2.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL3.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL3.GetComponentInChildren<TrackMeshCreator>(), n);
+            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL2.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL2.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL3.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL3.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
 
             //Для Content
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();

@@ -30,7 +30,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
 
             trackSegmentCreatorLeft.Coords = Coords;
@@ -44,18 +44,18 @@ namespace MusicRacer.Logic
             Vector3d[] tangentsResampled = SplineBuilder.Tangents_hires.ToArray();
 
             // Each segment creator must be paired with its own like-named mesh creator.
-            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, n);
-            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, n);
-            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, n);
-            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, n);
-            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, n);
+            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, trackLengthInSec);
+            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, trackLengthInSec);
+            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, trackLengthInSec);
+            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, trackLengthInSec);
+            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, trackLengthInSec);
 
             //Для Content
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();

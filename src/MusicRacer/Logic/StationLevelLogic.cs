@@ -25,7 +25,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
             segCenter.Coords = Coords;
             segL0.Coords = Coords;
@@ -40,17 +40,17 @@ namespace MusicRacer.Logic
 
             // Each creator takes the mesh creator from its own children, so each of the five
             // objects needs one.
-            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), n);
-            segD0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD0.GetComponentInChildren<TrackMeshCreator>(), n);
-            segD1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD1.GetComponentInChildren<TrackMeshCreator>(), n);
+            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segD0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD0.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segD1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD1.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
 
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();

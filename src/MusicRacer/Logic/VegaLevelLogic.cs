@@ -36,7 +36,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
             trackSegmentCreatorCenter.Coords = Coords;
             trackSegmentCreatorLine0.Coords = Coords;
@@ -54,14 +54,14 @@ namespace MusicRacer.Logic
 
             // The segment creators are paired with their mesh creators by name. A mismatch would
             // draw a layer's mesh with the wrong creator.
-            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, n);
-            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, n);
-            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, n);
-            trackSegmentCreatorLine2.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine2, n);
-            trackSegmentCreatorLine3.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine3, n);
-            trackSegmentCreatorB0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorB0, n);
-            trackSegmentCreatorB1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorB1, n);
-            trackSegmentCreatorBackground.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorBackground, n);
+            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, trackLengthInSec);
+            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, trackLengthInSec);
+            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, trackLengthInSec);
+            trackSegmentCreatorLine2.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine2, trackLengthInSec);
+            trackSegmentCreatorLine3.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine3, trackLengthInSec);
+            trackSegmentCreatorB0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorB0, trackLengthInSec);
+            trackSegmentCreatorB1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorB1, trackLengthInSec);
+            trackSegmentCreatorBackground.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorBackground, trackLengthInSec);
 
             //Content
             ContentManager.audioTrackInfo = State.trackInfo;
@@ -71,7 +71,7 @@ namespace MusicRacer.Logic
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
 
             ContentGenerator.PreGenerateContent();
 
