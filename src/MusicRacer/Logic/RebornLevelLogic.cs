@@ -82,12 +82,12 @@ namespace MusicRacer.Logic
             amplitudesSmooth = (float[])amplitudes.Clone();
             float amp_max = Mathf.Max(amplitudes);
             ArrayUtils.GaussSmooth(amplitudesSmooth, 300);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
             // The factor stretches the smoothed curve back toward the raw peak, and the clamp
             // keeps the smoothed peak at no more than 1. For example, with a raw peak of 0.8 and a
             // smoothed peak of 0.4, mul is 3, the cap is 2.5, and the new peak is 1.0.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);

@@ -88,12 +88,12 @@ namespace MusicRacer.Logic
             // A window of 300 gives a broad, slow-moving track shape compared with the small
             // window in the Retro_2 level.
             ArrayUtils.GaussSmooth(amplitudesSmooth, 300);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
-            // The clamp upper bound 1 / amp_max_1 keeps the smoothed peak at most 1 after
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
+            // The clamp upper bound 1 / amp_max_smooth keeps the smoothed peak at most 1 after
             // multiplying. For example, a raw peak of 0.6 and a smoothed peak of 0.3 give mul = 3,
             // capped to 3.33, so the final peak is 0.9.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);

@@ -83,11 +83,11 @@ namespace MusicRacer.Logic {
 			amplitudesSmooth = (float[])amplitudes.Clone();
 			float amp_max = Mathf.Max(amplitudes);
 			ArrayUtils.GaussSmooth(amplitudesSmooth, 400);
-			float amp_max_1 = Mathf.Max(amplitudesSmooth);
+			float amp_max_smooth = Mathf.Max(amplitudesSmooth);
 			// The clamp keeps the smoothed peak at or below 1. For example, peaks of 0.9 and 0.3
 			// give mul = 4.5, capped to 3.33, so the peak becomes 1.0.
-			float mul = amp_max / amp_max_1 * 1.5f;
-			ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+			float mul = amp_max / amp_max_smooth * 1.5f;
+			ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
 			// Create curves
 			SplineBuilder.GeneratePoints(amplitudesSmooth);

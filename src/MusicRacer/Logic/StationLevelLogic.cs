@@ -83,11 +83,11 @@ namespace MusicRacer.Logic
             // A window of 400 gives the smoothest track shape of these levels, along with the
             // Seeker and Vega levels.
             ArrayUtils.GaussSmooth(amplitudesSmooth, 400);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
             // The clamp upper bound keeps the smoothed peak at no more than 1. For example, peaks
             // of 0.5 and 0.25 give mul = 3, capped to 4, so the peak becomes 0.75.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);
