@@ -25,7 +25,7 @@ namespace MusicRacer.LevelModules
             // Seeding from the track seed makes crystal and pillar lanes repeat for the same
             // track; arch and decoration placement uses UnityEngine.Random and is not reproduced.
             System.Random _RND = new System.Random(PointsCreator.GetSeed());
-            float BeatMapMaxInv = Mathf.Max(BeatMap);
+            float BeatMapMax = Mathf.Max(BeatMap);
 
             float lastCrystalCreation_sec = 0f;
             int prevLineIndex_crystal = 0;
@@ -91,12 +91,12 @@ namespace MusicRacer.LevelModules
                 }
 
                 // ARK
-                if (BeatMap[step] > (BeatMapMaxInv * 0.5f))
+                if (BeatMap[step] > (BeatMapMax * 0.5f))
                 {
                     CreateArk(t, t_sec, 0f);
                 }
 
-                if (BeatMap[step] > (BeatMapMaxInv * 0.2f))
+                if (BeatMap[step] > (BeatMapMax * 0.2f))
                 {
                     CreateDecorations(t, t_sec);
                 }

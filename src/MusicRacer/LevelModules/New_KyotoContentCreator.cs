@@ -26,7 +26,7 @@ namespace MusicRacer.LevelModules
             base.PreGenerateContent();
 
             System.Random _RND = new System.Random(PointsCreator.GetSeed());
-            float BeatMapMaxInv = Mathf.Max(BeatMap);
+            float BeatMapMax = Mathf.Max(BeatMap);
 
             float lastBuildingCreation_sec = 0;
 
@@ -84,7 +84,7 @@ namespace MusicRacer.LevelModules
                     prevLineIndex_crystal = lineIndex;
                 }
 
-                if (BeatMap[step] > (BeatMapMaxInv * 0.5f))
+                if (BeatMap[step] > (BeatMapMax * 0.5f))
                 {
                     CreateArk(t, t_sec);
                 }
