@@ -75,14 +75,14 @@ namespace MusicRacer.LevelModules
                         {
                             if (_RND.Next(0, 5) == 0)
                             {
-                                int ind_1 = _RND.Next(0, lines.Length);
+                                int pillarLineIndex = _RND.Next(0, lines.Length);
                                 // The pillar must take a different lane from the crystal; with a
                                 // single lane this loop never ends.
-                                while (ind_1 == lineIndex)
+                                while (pillarLineIndex == lineIndex)
                                 {
-                                    ind_1 = _RND.Next(0, lines.Length);
+                                    pillarLineIndex = _RND.Next(0, lines.Length);
                                 }
-                                CreatePillar(t, t_sec, lines[ind_1]);
+                                CreatePillar(t, t_sec, lines[pillarLineIndex]);
                             }
                         }
                     }

@@ -74,12 +74,12 @@ namespace MusicRacer.LevelModules
                         {
                             if (_RND.Next(0, 5) == 0)
                             {
-                                int ind_1 = _RND.Next(0, lines.Length);
-                                while (ind_1 == lineIndex)
+                                int pillarLineIndex = _RND.Next(0, lines.Length);
+                                while (pillarLineIndex == lineIndex)
                                 {
-                                    ind_1 = _RND.Next(0, lines.Length);
+                                    pillarLineIndex = _RND.Next(0, lines.Length);
                                 }
-                                CreatePillar(t, t_sec, lines[ind_1]);
+                                CreatePillar(t, t_sec, lines[pillarLineIndex]);
                             }
                         }
                     }
