@@ -56,13 +56,13 @@ namespace MusicRacer.LevelModules
                     // Crystals closer than 0.2 s to the previous one are dropped.
                     if (t_sec - lastCrystalSec > 0.2f)
                     {
-                        for (int hfh = 0; hfh < 10; hfh++)
+                        for (int j = 0; j < 10; j++)
                             newIndex = randGen.Next(0, lines.Length);
                         // Rerolls until the new lane is the same or adjacent to the previous one,
                         // so crystals move at most one lane per step; this assumes lines has at
                         // least one entry.
                         while (Math.Abs(newIndex - lastLineIndex) > 1)
-                            for (int hfh = 0; hfh < 10; hfh++)
+                            for (int j = 0; j < 10; j++)
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);

@@ -46,10 +46,10 @@ namespace MusicRacer.LevelModules
                     var newIndex = lastLineIndex;
                     if (t_sec - lastCrystalSec > 0.2f)
                     {
-                        for (int hfh = 0; hfh < 10; hfh++)
+                        for (int j = 0; j < 10; j++)
                             newIndex = randGen.Next(0, lines.Length);
                         while (Math.Abs(newIndex - lastLineIndex) > 1)
-                            for (int hfh = 0; hfh < 10; hfh++)
+                            for (int j = 0; j < 10; j++)
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);
@@ -109,7 +109,7 @@ namespace MusicRacer.LevelModules
             }
             // The last four rooms are dropped so none are placed at the end of the track; fewer
             // than four means none are created.
-            for (int msdf = 0; msdf < 4 && listOfDelActions.Count > 0; msdf++)
+            for (int i = 0; i < 4 && listOfDelActions.Count > 0; i++)
                 listOfDelActions.RemoveAt(listOfDelActions.Count - 1);
             for (int i = 0; i < listOfDelActions.Count; i++)
                 listOfDelActions[i].Invoke();

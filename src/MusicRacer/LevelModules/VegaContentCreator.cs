@@ -36,10 +36,10 @@ namespace MusicRacer.LevelModules
                     var newIndex = lastLineIndex;
                     if (t_sec - lastCrystalSec > 0.2f)
                     {
-                        for (int hfh = 0; hfh < 10; hfh++)
+                        for (int j = 0; j < 10; j++)
                             newIndex = randGen.Next(0, lines.Length);
                         while (Math.Abs(newIndex - lastLineIndex) > 1)
-                            for (int hfh = 0; hfh < 10; hfh++)
+                            for (int j = 0; j < 10; j++)
                                 newIndex = randGen.Next(0, lines.Length);
 
                         CreateCrystal(t, t_sec, lines[newIndex]);
