@@ -89,9 +89,8 @@ namespace MusicRacer.Logic
             ArrayUtils.GaussSmooth(amplitudesSmooth, 5);
             float amp_max_smooth = Mathf.Max(amplitudesSmooth);
             // Light smoothing leaves the peak near the raw one, so mul is close to 1.5 and often
-            // under the cap. For example, peaks of 0.8 and 0.75 give mul = 1.6, which is under the
-            // cap of 1.33? No: 1.6 exceeds the cap 1.33, so the cap applies and the peak becomes
-            // 1.0.
+            // under the cap. For example, peaks of 0.8 and 0.75 give mul = 1.6, which exceeds the
+            // cap of 1.33, so the cap applies and the peak becomes 1.0.
             float mul = amp_max / amp_max_smooth * 1.5f;
             ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
