@@ -25,7 +25,7 @@ namespace MusicRacer.LevelModules
             // Seeding from the track seed makes crystal and pillar lanes repeat for the same
             // track; arch and decoration placement uses UnityEngine.Random and is not reproduced.
             System.Random _RND = new System.Random(PointsCreator.GetSeed());
-            float BeatMapMaxInv = Mathf.Max(BeatMap);
+            float BeatMapMax = Mathf.Max(BeatMap);
 
             float lastCrystalCreation_sec = 0f;
             int prevLineIndex_crystal = 0;
@@ -75,14 +75,14 @@ namespace MusicRacer.LevelModules
                         {
                             if (_RND.Next(0, 5) == 0)
                             {
-                                int ind_1 = _RND.Next(0, lines.Length);
+                                int pillarLineIndex = _RND.Next(0, lines.Length);
                                 // The pillar must take a different lane from the crystal; with a
                                 // single lane this loop never ends.
-                                while (ind_1 == lineIndex)
+                                while (pillarLineIndex == lineIndex)
                                 {
-                                    ind_1 = _RND.Next(0, lines.Length);
+                                    pillarLineIndex = _RND.Next(0, lines.Length);
                                 }
-                                CreatePillar(t, t_sec, lines[ind_1]);
+                                CreatePillar(t, t_sec, lines[pillarLineIndex]);
                             }
                         }
                     }
@@ -91,12 +91,12 @@ namespace MusicRacer.LevelModules
                 }
 
                 // ARK
-                if (BeatMap[step] > (BeatMapMaxInv * 0.5f))
+                if (BeatMap[step] > (BeatMapMax * 0.5f))
                 {
                     CreateArk(t, t_sec, 0f);
                 }
 
-                if (BeatMap[step] > (BeatMapMaxInv * 0.2f))
+                if (BeatMap[step] > (BeatMapMax * 0.2f))
                 {
                     CreateDecorations(t, t_sec);
                 }
@@ -130,7 +130,7 @@ namespace MusicRacer.LevelModules
                 var nor = PointsCreator.GetNormal(t);
                 newHedra.CoordsGoComponent.RotationInCoords = Quaternion.LookRotation(bt, nor);
                 var point = PointsCreator.GetPoint(t);
-                newHedra.CoordsGoComponent.PosInCoords = (Vector3d)point + (Quaternion.Euler(0, 0, UnityEngine.Random.value * 360) * Vector3d.right) * UnityEngine.Random.Range(newHedra.radius, hedraMaxRadius);
+                newHedra.CoordsGoComponent.PosInCoords = point + (Quaternion.Euler(0, 0, UnityEngine.Random.value * 360) * Vector3d.right) * UnityEngine.Random.Range(newHedra.radius, hedraMaxRadius);
 
                 SoundUtils.ISpectrumObserver[] specs = newHedra.GetComponentsInChildren<SoundUtils.ISpectrumObserver>();
 

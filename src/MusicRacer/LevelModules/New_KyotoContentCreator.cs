@@ -26,7 +26,7 @@ namespace MusicRacer.LevelModules
             base.PreGenerateContent();
 
             System.Random _RND = new System.Random(PointsCreator.GetSeed());
-            float BeatMapMaxInv = Mathf.Max(BeatMap);
+            float BeatMapMax = Mathf.Max(BeatMap);
 
             float lastBuildingCreation_sec = 0;
 
@@ -71,12 +71,12 @@ namespace MusicRacer.LevelModules
                         {
                             if (_RND.Next(0, 5) == 0)
                             {
-                                int ind_1 = _RND.Next(0, lines.Length);
-                                while (ind_1 == lineIndex)
+                                int pillarLineIndex = _RND.Next(0, lines.Length);
+                                while (pillarLineIndex == lineIndex)
                                 {
-                                    ind_1 = _RND.Next(0, lines.Length);
+                                    pillarLineIndex = _RND.Next(0, lines.Length);
                                 }
-                                CreatePillar(t, t_sec, lines[ind_1]);
+                                CreatePillar(t, t_sec, lines[pillarLineIndex]);
                             }
                         }
                     }
@@ -84,7 +84,7 @@ namespace MusicRacer.LevelModules
                     prevLineIndex_crystal = lineIndex;
                 }
 
-                if (BeatMap[step] > (BeatMapMaxInv * 0.5f))
+                if (BeatMap[step] > (BeatMapMax * 0.5f))
                 {
                     CreateArk(t, t_sec);
                 }

@@ -30,7 +30,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
 
             trackSegmentCreatorLeft.Coords = Coords;
@@ -45,18 +45,18 @@ namespace MusicRacer.Logic
             Vector3d[] tangentsResampled = SplineBuilder.Tangents_hires.ToArray();
             // Each segment creator is paired with the mesh creator of the same name. Swapping the
             // pairs would draw a piece's mesh on another lane.
-            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, n);
-            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, n);
-            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, n);
-            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, n);
-            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, n);
+            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, trackLengthInSec);
+            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, trackLengthInSec);
+            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, trackLengthInSec);
+            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, trackLengthInSec);
+            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, trackLengthInSec);
 
             //Для Content
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();
@@ -88,12 +88,12 @@ namespace MusicRacer.Logic
             // A window of 300 gives a broad, slow-moving track shape compared with the small
             // window in the Retro_2 level.
             ArrayUtils.GaussSmooth(amplitudesSmooth, 300);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
-            // The clamp upper bound 1 / amp_max_1 keeps the smoothed peak at most 1 after
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
+            // The clamp upper bound 1 / amp_max_smooth keeps the smoothed peak at most 1 after
             // multiplying. For example, a raw peak of 0.6 and a smoothed peak of 0.3 give mul = 3,
             // capped to 3.33, so the final peak is 0.9.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);

@@ -30,7 +30,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
 
             trackSegmentCreatorLeft.Coords = Coords;
@@ -44,18 +44,18 @@ namespace MusicRacer.Logic
             Vector3d[] tangentsResampled = SplineBuilder.Tangents_hires.ToArray();
 
             // Each segment creator must be paired with its own like-named mesh creator.
-            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, n);
-            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, n);
-            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, n);
-            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, n);
-            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, n);
+            trackSegmentCreatorLeft.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLeft, trackLengthInSec);
+            trackSegmentCreatorCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorCenter, trackLengthInSec);
+            trackSegmentCreatorRight.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorRight, trackLengthInSec);
+            trackSegmentCreatorLine0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine0, trackLengthInSec);
+            trackSegmentCreatorLine1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, trackMeshCreatorLine1, trackLengthInSec);
 
             //Для Content
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();
@@ -87,13 +87,12 @@ namespace MusicRacer.Logic
             // A window of only 5 keeps short loudness changes, giving a jagged track rather than
             // the smooth one the 300 to 400 windows give.
             ArrayUtils.GaussSmooth(amplitudesSmooth, 5);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
             // Light smoothing leaves the peak near the raw one, so mul is close to 1.5 and often
-            // under the cap. For example, peaks of 0.8 and 0.75 give mul = 1.6, which is under the
-            // cap of 1.33? No: 1.6 exceeds the cap 1.33, so the cap applies and the peak becomes
-            // 1.0.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            // under the cap. For example, peaks of 0.8 and 0.75 give mul = 1.6, which exceeds the
+            // cap of 1.33, so the cap applies and the peak becomes 1.0.
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);

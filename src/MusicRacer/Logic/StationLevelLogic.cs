@@ -25,7 +25,7 @@ namespace MusicRacer.Logic
             CreateCurves();
             GeneratePoints();
 
-            float n = AudioPlayerObj.Length_sec;
+            float trackLengthInSec = AudioPlayerObj.Length_sec;
 
             segCenter.Coords = Coords;
             segL0.Coords = Coords;
@@ -40,17 +40,17 @@ namespace MusicRacer.Logic
 
             // Each creator takes the mesh creator from its own children, so each of the five
             // objects needs one.
-            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), n);
-            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), n);
-            segD0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD0.GetComponentInChildren<TrackMeshCreator>(), n);
-            segD1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD1.GetComponentInChildren<TrackMeshCreator>(), n);
+            segCenter.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segCenter.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL0.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segL1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segL1.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segD0.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD0.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
+            segD1.PreGenerateSegments(pointsResampled, normalsResampled, tangentsResampled, segD1.GetComponentInChildren<TrackMeshCreator>(), trackLengthInSec);
 
             ContentManager.audioTrackInfo = State.trackInfo;
             ContentGenerator.ContentManager = ContentManager;
             ContentGenerator.Coords = Coords;
             ContentGenerator.BeatMap = beatmap;
-            ContentGenerator.TrackLengthInSec = n;
+            ContentGenerator.TrackLengthInSec = trackLengthInSec;
             ContentGenerator.PreGenerateContent();
 
             SpawnCharacter();
@@ -83,11 +83,11 @@ namespace MusicRacer.Logic
             // A window of 400 gives the smoothest track shape of these levels, along with the
             // Seeker and Vega levels.
             ArrayUtils.GaussSmooth(amplitudesSmooth, 400);
-            float amp_max_1 = Mathf.Max(amplitudesSmooth);
+            float amp_max_smooth = Mathf.Max(amplitudesSmooth);
             // The clamp upper bound keeps the smoothed peak at no more than 1. For example, peaks
             // of 0.5 and 0.25 give mul = 3, capped to 4, so the peak becomes 0.75.
-            float mul = amp_max / amp_max_1 * 1.5f;
-            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_1));
+            float mul = amp_max / amp_max_smooth * 1.5f;
+            ArrayUtils.Mul(amplitudesSmooth, Mathf.Clamp(mul, 0, 1 / amp_max_smooth));
 
             // Create curves
             SplineBuilder.GeneratePoints(amplitudesSmooth);
