@@ -16,14 +16,14 @@ namespace MusicRacer.UI
         {
             base.Refresh();
 
-            string quality = PlayerPrefs.GetString("BloomCurrent");
+            string bloom = PlayerPrefs.GetString("BloomCurrent");
 
             int index = 0;
 
             // A missing or unknown stored value falls back to index 0, the high option.
-            if(quality == "BloomHigh")
+            if(bloom == "BloomHigh")
                 index = 0;
-            else if(quality == "BloomLow")
+            else if(bloom == "BloomLow")
                index = 1;
 
             dropdown.value = index;

@@ -16,18 +16,18 @@ namespace MusicRacer.UI
         {
             base.Refresh();
 
-            string quality = PlayerPrefs.GetString("ShakeCurrent");
+            string shake = PlayerPrefs.GetString("ShakeCurrent");
 
             // A missing or unknown stored value selects index 1, "ShakeHigh".
             int index = 1;
 
-            if(quality == "ShakeVeryHigh")
+            if(shake == "ShakeVeryHigh")
                 index = 0;
-            else if(quality == "ShakeHigh")
+            else if(shake == "ShakeHigh")
                 index = 1;
-            else if(quality == "ShakeMedium")
+            else if(shake == "ShakeMedium")
                index = 2;
-            else if(quality == "ShakeLow")
+            else if(shake == "ShakeLow")
                index = 3;
 
             dropdown.value = index;

@@ -21,11 +21,11 @@ namespace MusicRacer.UI
             base.Refresh();
 
             // A missing key defaults to "ControlTaps", index 0, as does an unknown value.
-            string quality = PlayerPrefs.GetString("ControlCurrent", "ControlTaps");
+            string control = PlayerPrefs.GetString("ControlCurrent", "ControlTaps");
 
             int index = 0;
 
-            switch (quality)
+            switch (control)
             {
                 case "ControlTaps":
                     index = 0;
