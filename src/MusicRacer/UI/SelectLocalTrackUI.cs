@@ -115,17 +115,17 @@ namespace MusicRacer.UI
         /// </summary>
         public void UpdateSearch(string str)
         {
-            List<AudioTrackInfo> favList = new List<AudioTrackInfo>();
+            List<AudioTrackInfo> foundList = new List<AudioTrackInfo>();
             for (int i = 0; i < TrackFinder.TracksData.Length; i++)
             {
                 if (TrackFinder.TracksData[i].title.IndexOf(str, StringComparison.OrdinalIgnoreCase) >= 0 ||
                     TrackFinder.TracksData[i].artist.IndexOf(str, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    favList.Add(TrackFinder.TracksData[i]);
+                    foundList.Add(TrackFinder.TracksData[i]);
                 }
             }
 
-            trackUI.currentList = favList.ToArray();
+            trackUI.currentList = foundList.ToArray();
             pageView.ItemsCount = trackUI.currentList.Length;
             pageView.MoveTo(0);
         }
