@@ -144,7 +144,7 @@ namespace MusicRacer.Host
             var volume = player.gameObject.AddComponent<AudioPlayerVolume>();
             Wire.Set(volume, "_audioPlayerMonoBeh", player);
             Wire.Set(volume, "_targetVolume", 1f);
-            var fabric = Wire.Add<SoundGroupUIFabric_0>("UIFabric");
+            var fabric = Wire.Add<SplineCarUIFabric>("UIFabric");
             Wire.Set(fabric, "splineCarUIModule_prefab", carUIModule);
             var generator = (LevelContentGeneratorBase)new GameObject(creatorType.Name).AddComponent(creatorType);
 

@@ -61,8 +61,8 @@ namespace MusicRacer.Logic
 
 
         [SerializeField]
-        protected SoundGroupUIFabric_0 _uiFabric;
-        public SoundGroupUIFabric_0 UiFabric
+        protected SplineCarUIFabric _uiFabric;
+        public SplineCarUIFabric UiFabric
         {
             get => _uiFabric;
             set

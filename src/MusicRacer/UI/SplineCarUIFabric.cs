@@ -8,7 +8,7 @@ namespace MusicRacer.UI
     /// Produces a SplineCar UI module only for models whose exact runtime type is SplineCar;
     /// subclasses and other types get null.
     /// </summary>
-    public class SoundGroupUIFabric_0 : UIModulesFabricBase
+    public class SplineCarUIFabric : UIModulesFabricBase
     {
         [SerializeField]
         SplineCarUIModule splineCarUIModule_prefab;
