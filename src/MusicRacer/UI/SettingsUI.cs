@@ -97,14 +97,14 @@ namespace MusicRacer.UI
             /// <summary>
             /// True for a fade-in, which the deactivate check below leaves alone.
             /// </summary>
-            bool firstOpen = true;
+            bool fadingIn = true;
 
-            public MenuState(CanvasGroup group, float targetAlpha, float lerpSpeed, bool firstOpen)
+            public MenuState(CanvasGroup group, float targetAlpha, float lerpSpeed, bool fadingIn)
             {
                 this.group = group;
                 this.targetAlpha = targetAlpha;
                 this.lerpSpeed = lerpSpeed;
-                this.firstOpen = firstOpen;
+                this.fadingIn = fadingIn;
             }
 
             public void Enter()
@@ -123,7 +123,7 @@ namespace MusicRacer.UI
                 group.alpha = Mathf.Lerp(group.alpha, targetAlpha, lerpSpeed * Time.deltaTime);
                 // Below 0.015 a fading-out panel counts as hidden. It is switched off and the state
                 // cleared.
-                if (group.alpha < 0.015f && !firstOpen)
+                if (group.alpha < 0.015f && !fadingIn)
                 {
                     group.interactable = false;
                     group.blocksRaycasts = false;
