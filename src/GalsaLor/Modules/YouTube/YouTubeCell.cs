@@ -57,17 +57,17 @@ namespace GalsaLor.Modules.YouTube
 
         void SaveThumbnail(Texture2D texture)
         {
-            byte[] _Bytes = texture.EncodeToPNG();
-            string nnewp = folderPath + "Thumbnail.png";
+            byte[] bytes = texture.EncodeToPNG();
+            string thumbnailPath = folderPath + "Thumbnail.png";
             // FileStream cannot create a file in a missing directory. FileMode.Create overwrites
             // an existing thumbnail.
             if (!Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
-            FileStream fileStream = new FileStream(nnewp, FileMode.Create);
+            FileStream fileStream = new FileStream(thumbnailPath, FileMode.Create);
             BinaryWriter binaryWriter = new BinaryWriter(fileStream);
-            binaryWriter.Write(_Bytes);
+            binaryWriter.Write(bytes);
             fileStream.Close();
         }
 
