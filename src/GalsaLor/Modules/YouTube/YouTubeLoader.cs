@@ -45,7 +45,7 @@ namespace GalsaLor.Modules.YouTube
             // OnVideoLoaded reports whatever this field holds when the task ends.
             video = videoData;
             videoUrl = videoUrl.Replace("[Saved] ", "");
-            StartCoroutine(enumerator(storeFilePath, videoUrl));
+            StartCoroutine(WaitForDownload(storeFilePath, videoUrl));
         }
 
         private async System.Threading.Tasks.Task asyncSave(string path, string VideoURL)
@@ -65,7 +65,7 @@ namespace GalsaLor.Modules.YouTube
 
         Stopwatch sw = new Stopwatch();
 
-        IEnumerator enumerator(string storeFilePath, string videoUrl)
+        IEnumerator WaitForDownload(string storeFilePath, string videoUrl)
         {
             // The download runs off the main thread. Polling once per frame makes OnVideoLoaded
             // fire on Unity's main thread.
