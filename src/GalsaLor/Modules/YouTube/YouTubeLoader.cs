@@ -53,7 +53,7 @@ namespace GalsaLor.Modules.YouTube
             var service = VideoLibrary.YouTube.Default;
             // First throws InvalidOperationException when no 360p stream exists, which faults the
             // task.
-            YouTubeVideo video = ((ServiceBase<YouTubeVideo>)VideoLibrary.YouTube.Default).GetAllVideos(VideoURL).First(v => v.Resolution == 360);
+            YouTubeVideo video = service.GetAllVideos(VideoURL).First(v => v.Resolution == 360);
             // FileMode.Create truncates any existing file, so the seek lands at offset 0.
             using (SourceStream = File.Open(path + ".mp4", FileMode.Create))
             {
