@@ -45,10 +45,10 @@ namespace GalsaLor.Modules.YouTube{
 
         public void StartSearch(string request)
         {
-            StartCoroutine(ExampleCoroutine(request));
+            StartCoroutine(CollectResults(request));
         }
 
-        IEnumerator ExampleCoroutine(string request)
+        IEnumerator CollectResults(string request)
         {
             asyncOperation = Search(request);
 
@@ -60,9 +60,9 @@ namespace GalsaLor.Modules.YouTube{
             }
             if (asyncOperation.IsCompletedSuccessfully)
             {
-                for(int i = 0; i < x.Count; i++)
+                for(int i = 0; i < results.Count; i++)
                 {
-                    var vid = x[i];
+                    var vid = results[i];
                     videos.Add(new VideoClass(vid.getTitle(), vid.getDuration(), vid.getUrl(), vid.getThumbnail()));
                 }
             }
@@ -71,7 +71,7 @@ namespace GalsaLor.Modules.YouTube{
 
         }
 
-        List<VideoSearchComponents> x;
+        List<VideoSearchComponents> results;
 
 
 
@@ -80,7 +80,7 @@ namespace GalsaLor.Modules.YouTube{
             // This runs synchronously before the first await, so the list is already empty when
             // Search returns its task.
             videos.Clear();
-            x = await new VideoSearch().GetVideosPaged(request, resultsPagesNumber);
+            results = await new VideoSearch().GetVideosPaged(request, resultsPagesNumber);
 
 
         }
