@@ -47,10 +47,10 @@ namespace SoundUtils
 
         public void Update()
         {
-            int i;
-            RuntimeManager.Instance.coreSystem.getDriver(out i);
+            int driver;
+            RuntimeManager.Instance.coreSystem.getDriver(out driver);
             // A name length of 0 asks for no name, so only the device GUID is read and shown.
-            RuntimeManager.Instance.coreSystem.getDriverInfo(i, out string text, 0, out Guid guid, out int systemRate, out SPEAKERMODE speakerMode, out int speakerModeChannels);
+            RuntimeManager.Instance.coreSystem.getDriverInfo(driver, out string name, 0, out Guid guid, out int systemRate, out SPEAKERMODE speakerMode, out int speakerModeChannels);
             this.text.text = guid.ToString();
         }
     }
