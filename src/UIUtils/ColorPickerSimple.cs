@@ -51,8 +51,8 @@ namespace UIUtils
         public void SetColor(Color col)
         {
             Color = col;
-            float hue, v, b;
-            Color.RGBToHSV(Color, out hue, out v, out b);
+            float hue, saturation, b;
+            Color.RGBToHSV(Color, out hue, out saturation, out b);
             // Blocks the slider callbacks while the sliders are moved, so loading a colour does
             // not raise OnColorChanged.
             blockCallbacks = true;
@@ -112,15 +112,15 @@ namespace UIUtils
                 {
                     // Band index of this pixel. Example: with width 512 and 16 steps, pixel 100
                     // gives (100/511)*16 = 3.13, truncated to 3.
-                    float v = (int)(((float)j / (width - 1)) * ColorsCount);
-                    var hsv = Color.HSVToRGB(v / ColorsCount, 1, 1);
-                    if (v == 0)
+                    float band = (int)(((float)j / (width - 1)) * ColorsCount);
+                    var color = Color.HSVToRGB(band / ColorsCount, 1, 1);
+                    if (band == 0)
                     {
-                        hsv = Color.white;
+                        color = Color.white;
                     }
-                    colors[index].r = hsv.r;
-                    colors[index].g = hsv.g;
-                    colors[index].b = hsv.b;
+                    colors[index].r = color.r;
+                    colors[index].g = color.g;
+                    colors[index].b = color.b;
                     colors[index].a = 1;
                     index++;
                 }
@@ -139,13 +139,13 @@ namespace UIUtils
             {
                 for (int j = 0; j < width; j++)
                 {
-                    float h = (float)j / (width - 1);
+                    float brightness = (float)j / (width - 1);
                     // Quantises brightness into ColorsCount grey bands, the same steps as the
                     // slider.
-                    h = (int)(h * ColorsCount) / ColorsCount;
-                    colors[index].r = h;
-                    colors[index].g = h;
-                    colors[index].b = h;
+                    brightness = (int)(brightness * ColorsCount) / ColorsCount;
+                    colors[index].r = brightness;
+                    colors[index].g = brightness;
+                    colors[index].b = brightness;
                     colors[index].a = 1;
                     index++;
                 }
