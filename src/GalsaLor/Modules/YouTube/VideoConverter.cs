@@ -12,7 +12,7 @@ namespace GalsaLor.Modules.YouTube
         /// <summary>
         /// Stores the video in a static field shared by every caller.
         /// </summary>
-        public static void SetCallback(VideoClass v)
+        public static void SetVideo(VideoClass v)
         {
             video = v;
         }

@@ -331,7 +331,7 @@ namespace GalsaLor.Modules.YouTube
             
             // The converter is given the video before converting so its finish callback can report
             // which one is done.
-            VideoConverter.SetCallback(video);
+            VideoConverter.SetVideo(video);
             VideoConverter.Convert(video.GetVideoFilePath + ".mp4", video.GetAudioFilePath);
         }
         
