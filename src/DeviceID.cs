@@ -7,9 +7,6 @@ public class DeviceID
     /// </summary>
     public static string Get()
     {
-        string deviceID;
-        deviceID = SystemInfo.deviceUniqueIdentifier;
-
-        return deviceID;
+        return SystemInfo.deviceUniqueIdentifier;
     }
 }
