@@ -177,14 +177,14 @@ public class ParametersController : SingletonMonoBeh<ParametersController>
         speedValueWanted = mainSpeedValue / maxSpeed;
         accelValueWanted = mainAccelValue / maxAccel;
         controlValueWanted = mainControlValue / maxControl;
-        bitsValueWanted = mainBitsValue / (float)maxBitsMult;
+        bitsValueWanted = mainBitsValue / maxBitsMult;
 
         // The second bar shows base plus upgrade. Upgrades are capped, so this never exceeds the
         // cap while the base is within it.
         speedUpgradeWanted = (mainSpeedValue + upgradeSpeedValue) / maxSpeed;
         accelUpgradeWanted = (mainAccelValue + upgradeAccelValue) / maxAccel;
         controlUpgradeWanted = (mainControlValue + upgradeControlValue) / maxControl;
-        bitsUpgradeWanted = (mainBitsValue + upgradeBitsValue) / (float)maxBitsMult;
+        bitsUpgradeWanted = (mainBitsValue + upgradeBitsValue) / maxBitsMult;
 
         // The buy button needs both a stat still below its cap and a car the player owns.
         if (SingletonMonoBeh<ParametersController>.Instance.CanUpgrade() && PlayerInfo.PlayerStorage.CurrData.unlockedCharacters.Contains(CharactersGallery.Instance.items[CharactersGallery.Instance.CurrentIndex].PriceItemObj.itemName))
