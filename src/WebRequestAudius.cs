@@ -53,7 +53,6 @@ public class WebRequestAudius : MonoBehaviour
 			var trendData = JsonConvert.DeserializeObject<AudiusDataModel>(loadText);
 			AudiusData = trendData;
 			Debug.Log(trendData.Data.Count);
-			var wautData = www.downloadHandler.data;
 			audiusUIManager.AudiusTrendingData = trendData;
 			audiusUIManager.TrendsCallback();
 		}
@@ -84,7 +83,6 @@ public class WebRequestAudius : MonoBehaviour
 			var trendData = JsonConvert.DeserializeObject<AudiusDataModel>(loadText);
 			AudiusData = trendData;
 			Debug.Log(trendData.Data.Count);
-			var wautData = www.downloadHandler.data;
 			audiusUIManager.AudiusTrendingData = trendData;
 			audiusUIManager.TrendsCallback();
 		}
@@ -140,8 +138,7 @@ public class WebRequestAudius : MonoBehaviour
 		else
 		{
 			StopTrying = false;
-			var wautData1 = loadingRequest.downloadHandler.data;
-			File.WriteAllBytes(path, wautData1);
+			File.WriteAllBytes(path, loadingRequest.downloadHandler.data);
 			// Duration is multiplied by 1000, e.g. 215 becomes 215000.
 			audiusUIManager.PlayCallback(path, nameTrack, nameArtist, duration * 1000);
 		}
