@@ -40,13 +40,13 @@ public class SelectLocalLibraryTrackUI : MonoBehaviour
         }
         for (int i = 0; i < elements.Count; i++)
         {
-            Button a = Instantiate(elementInstance, elementsTransformParent);
+            Button element = Instantiate(elementInstance, elementsTransformParent);
             // The index passed here is the element's position in GetElements, so the button order
             // must match the library's order.
-            a.GetComponent<LibraryElement>().Init(i, localMusicLibrary);
+            element.GetComponent<LibraryElement>().Init(i, localMusicLibrary);
             // The element prefab's first child must carry a Text component, or this throws.
-            a.transform.GetChild(0).GetComponent<Text>().text = elements[i];
-            libraryElements.Add(a);
+            element.transform.GetChild(0).GetComponent<Text>().text = elements[i];
+            libraryElements.Add(element);
         }
     }
     public void SelectTrack(string title, string artist, string path, string soundLength)
