@@ -313,11 +313,11 @@ public class CloudMusicLibrary : SingletonMonoBeh<CloudMusicLibrary>
         }
         if (songSet.Count > 0)
         {
-            int rad;
-            rad = UnityEngine.Random.Range(0, songSet.Count);
-            // Random.Range with int bounds excludes the maximum, so rad always falls between 0 and
-            // songSet.Count - 1.
-            SelectMusicElementAndOpenType(new List<int>(songSet)[rad]);
+            int randomIndex;
+            randomIndex = UnityEngine.Random.Range(0, songSet.Count);
+            // Random.Range with int bounds excludes the maximum, so randomIndex always falls between
+            // 0 and songSet.Count - 1.
+            SelectMusicElementAndOpenType(new List<int>(songSet)[randomIndex]);
             return;
         }
         SoundUtils.AudioTrackInfo info =
