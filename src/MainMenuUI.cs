@@ -39,11 +39,11 @@ public class MainMenuUI : SingletonMonoBeh<MainMenuUI>,IClientEventListener,IEnd
         EventManager.Instance.RegisterClientEventListener(ClientEventType.ShowCoinNotEnouthyTip, this);
         scroll.onValueChanged.AddListener(OnChange);
     }
-    private void OnChange(Vector2 arg0)
+    private void OnChange(Vector2 normalizedPosition)
     {
         // The tip shows when the scroll view is within 2% of the bottom, where the vertical
         // normalized position is 0.
-        if (arg0.y <= 0.02f)
+        if (normalizedPosition.y <= 0.02f)
         {
             tipText.SetActive(true);
         }
