@@ -82,7 +82,7 @@ public class LanguageSaverLoader : MonoBehaviour
             words.AddRange(text.Split('~'));
             // Counts the saved entries used so far. The nth matching translation in phrase order
             // gets the nth saved text, mirroring Save.
-            int dinamicAdditor = 0;
+            int wordIndex = 0;
             for (int i = 0; i < LeanLocalization.Phrases.Count; i++)
             {
                 for (int j = 0; j < LeanLocalization.Phrases[i].Translations.Count; j++)
@@ -91,10 +91,10 @@ public class LanguageSaverLoader : MonoBehaviour
                     {
                         // Stops assigning once the file has no entries left, so a shorter file
                         // leaves the remaining translations unchanged.
-                        if (LeanLocalization.Phrases[i].Translations.Exists((t) => t.Language == languages[langID]) && (words.Count - 1) >= dinamicAdditor)
+                        if (LeanLocalization.Phrases[i].Translations.Exists((t) => t.Language == languages[langID]) && (words.Count - 1) >= wordIndex)
                         {
-                            LeanLocalization.Phrases[i].Translations[j].Text = words[dinamicAdditor];
-                            dinamicAdditor++;
+                            LeanLocalization.Phrases[i].Translations[j].Text = words[wordIndex];
+                            wordIndex++;
                         }
                     }
                 }
